@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no behaviour.
+/// </summary>
+public class ParticleReQueue : MonoBehaviour 
+{
+	public ParticleReQueue()
+	{
+	}
+	
+	void Start () 
+	{
+	}
+	
+	void Update () 
+	{
+	}
+}

@@ -1,0 +1,103 @@
+using UnityEngine;
+using System.Collections;
+
+public class UIEndPack : MonoBehaviour {
+    public GameObject UI;
+
+    public GameObject packUnlock;
+    public GameObject packUnlockCongrat;
+    public GameObject allTexts;
+
+    static UIEndPack _instance;
+    public static UIEndPack instance { get { return _instance; } set { _instance = value; } }
+
+    // Use this for initialization
+    void Start () {
+        //Init single
+        if (_instance == null)
+        {
+            // The first instance wins; a later one never replaces it.
+            _instance = this;
+        }
+
+        // The panel starts hidden until show() is called.
+        if (UI != null)
+        {
+            UI.SetActiveRecursively(false);
+        }
+    }
+
+	// Update is called once per frame
+	void Update () {
+	
+	}
+
+    //show the whole thing
+    public void show(bool enoughGems)
+    {
+        //show panel
+        UI.SetActiveRecursively(true);
+        // The good-job panel and its goal hud are cleared so they do not show under this panel.
+        ManagerUI.instance.UIGoodJob.SetActiveRecursively(false);
+
+        //remove old hud
+        ManagerUI.instance.removeHudGoodJobGoals();
+
+        if(enoughGems == true)
+        {
+            string tmp = TextManager.translate["pack_unlock"];
+            // A translation may hold a %1s placeholder for the pack numeral; without it the
+            // numeral is appended after a space.
+            if (tmp.Contains("%1s"))
+            {
+                // world is zero based, so world 0 gives the numeral for 1.
+                tmp = tmp.Replace("%1s", " " + Commons.NumberToRomain(ManagerVars.world + 1));
+            }
+            else
+            {
+                tmp = TextManager.translate["pack_unlock"] + " " + Commons.NumberToRomain(ManagerVars.world + 1);
+            }
+
+            packUnlock.GetComponent<UILabel>().text = tmp;
+            packUnlockCongrat.GetComponent<UILabel>().text = TextManager.translate["Congratulations"];
+        }
+        else
+        {
+            string tmp = TextManager.translate["notenoughgems"];
+            if (tmp.Contains("%1s"))
+            {
+                tmp = tmp.Replace("%1s", " " + Commons.NumberToRomain(ManagerVars.world + 1));
+            }
+            else
+            {
+                tmp = TextManager.translate["notenoughgems"] + " " + Commons.NumberToRomain(ManagerVars.world + 1);
+            }
+
+            packUnlock.GetComponent<UILabel>().text = tmp;
+            packUnlockCongrat.GetComponent<UILabel>().text = TextManager.translate["Sorry"];
+        }
+
+        // The texts are hidden now and shown 5 seconds later by showText, which also plays their
+        // tween.
+        allTexts.SetActiveRecursively(false);
+        StartCoroutine(showText(5));
+    }
+
+
+    //hide the whole thing
+    public void hide()
+    {
+        //hide panel
+        UI.SetActiveRecursively(false);
+    }
+
+    public IEnumerator showText(float delay)
+    {
+        // Waits in scaled time, not Timer time.
+        yield return new WaitForSeconds(delay);
+
+        allTexts.SetActiveRecursively(true);
+        allTexts.GetComponent<TweenPosition>().Play(true);
+    }
+
+}
