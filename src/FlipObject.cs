@@ -1,6 +1,6 @@
 using System.Linq;
 using UnityEngine;
-using LevelEditor;
+using static LevelEditor;
 
 /// <summary>
 /// One board piece; typeEnum picks which of the state machines below (flip, goal or key flight,

@@ -1070,7 +1070,7 @@ public class GameManager : MonoBehaviour {
             gameObject.GetComponent<Mapp>().clear();
         }
         Mapp.center += new Vector3(Mapp.instance.offsetTransitionX, Mapp.instance.offsetTransitionY, 0);
-        gameObject.GetComponent<MapsParser>().loadMap(removeInstanceBall);
+        gameObject.GetComponent<MapsParser>().loadMap(removeInstanceBall, false, false, false);
         reset();
 
         firstTimeHitSpawn = true;
@@ -1103,7 +1103,7 @@ public class GameManager : MonoBehaviour {
                 gameObject.GetComponent<Mapp>().clear();
             }
             Mapp.center += new Vector3(Mapp.instance.offsetTransitionX, Mapp.instance.offsetTransitionY, 0);
-            gameObject.GetComponent<MapsParser>().loadMap(removeInstanceBall);
+            gameObject.GetComponent<MapsParser>().loadMap(removeInstanceBall, false, false, false);
             reset(false);
 
             firstTimeHitSpawn = false;
@@ -1119,7 +1119,7 @@ public class GameManager : MonoBehaviour {
     }
 
     void deleteEndGems(){
-        ManagerUI.destroyObjects(goalEnd.gameObject);
+        ManagerUI.destroyObjects(goalEnd.gameObject, null);
     }
 
     /// <summary>
@@ -1170,7 +1170,7 @@ public class GameManager : MonoBehaviour {
             gameObject.GetComponent<Mapp>().clear();
         }
         Mapp.center += new Vector3(Mapp.instance.offsetTransitionX, Mapp.instance.offsetTransitionY, 0);
-        gameObject.GetComponent<MapsParser>().loadMap(removeInstanceBall);
+        gameObject.GetComponent<MapsParser>().loadMap(removeInstanceBall, false, false, false);
         reset();
         firstTimeHitSpawn = false;
         Mapp.instance.moveAllToZero(true);

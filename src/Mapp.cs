@@ -1335,8 +1335,8 @@ public class Mapp : MonoBehaviour
         flipEndPack.transform.parent = parent;
         flipEndPack.transform.localPosition = new Vector3(column, line, 0) + center;
         flipEndPack.transform.rotation = Quaternion.Euler(new Vector3(270, 0, 0));
-        flipEndPack.GetComponent<FlipObject>().dontDestroy = true;
-        flipEndPack.GetComponent<FlipObject>().dontDestroyEndpack = true;
+        flipEndPack.GetComponent<FlipObject>().dontDestroy = 1;
+        flipEndPack.GetComponent<FlipObject>().dontDestroyEndpack = 1;
         flipEndPack.isStatic = false;
         flipEndPack.GetComponent<FlipObject>().type = direction;
         flipEndPack.GetComponent<FlipObject>().changePack = true;
@@ -1349,8 +1349,8 @@ public class Mapp : MonoBehaviour
         teleportEndPack.transform.localRotation = Quaternion.Euler(new Vector3(270, 0, 0));
         teleportEndPack.transform.parent = parent;
         teleportEndPack.transform.localPosition = new Vector3(column, line, 0) + center;
-        teleportEndPack.GetComponent<FlipObject>().dontDestroy = true;
-        teleportEndPack.GetComponent<FlipObject>().dontDestroyEndpack = true;
+        teleportEndPack.GetComponent<FlipObject>().dontDestroy = 1;
+        teleportEndPack.GetComponent<FlipObject>().dontDestroyEndpack = 1;
         teleportEndPack.GetComponent<FlipObject>().teleportEndPack = true;
     }
 
@@ -1625,9 +1625,9 @@ public class Mapp : MonoBehaviour
         flipEndLevel.transform.parent = parent;
         flipEndLevel.transform.localPosition = new Vector3(column, line, 0) + center;
         flipEndLevel.transform.rotation = Quaternion.Euler(new Vector3(270, 0, 0));
-        flipEndLevel.GetComponent<FlipObject>().dontDestroy = true;
+        flipEndLevel.GetComponent<FlipObject>().dontDestroy = 1;
         if (dontDestroyEndPack)
-            flipEndLevel.GetComponent<FlipObject>().dontDestroyEndpack = true;
+            flipEndLevel.GetComponent<FlipObject>().dontDestroyEndpack = 1;
         flipEndLevel.isStatic = false;
         flipEndLevel.GetComponent<FlipObject>().type = direction;
         flipEndLevel.GetComponent<FlipObject>().changeLevel = true;
@@ -1651,7 +1651,7 @@ public class Mapp : MonoBehaviour
                 break;
         }
         boxCameraNextLevel.GetComponent<FlipObject>().type = BOXMOVECAMERATOCENTER;
-        boxCameraNextLevel.GetComponent<FlipObject>().dontDestroy = true;
+        boxCameraNextLevel.GetComponent<FlipObject>().dontDestroy = 1;
         boxCameraNextLevel.isStatic = false;
     }
 
@@ -1667,9 +1667,9 @@ public class Mapp : MonoBehaviour
             GameObject inst = Spawner.Instantiate(GameManager.instance.instanceGroundYellow1);
             inst.transform.parent = parent;
             if (dontDestroy)
-                inst.GetComponent<Ground>().dontDestroy = true;
+                inst.GetComponent<Ground>().dontDestroy = 1;
             if (dontDestroyEndPack)
-                inst.GetComponent<Ground>().dontDestroyEndPack = true;
+                inst.GetComponent<Ground>().dontDestroyEndPack = 1;
             inst.isStatic = false;
             inst.transform.localRotation = Quaternion.Euler(new Vector3(0f, 180, 0f));
             switch (direction)
@@ -1811,7 +1811,7 @@ public class Mapp : MonoBehaviour
 
             SoundManager.instance.playSound(SoundType.SFX_TIRE, false);
             ManagerAchievments.addATapOnRobot();
-            obj.GetComponent<Ball>().switchDirection();
+            obj.GetComponent<Ball>().switchDirection(null, 0, true);
             return true;
         }
 
