@@ -24,15 +24,15 @@ static class GameScene
         Common.MainCamera().gameObject.AddComponent<ManagerCamera>();
         Prefabs();
 
-        // The NGUI root in pixels (800 px to 2 units, as NGUI's UIRoot scales), away behind the level, seen by the
+        // The NGUI root in pixels (800 px to 2 units, as NGUI's UIRoot scales), far from the level, seen by the
         // HUD camera from where the screen's 800 px fill its 60° view. Built before the level: ManagerUI and Tuto
         // must be started when the first map is built (MapsParser.Start -> GameManager.init).
         GameObject root = Common.Obj("UI Root", null);
-        root.transform.position = new Vector3(0, 0, -1000);
+        root.transform.position = new Vector3(10000, 10000, 0);
         root.transform.localScale = Vector3.one * (2f / Engine.screenHeight);
         GameObject mui = Common.Obj("ManagerUI", root, typeof(ManagerUI), typeof(AudioSource));
         ManagerUI m = mui.GetComponent<ManagerUI>();
-        mui.GetComponent<AudioSource>().clip = SoundManager.instance.listSound[(int)SoundType.SFX_Back];
+        mui.GetComponent<AudioSource>().clip = SoundManager.instance != null ? SoundManager.instance.listSound[(int)SoundType.SFX_Back] : Common.Clip("SFX_Back");
         GameObject cam = Common.Obj("CameraHUD", root, typeof(Camera));
         cam.transform.localPosition = new Vector3(0, 0, -Engine.screenHeight / 2f / Mathf.Tan(30 * Mathf.Deg2Rad));
         m.cameraHUD = cam.GetComponent<Camera>();
@@ -48,33 +48,36 @@ static class GameScene
         m.hudGoalParent = Common.Obj("HudGoals", m.panelHud.gameObject);
         for (int i = 0; i < 9; i++) m.hudGoalsTransforms.Add(At(Common.Obj("Slot" + i, m.hudGoalParent), -200 + 50 * i, 340).transform);
 
-        // Pause: the panel slides in; its title, level name and buttons are on while it shows (otherPause).
+        // Pause and good job: each panel slides in (TweenPosition) inside the object ManagerUI switches on while it
+        // shows (otherPause, otherGoodJob).
         GameObject pause = Common.Obj("UIPause", root);
-        m.panelPause = Panel("PanelPause", pause, -800);
-        m.otherPause = Common.Obj("OtherPause", m.panelPause.gameObject);
-        At(Common.Label("LabelPause", m.otherPause, "Paused").gameObject, 0, 200);
-        m.pauseLevel = At(Common.Label("LabelLevel", m.otherPause, "").gameObject, 0, 120);
-        Common.Button("onBtnClickUnpause", m.otherPause, "Resume");
-        Common.Button("onBtnClickRestartPause", m.otherPause, "Restart");
-        Common.Button("onBtnClickMenu", m.otherPause, "Menu");
+        m.otherPause = Common.Obj("OtherPause", pause);
+        m.panelPause = Panel("PanelPause", m.otherPause, -800);
+        GameObject p = m.panelPause.gameObject;
+        At(Common.Label("LabelPause", p, "Paused").gameObject, 0, 200);
+        m.pauseLevel = At(Common.Label("LabelLevel", p, "").gameObject, 0, 120);
+        Common.Button("onBtnClickUnpause", p, "Resume");
+        Common.Button("onBtnClickRestartPause", p, "Restart");
+        Common.Button("onBtnClickMenu", p, "Menu");
         m.otherPause.SetActive(false);
 
-        // Good job: level name, gems and rating, the trophy (reward's child 0: gold on a perfect), the slots the HUD
-        // gems fly to, and the buttons, on while it shows (otherGoodJob).
+        // The good job panel: level name, gems and rating, the trophy (reward's child 0: gold on a perfect), the
+        // slots the HUD gems fly to, the buttons.
         m.UIGoodJob = Common.Obj("UIGoodJob", root);
-        m.panelGoodJob = Panel("PanelGoodJob", m.UIGoodJob, -800);
-        m.otherGoodJob = Common.Obj("OtherGoodJob", m.panelGoodJob.gameObject);
-        At(Common.Label("LabelGoodJob", m.otherGoodJob, "GoodJob").gameObject, 0, 300);
-        m.goodJobLevel = Slide(Common.Label("LabelLevel", m.otherGoodJob, "").gameObject, 0, 220);
-        m.perfect = Slide(Common.Label("LabelGems", m.otherGoodJob, "").gameObject, 0, -60);
-        m.goodJobReward = Slide(Common.Obj("Reward", m.otherGoodJob, typeof(UISprite)), 0, 120);
+        m.otherGoodJob = Common.Obj("OtherGoodJob", m.UIGoodJob);
+        m.panelGoodJob = Panel("PanelGoodJob", m.otherGoodJob, -800);
+        GameObject g = m.panelGoodJob.gameObject;
+        At(Common.Label("LabelGoodJob", g, "GoodJob").gameObject, 0, 300);
+        m.goodJobLevel = Slide(Common.Label("LabelLevel", g, "").gameObject, 0, 220);
+        m.perfect = Slide(Common.Label("LabelGems", g, "").gameObject, 0, -60);
+        m.goodJobReward = Slide(Common.Obj("Reward", g, typeof(UISprite)), 0, 120);
         Common.Obj("Trophy", m.goodJobReward, typeof(UISprite));
-        m.goodJobGoalParent = Common.Obj("GoodJobGoals", m.otherGoodJob);
-        GameObject slots = Common.Obj("GoodJobSlots", m.otherGoodJob);
+        m.goodJobGoalParent = Common.Obj("GoodJobGoals", g);
+        GameObject slots = Common.Obj("GoodJobSlots", g);
         for (int i = 0; i < 10; i++) m.hudGGGoalsTransforms.Add(At(Common.Obj("Slot" + i, slots), -225 + 50 * i, 30).transform);
-        Common.Button("onBtnClickNext", m.otherGoodJob, "Next");
-        Common.Button("onBtnClickRestartGoodJob", m.otherGoodJob, "Restart");
-        Common.Button("onBtnClickMenu", m.otherGoodJob, "Menu");
+        Common.Button("onBtnClickNext", g, "Next");
+        Common.Button("onBtnClickRestartGoodJob", g, "Restart");
+        Common.Button("onBtnClickMenu", g, "Menu");
         m.otherGoodJob.SetActive(false);
 
         // What shows now and then: the back overlay, the prompts after good jobs, the new world banner, the hints.
@@ -98,9 +101,9 @@ static class GameScene
         e.packUnlockCongrat = At(Common.Label("LabelCongrat", e.allTexts, "").gameObject, 0, 80);
         Common.Button("onBtnClickEndPackContinue", e.UI, "Continue");
 
-        // The ad slot the game shows under its panels.
-        GameObject ads = Common.Obj("AdsSpriteHolder", root);
-        Common.Obj("AdsSprite", ads, typeof(AdsSprite));
+        // The ad slot the game shows under its panels. ManagerUI reads its AdsSprite (GetComponentInChildren) just
+        // after hiding it, so the sprite is on the holder itself: a hidden child would not be found.
+        GameObject ads = Common.Obj("AdsSpriteHolder", root, typeof(AdsSprite));
         ads.SetActive(false);
 
         BuildLevelSystem(false).GetComponentInChildren<GameManager>().adsSpriteHolder = ads;
@@ -140,6 +143,7 @@ static class GameScene
         ball.layer = RobotLayer;
         ball.GetComponent<SphereCollider>().radius = 1.5f;   // scaled by Mapp.BALL_SCALE: about half a cell
         Ball b = ball.GetComponent<Ball>();
+        b.hitWallDelay = 0.3f;   // the turn at a wall, the robot standing (its script's 20.5 s is no prefab's value)
         b.trailMat = Mat();
         b.psSmoke = Common.Obj("Smoke", ball, typeof(ParticleSystem));
         b.robotUp = Common.Obj("RobotUp", ball, typeof(MeshRenderer));
@@ -250,11 +254,14 @@ static class GameScene
         return g;
     }
 
-    // What a tap hits: the cell's square, thin in z (the start is turned, its local y is the world's z).
+    // What a tap hits: the cell's square, thin, just in front of the robot that may stand on it, as a tap there acts
+    // on the piece (layer 8 is cast first). The start is turned 270° about x: its local y is the world's -z.
     static GameObject Tappable(GameObject g, bool turned)
     {
         g.layer = PieceLayer;
-        g.AddComponent<BoxCollider>().size = turned ? new Vector3(1, 0.2f, 1) : new Vector3(1, 1, 0.2f);
+        BoxCollider c = g.AddComponent<BoxCollider>();
+        c.size = turned ? new Vector3(1, 0.1f, 1) : new Vector3(1, 1, 0.1f);
+        c.center = turned ? new Vector3(0, 0.6f, 0) : new Vector3(0, 0, -0.6f);
         return g;
     }
 

@@ -45,6 +45,7 @@ static class MenuScene
         hp.moveCam = false;   // activate() (home panel shown) starts the orbit
         m.titleCam = titleCam.GetComponent<Camera>();
         m.title = title;
+        ts.eventReceiver = mm; ts.callWhenFinished = "titleBounce1";   // each end of the title's tween steps its bounce
         m.cameraPS = cam;
 
         m.UIHome = Panel("UIHome", ui);

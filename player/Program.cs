@@ -132,6 +132,8 @@ static class Program
             if (i != null) Console.WriteLine("input " + o.name + ": " + i.text);
         }
         Console.WriteLine("buttons " + string.Join(" ", live.Select(o => o.GetComponent<ButtonMessage>()).Where(b => b != null).Select(b => b.message)));
+        // The tweens running, with their progress (0 at `from`, 1 at `to`).
+        Console.WriteLine("tweens " + string.Join(" ", live.SelectMany(o => o.GetComponents<UITweener>()).Where(t => t.enabled).Select(t => t.name + " " + t.factor.ToString("F2"))));
         List<Camera> cams = live.Select(o => o.GetComponent<Camera>()).Where(c => c != null && c.enabled)
             .OrderBy(c => c == Camera.main ? 0 : 1).ToList();
         foreach (GameObject o in live)
@@ -157,7 +159,9 @@ static class Program
         if (SoundManager.instance != null)
         {
             Console.WriteLine("music " + string.Join(" ", SoundManager.instance.audioSourceMusics.Where(s => s.isPlaying).Select(s => s.clip.name)));
-            Console.WriteLine("sounds " + string.Join(" ", SoundManager.instance.audioSourceEffects.Where(s => s.isPlaying).Select(s => s.clip.name)));
+            // The SoundManager's effects, then the scene's own sources (the managers' back sound).
+            Console.WriteLine("sounds " + string.Join(" ", SoundManager.instance.audioSourceEffects.Where(s => s.isPlaying).Select(s => s.clip.name)
+                .Concat(live.Select(o => o.GetComponent<AudioSource>()).Where(s => s != null && s.isPlaying && s.transform.parent != SoundManager.instance.transform).Select(s => s.clip.name))));
         }
         Mapp m = Mapp.instance;
         if (m != null && m.mapType != null && Live(m.gameObject))

@@ -1,12 +1,14 @@
 // Stands in for NGUI 2.x's tweens (UITweener, TweenAlpha, TweenPosition, TweenScale): once played, a tween waits
 // `delay` seconds, then moves its value linearly from `from` to `to` over `duration` seconds of Time.deltaTime
-// (backwards for Play(false)) and disables itself at the end.
+// (backwards for Play(false)) and disables itself at the end, then sends `callWhenFinished` to `eventReceiver`.
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
     public float delay = 0f;
     public float duration = 1f;
+    public GameObject eventReceiver;
+    public string callWhenFinished;
     float mFactor = 0f, mWait;
     int mDirection = 1;
     bool mStarted = false;
@@ -40,6 +42,7 @@ public abstract class UITweener : MonoBehaviour
             enabled = false;
         }
         OnUpdate(mFactor);
+        if (!enabled && eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished)) eventReceiver.SendMessage(callWhenFinished, this);
     }
 
     protected abstract void OnUpdate(float factor);
