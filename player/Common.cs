@@ -61,6 +61,7 @@ static class Common
     {
         AudioClip c = new AudioClip();
         c.name = name;
+        c.length = 2;   // a blank clip: a plain 2 s, so an effect stops playing some time after it was heard
         return c;
     }
 

@@ -13,7 +13,8 @@ static class GameScene
     // that waits on it rather than turning it round.
     const int PieceLayer = 8, RobotLayer = 12;
 
-    // The prefabs GameManager pools, by its field name; assets made once, as the Spawner keeps copies across scenes.
+    // The prefabs GameManager pools, by its field name: assets made once, shared by the Menu's demo and the Game scene,
+    // as the Spawner pools copies by name and keeps them across scenes.
     static Dictionary<string, GameObject> prefabs;
     static Material[] glows;   // elecYellow1/2, elecBlue1/2, elecRed1/2, goalMat: shared materials GameManager pulses
     static GameObject hudGoal, hudGoalDoor;   // ManagerUI's pooled HUD gem and empty slot marker
@@ -39,12 +40,11 @@ static class GameScene
         m.hudGoal = hudGoal;
         m.hudGoalDoor = hudGoalDoor;
 
-        // HUD: pause, accelerate (press and release), the 9 gem slots along the top.
+        // HUD: pause, accelerate (held: its release sends onBtnClickReleaseAccelerate), the 9 gem slots along the top.
         GameObject hud = Common.Obj("UIHud", root);
         m.panelHud = Panel("PanelHud", hud, 800);
         m.hudButtonPause = Faded(Common.Button("onBtnClickPause", m.panelHud.gameObject, null), 200, 360);
         m.hudButtonAccelerate = Faded(Common.Button("onBtnClickAccelerate", m.panelHud.gameObject, null), 170, -330);
-        m.hudButtonAccelerate.AddComponent<ButtonMessage>().message = "onBtnClickReleaseAccelerate";
         m.hudGoalParent = Common.Obj("HudGoals", m.panelHud.gameObject);
         for (int i = 0; i < 9; i++) m.hudGoalsTransforms.Add(At(Common.Obj("Slot" + i, m.hudGoalParent), -200 + 50 * i, 340).transform);
 
@@ -143,7 +143,9 @@ static class GameScene
         ball.layer = RobotLayer;
         ball.GetComponent<SphereCollider>().radius = 1.5f;   // scaled by Mapp.BALL_SCALE: about half a cell
         Ball b = ball.GetComponent<Ball>();
-        b.hitWallDelay = 0.3f;   // the turn at a wall, the robot standing (its script's 20.5 s is no prefab's value)
+        // The robot stands while it turns at a wall for hitWallDelay; the script's 20.5 s default is not a prefab's
+        // value (it would stop the robot 20 s at each wall): 0.3 s, as long as a reversal in a turn (do180Delay).
+        b.hitWallDelay = 0.3f;
         b.trailMat = Mat();
         b.psSmoke = Common.Obj("Smoke", ball, typeof(ParticleSystem));
         b.robotUp = Common.Obj("RobotUp", ball, typeof(MeshRenderer));
@@ -161,7 +163,6 @@ static class GameScene
         Tappable(Turning(Piece("instanceFlip", MapChar.FLIPLEFT, 0.5f)), false);
         Turning(Piece("instanceFlipAuto", MapChar.NEW_AUTOMOVEFLIP_RIGHT, 0.5f));
         Turning(Piece("instanceOneDirection", MapChar.NEW_DIRECTIONAL_UP, 0.2f));
-        Turning(Piece("instanceFlipTwoPos", MapChar.FLIPTWOPOSUP, 0.01f));
 
         // The start (turned 270° about x by Mapp), the finish and the coloured doors: the door (child) shows once
         // open; DoorGoUp and FadeMaterialColor open them.
@@ -177,7 +178,6 @@ static class GameScene
         Piece("instanceGoal", MapChar.GOAL, 0f, typeof(MeshRenderer));
         Piece("instanceKey", MapChar.LEVELKEY, 0f, typeof(MeshRenderer));
         Piece("instanceTeleport", MapChar.TELEPORT, 0.2f, typeof(MeshRenderer));
-        Piece("instanceWarp", MapChar.TELEPORT, 0.2f, typeof(MeshRenderer));
         Piece("instanceEnnemy", MapChar.ENNEMY, 0f, typeof(MeshRenderer), typeof(EnemyScript));
         Piece("instancePipe", MapChar.PIPELEFTRIGHT, 0.5f, typeof(MeshRenderer));
         Piece("instanceHole", MapChar.HOLE, 0f, typeof(MeshRenderer));
@@ -190,6 +190,9 @@ static class GameScene
         Piece("instanceEndObjectEmpty", MapChar.CHANGELEVEL, 0f);
         Piece("instanceBoxMoveCameraTocenter", MapChar.BOXMOVECAMERATOCENTER, 0f);
         Prefab("instanceArrow", typeof(MeshRenderer));
+        // Pooled, but nothing places them.
+        Prefab("instanceWarp", typeof(MeshRenderer));
+        Prefab("instanceFlipTwoPos", typeof(MeshRenderer));
         GameObject endDoor = Prefab("instanceDoorEndPack", typeof(EndLevelDoorScript));
         endDoor.GetComponent<EndLevelDoorScript>().top = Common.Obj("Top", endDoor, typeof(MeshRenderer));
         endDoor.GetComponent<EndLevelDoorScript>().bottom = Common.Obj("Bottom", endDoor, typeof(MeshRenderer));

@@ -118,10 +118,12 @@ static class Program
             Console.WriteLine("door " + (y >= 1.2f ? "open" : y <= 0f ? "closed" : "moving"));
         }
         Console.WriteLine("panels " + string.Join(" ", live.Where(o => o.GetComponent<UIPanel>() != null).Select(o => o.name)));
-        // Labels of the same name (the copies of a prefab) share a line; a font other than the Latin one is named.
+        // Labels of the same name (the copies of a prefab) share a line; a font other than the Latin one is named, and a
+        // size (scale) other than 1 (ResizeFontTranslation per language).
         foreach (var g in live.Select(o => o.GetComponent<UILabel>()).Where(l => l != null && l.enabled && !string.IsNullOrEmpty(l.text)).GroupBy(l => l.name))
         {
-            string fonts = string.Join(" ", g.Where(l => l.font != null && l.font.name != "FontLatin").Select(l => l.font.name).Distinct());
+            string fonts = string.Join(" ", g.Where(l => l.font != null && l.font.name != "FontLatin").Select(l => l.font.name)
+                .Concat(g.Where(l => l.transform.localScale.y != 1).Select(l => "size " + l.transform.localScale.y.ToString("0.##"))).Distinct());
             Console.WriteLine("label " + g.Key + ": " + string.Join(" | ", g.Select(l => l.text)) + (fonts != "" ? " [" + fonts + "]" : ""));
         }
         foreach (GameObject o in live)
@@ -156,6 +158,9 @@ static class Program
         }
         if (PluginScript.Instance != null)
             Console.WriteLine("ads " + string.Join(" ", PluginScript.Instance.pubShown.Where(kv => kv.Value).Select(kv => kv.Key).OrderBy(k => k)));
+        // The detail: the quality level and the main camera's noise effect (both lowered on a slow frame rate).
+        NoiseEffect noise = Camera.main != null ? Camera.main.GetComponent<NoiseEffect>() : null;
+        Console.WriteLine("quality " + QualitySettings.names[QualitySettings.GetQualityLevel()] + (noise != null ? " noise " + (noise.enabled ? "on" : "off") : ""));
         if (SoundManager.instance != null)
         {
             Console.WriteLine("music " + string.Join(" ", SoundManager.instance.audioSourceMusics.Where(s => s.isPlaying).Select(s => s.clip.name)));

@@ -145,17 +145,35 @@ namespace UnityEngine
 	}
 	public class MeshFilter : Component { }
 
-	public class AudioClip : Object { }
+	// A clip holds only its length in seconds (the player gives its blank clips one).
+	public class AudioClip : Object
+	{
+		public float length { get; set; }
+	}
 
+	// Plays in real time (frames, not scaled by Time.timeScale), as Unity's audio does: a source that does not
+	// loop stops once its clip's length has passed; Play after Pause goes on from where it was paused.
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
 		public bool loop;
 		public float volume = 1, spatialBlend;
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = clip != null; }
-		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
+		bool playing;
+		int startFrame, pausedFor = -1;
+		float Played { get { return (float)(Engine.frame - startFrame) / Engine.frameRate; } }
+		public bool isPlaying { get { return playing && (loop || clip != null && Played < clip.length); } }
+		public void Play()
+		{
+			startFrame = Engine.frame - Math.Max(pausedFor, 0);
+			pausedFor = -1;
+			playing = clip != null;
+		}
+		public void Stop() { playing = false; pausedFor = -1; }
+		public void Pause()
+		{
+			if (isPlaying) pausedFor = Engine.frame - startFrame;
+			playing = false;
+		}
 	}
 
 	public class ParticleSystem : Component
