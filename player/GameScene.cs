@@ -23,6 +23,7 @@ static class GameScene
     {
         Common.KeptManagers();
         Common.MainCamera().gameObject.AddComponent<ManagerCamera>();
+        Effects.Scene();
         Prefabs();
 
         // The NGUI root in pixels (800 px to 2 units, as NGUI's UIRoot scales), far from the level, seen by the
@@ -71,7 +72,7 @@ static class GameScene
         m.goodJobLevel = Slide(Common.Label("LabelLevel", g, "").gameObject, 0, 220);
         m.perfect = Slide(Common.Label("LabelGems", g, "").gameObject, 0, -60);
         m.goodJobReward = Slide(Common.Obj("Reward", g, typeof(UISprite)), 0, 120);
-        Common.Obj("Trophy", m.goodJobReward, typeof(UISprite));
+        Common.Label("Trophy", m.goodJobReward, "gold trophy");   // its art: a label, so `screen` shows it while it is on
         m.goodJobGoalParent = Common.Obj("GoodJobGoals", g);
         GameObject slots = Common.Obj("GoodJobSlots", g);
         for (int i = 0; i < 10; i++) m.hudGGGoalsTransforms.Add(At(Common.Obj("Slot" + i, slots), -225 + 50 * i, 30).transform);
@@ -131,6 +132,9 @@ static class GameScene
         return level;
     }
 
+    // A prefab GameManager pools, by its field name (the level editor drops them).
+    public static GameObject Pooled(string field) { Prefabs(); return prefabs[field]; }
+
     static void Prefabs()
     {
         if (prefabs != null && prefabs["instanceBall"] != null) return;   // assets outlive scenes (not Engine.Reset)
@@ -178,7 +182,11 @@ static class GameScene
         Piece("instanceGoal", MapChar.GOAL, 0f, typeof(MeshRenderer));
         Piece("instanceKey", MapChar.LEVELKEY, 0f, typeof(MeshRenderer));
         Piece("instanceTeleport", MapChar.TELEPORT, 0.2f, typeof(MeshRenderer));
-        Piece("instanceEnnemy", MapChar.ENNEMY, 0f, typeof(MeshRenderer), typeof(EnemyScript));
+        // The enemy: EnemyScript puts its object at (XStart, YStart) in its parent's space and walks it to (XEnd, YEnd);
+        // nothing sets them per level, so it sits on a child of the piece, where they are offsets from the enemy's cell
+        // (on the piece itself every enemy would go to cell 0,0). Its path is then the one cell it stands on: a
+        // direction other than v ^ < > keeps it still.
+        Common.Obj("Body", Piece("instanceEnnemy", MapChar.ENNEMY, 0f), typeof(MeshRenderer), typeof(EnemyScript)).GetComponent<EnemyScript>().direction = ' ';
         Piece("instancePipe", MapChar.PIPELEFTRIGHT, 0.5f, typeof(MeshRenderer));
         Piece("instanceHole", MapChar.HOLE, 0f, typeof(MeshRenderer));
         Piece("instanceButtonRed", MapChar.BUTTONRED, 0f, typeof(MeshRenderer));
@@ -201,11 +209,11 @@ static class GameScene
         Prefab("instanceGoalWithoutParticles", typeof(MeshRenderer));
         Prefab("instanceGoalWithoutParticlesNotTaken", typeof(MeshRenderer), typeof(GoalNotTakenFall));
 
-        // Grounds (Ground; Move sinks them).
+        // Grounds (Ground; Move sinks them), tagged "GROUND": the level editor clears its grounds by that tag.
         foreach (string c in new[] { "Yellow", "Blue", "Red" })
         {
             foreach (string v in new[] { "1", "2", "3", "Button", "Teleport" })
-                Prefab("instanceGround" + c + v, typeof(Ground), typeof(Move), typeof(MeshRenderer));
+                Prefab("instanceGround" + c + v, typeof(Ground), typeof(Move), typeof(MeshRenderer)).tag = "GROUND";
             Prefab("instanceGroundElec" + c + "1", typeof(Ground), typeof(Move), typeof(MeshRenderer));
             Prefab("instanceGroundElec" + c + "2", typeof(Ground), typeof(Move), typeof(MeshRenderer));
         }
@@ -214,6 +222,8 @@ static class GameScene
         foreach (string n in new[] { "instanceTouchParticle1", "instanceTouchParticle2", "instanceTouchParticle3", "instanceSpawnParticle",
             "instanceWallCollideParticle" })
             Prefab(n, typeof(ParticleSystem));
+
+        Effects.Prefabs(n => prefabs[n]);
 
         // ManagerUI's HUD gem (GoalHud fades it and plays its three bursts) and the marker of an empty slot.
         hudGoal = Engine.CreatePrefab("HudGoal");

@@ -11,6 +11,7 @@ static class MenuScene
     {
         Common.KeptManagers();
         Camera cam = Common.MainCamera();
+        Effects.Scene();
 
         // The pack selector hangs under the main camera (StaticGetChild.t): world nodes put the current world's
         // grid of markers (x 0..30, y 0..50, 10 apart, at z -39 in the node) 74 units in front of the camera.

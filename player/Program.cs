@@ -76,8 +76,18 @@ static class Program
             case "screen":   // screen: what is shown (see Screen)
                 Screen();
                 break;
+            case "effects":  // effects: what the effect scripts set (see Effects.Print)
+                Effects.Print();
+                break;
             case "prefs":    // prefs: the PlayerPrefs, a key=value a line
                 Prefs();
+                break;
+            case "edit":     // the designer's tools: edit WIDTH HEIGHT FILE, place PIECE X Y, tick FLAG, pieces,
+            case "place":    // generator NAME (see EditorScene)
+            case "tick":
+            case "pieces":
+            case "generator":
+                EditorScene.Run(cmd, arg);
                 break;
             default:
                 Console.WriteLine("unknown command " + cmd);
@@ -134,6 +144,8 @@ static class Program
             if (i != null) Console.WriteLine("input " + o.name + ": " + i.text);
         }
         Console.WriteLine("buttons " + string.Join(" ", live.Select(o => o.GetComponent<ButtonMessage>()).Where(b => b != null).Select(b => b.message)));
+        // The sprites drawn see-through (alpha below 1), e.g. the sign-in icon while signed out.
+        Console.WriteLine("faded " + string.Join(" ", live.Select(o => o.GetComponent<UISprite>()).Where(w => w != null && w.alpha < 1).Select(w => w.name + " " + w.alpha.ToString("0.##"))));
         // The tweens running, with their progress (0 at `from`, 1 at `to`).
         Console.WriteLine("tweens " + string.Join(" ", live.SelectMany(o => o.GetComponents<UITweener>()).Where(t => t.enabled).Select(t => t.name + " " + t.factor.ToString("F2"))));
         List<Camera> cams = live.Select(o => o.GetComponent<Camera>()).Where(c => c != null && c.enabled)
@@ -156,11 +168,17 @@ static class Program
                 break;
             }
         }
+        // The pack selector's paths between levels (PackSelectorCamera.createArrayOfGround), by the state of the level they leave.
+        var paths = live.Where(o => o.name.StartsWith("PS_Ground")).GroupBy(o => o.name.Substring(9).ToLower()).OrderBy(g => g.Key);
+        if (paths.Any()) Console.WriteLine("paths " + string.Join(" ", paths.Select(g => g.Key + " " + g.Count())));
         if (PluginScript.Instance != null)
             Console.WriteLine("ads " + string.Join(" ", PluginScript.Instance.pubShown.Where(kv => kv.Value).Select(kv => kv.Key).OrderBy(k => k)));
-        // The detail: the quality level and the main camera's noise effect (both lowered on a slow frame rate).
+        // The detail: the quality level and the main camera's noise effect (both lowered on a slow frame rate), and the
+        // pixelation the camera carries during a jump into the next pack.
         NoiseEffect noise = Camera.main != null ? Camera.main.GetComponent<NoiseEffect>() : null;
-        Console.WriteLine("quality " + QualitySettings.names[QualitySettings.GetQualityLevel()] + (noise != null ? " noise " + (noise.enabled ? "on" : "off") : ""));
+        SimplePixelizer pix = Camera.main != null ? Camera.main.GetComponent<SimplePixelizer>() : null;
+        Console.WriteLine("quality " + QualitySettings.names[QualitySettings.GetQualityLevel()] + (noise != null ? " noise " + (noise.enabled ? "on" : "off") : "")
+            + (pix != null ? " pixelize " + pix.pixelize : ""));
         if (SoundManager.instance != null)
         {
             Console.WriteLine("music " + string.Join(" ", SoundManager.instance.audioSourceMusics.Where(s => s.isPlaying).Select(s => s.clip.name)));
@@ -181,17 +199,30 @@ static class Program
             }
             bool demo = GameManager.instance != null && GameManager.instance.withinHomePlayer;
             Console.WriteLine("level " + (demo ? "home demo" : ManagerVars.world + "-" + ManagerVars.level) + " (" + m.height + " lines, top line first; @ robot)");
-            for (int l = m.height - 1; l >= 0; l--)
-            {
-                char[] row = new char[m.width];
+            // What is there now, not the level's text: a piece gone or on its way to the HUD (a gem, the key) is '.', a
+            // hole raised into a bridge '=', an enemy shows where it stands; the opened finish and doors are listed below.
+            char[,] grid = new char[m.height, m.width];
+            List<string> opened = new List<string>();
+            for (int l = 0; l < m.height; l++)
                 for (int c = 0; c < m.width; c++)
                 {
                     GameObject g = m.map[l, c];
                     FlipObject f = g != null ? g.GetComponent<FlipObject>() : null;
-                    row[c] = l == rl && c == rc ? '@' : f != null && f.type != '\0' ? f.type : m.mapType[l, c];
+                    grid[l, c] = f == null || f.alreadyCaught || f.type == Mapp.E ? '.' : f.type == Mapp.HOLE && g.transform.localPosition.z < 1 ? '=' : f.type;
+                    if (f != null && f.child != null && f.child.activeSelf) opened.Add(f.type == Mapp.FUP || f.type == Mapp.FDOWN ? "finish" : "door " + f.type);
                 }
-                Console.WriteLine(new string(row));
+            foreach (EnemyScript e in live.Select(o => o.GetComponent<EnemyScript>()).Where(e => e != null))
+            {
+                Vector3 p = m.parent.InverseTransformPoint(e.transform.position) - Mapp.center;
+                int l = (int)Mathf.Round(p.y / Mapp.DIST), c = (int)Mathf.Round(p.x / Mapp.DIST);
+                if (l >= 0 && l < m.height && c >= 0 && c < m.width) grid[l, c] = Mapp.E;
             }
+            if (rl >= 0 && rl < m.height && rc >= 0 && rc < m.width) grid[rl, rc] = '@';
+            for (int l = m.height - 1; l >= 0; l--)
+                Console.WriteLine(new string(Enumerable.Range(0, m.width).Select(c => grid[l, c]).ToArray()));
+            if (opened.Count > 0) Console.WriteLine("opened " + string.Join(", ", opened.Distinct()));
+            // The HUD's gem count: the gems taken in this run on top of the level's saved score.
+            if (!demo && GameManager.instance != null) Console.WriteLine("hud gems " + GameManager.instance.goalsCaugth + "/" + m.goals);
         }
     }
 

@@ -296,6 +296,7 @@ public class GameManager : MonoBehaviour {
         Spawner.InitPrefab(instanceCubeWallBlue3, numberToLoad);
         Spawner.InitPrefab(instanceFlip, numberToLoad);
         Spawner.InitPrefab(instanceWarp, numberToLoad);
+        Spawner.InitPrefab(instanceEnnemy, numberToLoad);
         Spawner.InitPrefab(instanceGoal, numberToLoad);
         Spawner.InitPrefab(instanceGoalWithoutParticles, numberToLoad);
         Spawner.InitPrefab(instanceGoalWithoutParticlesNotTaken, numberToLoad);
@@ -1195,6 +1196,7 @@ public class GameManager : MonoBehaviour {
     public void nextLevel(){
         if (ManagerVars.level == 23 && ManagerVars.world == 10){
             ManagerUI.instance.onBtnClickMenu();
+            return;
         }else if (ManagerVars.level == 23 && alreadyUnlockedNextPack){
             Debug.Log("gamemanager nextLevel ManagerVars.level == 23 && unlockedNextPack");
             lastLevelOfPackButNextWorldUnlocked();

@@ -7,6 +7,7 @@ using System.IO;
 
 
 
+[ExecuteInEditMode]
 public class LevelEditor : MonoBehaviour {
 	public static bool useThisLevelSTATIC = false;
 

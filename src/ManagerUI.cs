@@ -419,11 +419,11 @@ public class ManagerUI : MonoBehaviour
 			if(instance != null)
 			{
 				string text = TextManager.translate["pack_unlock"];
-				// Translations with a %1s marker get the current world, ManagerVars.world; the
-				// rest have the world argument added at the end.
+				// The unlocked world (the world argument) goes at a %1s marker, or at the end
+				// of translations without one.
 				if(text.Contains("%1s"))
 				{
-					text = text.Replace("%1s"," "+Commons.NumberToRomain(ManagerVars.world));
+					text = text.Replace("%1s"," "+Commons.NumberToRomain(world));
 					instance.welcomeToPackLabel.GetComponent<UILabel>().text = text;
 				}
 				else

@@ -569,13 +569,14 @@ public class PackSelectorCamera : MonoBehaviour
      
 	/// <summary>
 	/// The looping move sound starts only when no world is already moving, so repeated clicks do
-	/// not stack loops; checkIfOneMoving stops it once all have stopped.
+	/// not stack loops; checkIfOneMoving stops it once all have stopped. Instant steps (now) move
+	/// nothing, so they start no loop: one started there was never stopped.
 	/// </summary>
 	void worldMove(bool up, bool now)
 	{
 		instance.locker.SetActiveRecursively(false);
 
-        if (!oneMoving())
+        if (!now && !oneMoving())
         {
 			worldMoveSoundLoopNumber = SoundManager.instance.playSound(SoundType.SFX_BUTTON_PRESS, true);
         }

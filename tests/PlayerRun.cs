@@ -14,10 +14,11 @@ public class PlayerRun
 {
     public readonly string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
     public string output = "";
+    public string workDir = "";   // the player's working directory (where files it names by relative path go); "" is the test's own
 
     public string run(string commands, params string[] args)
     {
-        var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+        var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = workDir };
         info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
         info.ArgumentList.Add("--prefs");
         info.ArgumentList.Add(prefs);

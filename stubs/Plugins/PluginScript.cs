@@ -25,7 +25,8 @@ public class PluginScript : MonoBehaviour
     public List<Achievement> listAchievements = new List<Achievement>();
     public Dictionary<int, bool> pubShown = new Dictionary<int, bool>();
     public bool isSignedIn;
-    bool loginAsked, cloudReady, cloudAsked;
+    bool cloudReady, cloudAsked;
+    int loginFrame = -1;   // the frame the sign-in was asked in (-1: none); answered on a later frame
 
     public static string cloudPath { get { return Engine.prefsPath + ".cloud"; } }
 
@@ -40,9 +41,9 @@ public class PluginScript : MonoBehaviour
     // What the native side answers arrives a frame later, as its messages do.
     void Update()
     {
-        if (loginAsked)
+        if (loginFrame >= 0 && Engine.frame > loginFrame)
         {
-            loginAsked = false;
+            loginFrame = -1;
             isSignedIn = true;
             cloudAsked = cloudReady;
             Send("authenticationSucceededEvent", null);
@@ -85,7 +86,7 @@ public class PluginScript : MonoBehaviour
     public void GPGSLogin()
     {
         Say("GPGSLogin");
-        if (!isSignedIn) loginAsked = true;
+        if (!isSignedIn && loginFrame < 0) loginFrame = Engine.frame;
     }
 
     public void initCloud()

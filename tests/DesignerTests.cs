@@ -1,0 +1,57 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+/// <summary>The designer's tools (issue 11): the level editor in edit mode (J21), the pack generator's input (J22).</summary>
+public class DesignerTests
+{
+    static string[] levels = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "pack0001.txt")).Split("\n@@@@@@@@\n");
+
+    // The editor writes to the relative path the code names: in the player's working directory, a file whose name holds
+    // the backslashes.
+    static string saved(string dir, string name) { return File.ReadAllText(Path.Combine(dir, "Assets\\Resources\\" + name + ".txt")); }
+
+    [Fact]
+    public void editorLaysOutALevelPieceByPieceAndSavesItsGrids()
+    {
+        string[] rows = levels[3].Split("\n--------\n")[1].Split('\n');
+        int h = rows.Length, w = rows[0].Length;
+        string dir = Directory.CreateTempSubdirectory("editor").FullName;
+        var player = new PlayerRun { workDir = dir };
+        // Each piece dropped a little off its cell (right and down): pieces snap to the cell, walls to its lower right corner.
+        string places = string.Concat(rows.SelectMany((r, i) => r.Select((ch, c) => ch == '.' ? "" : FormattableString.Invariant($"place {ch} {c + 0.3} {h - 1 - i - 0.4};"))));
+        player.run("edit " + w + " " + h + " 5;" + places + "tick resetGround;frames 1;tick saveToFile;tick loadFile;frames 1;pieces");
+
+        Assert.Contains("resetGround=False resetAll=False saveToFile=False loadFile=False reload=True", player.output);
+        Assert.Contains("grounds " + w * h + " at z 0.5\n", player.output);
+        Assert.Contains("piece instanceFlip(Clone) / FLIPRIGHT at 1 3 0 line 3 column 1 x->0 0 -1 y->0.71 0.71 0", player.output);
+        Assert.Contains("piece instanceQuarterWallYellow(Clone) o QUARTERWALLDOWNRIGHT at 1 5 0 line 5 column 1 x->0 -1 0 y->1 0 0", player.output);
+        // The content grid is the level's grid but for its walls ('$'), which the wall grid holds on the cells' edges.
+        Assert.Equal(string.Concat(rows.Select(r => r.Replace('$', '.') + "\n")), saved(dir, "test5"));
+        Assert.Equal(new string('.', w + 1) + "\n" + string.Concat(rows.Select(r => "." + new string(r.Select(ch => ch == '$' ? '$' : '.').ToArray()) + "\n")),
+            saved(dir, "testWall5"));
+        Assert.Equal(string.Concat(Enumerable.Repeat(new string('G', w) + "\n", h)), saved(dir, "testGround5"));
+        Assert.Equal(w + "\n" + h, saved(dir, "testDatas5"));
+        Directory.Delete(dir, true);
+    }
+
+    [Fact]
+    public void resetGroundReplacesTheGroundsAndResetAllKeepsOnlyKeptPieces()
+    {
+        var player = new PlayerRun();
+        player.run("place / 1 1;edit 4 3 1;place / 1.4 0.6;place $ 2.4 1;place instanceArrow 0.2 0.2;tick resetGround;frames 1;tick resetGround;frames 2;pieces;"
+            + "tick resetAll;frames 1;pieces;tick useThisLevel");
+        string[] s = player.output.Split("editor ");
+        Assert.StartsWith("not in edit mode", s[0]);
+        Assert.Contains("grounds 12 at z 0.5\n", s[1]);
+        Assert.Contains("piece instanceCubeWallYellow(Clone) $ WALL at 2.5 1.5 0 line 2 column 3 x->1 0 0 y->0 1 0 scale 1.1 0.1 0.5", s[1]);
+        Assert.Contains("piece instanceArrow(Clone)", s[1]);
+        // Grounds go by their tag, pieces that are not FlipObjects, Grounds or the robot go; FlipObjects not marked stay.
+        Assert.Contains("grounds 0 at z \n", s[2]);
+        Assert.DoesNotContain("instanceArrow", s[2]);
+        Assert.Contains("piece instanceFlip(Clone) / FLIPRIGHT at 1 1 0", s[2]);
+        Assert.Contains("piece instanceCubeWallYellow(Clone) $ WALL", s[2]);
+        Assert.Contains("no flag useThisLevel", s[2]);
+    }
+}

@@ -1,0 +1,207 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Issue 8: win a level (J10), next level (J11), end of a pack (J12), and the progress rules of ManagerVars.</summary>
+public class ProgressTests
+{
+    // Progress in a PlayerPrefs file the player starts with: world W open and played last, level `done` its furthest.
+    static PlayerRun at(int world, int done, int gems, params string[] more)
+    {
+        var player = new PlayerRun();
+        File.WriteAllLines(player.prefs, new[] { "maxWorld\tint\t" + world, "maxLevel\tint\t" + done, "world" + world + "\tint\t1",
+            "lastWorldPlay\tint\t" + world, "firstUse\tint\t0", "overAllGems\tint\t" + gems }.Concat(more));
+        return player;
+    }
+
+    // From the pack selector: level 2 of the world (its marker at 193 634), or level 24 (at 100 166), each played
+    // the way that wins it in world 2. Level 2: the top flip turned, so the robot takes all 6 gems; with the bottom
+    // flip turned too, it takes only the 3 on its left. Level 24: its first flip turned, the robot takes all 7.
+    const string level2 = "wait 5;press onClickBtnPlay;wait 3;tap 193 634;wait 6;";
+    const string all6 = "tap 240 566;tap 240 229;wait 15;", left3 = "tap 240 285;" + all6;
+    const string level24 = "wait 5;press onClickBtnPlay;wait 3;tap 100 166;wait 6;tap 190 435;tap 140 435;wait 20;";
+
+    [Fact]
+    public void winSavesTheGemsAndShowsTheGoodJobAndAReplayCountsOnlyNewGems()
+    {
+        // World 2 done to its end, 126 gems: 6 short of world 3 (needs 132).
+        var player = at(2, 23, 126);
+        player.run(level2 + left3 + "screen;prefs;press onBtnClickRestartGoodJob;wait 2;" + all6 + "screen");
+        var s = player.screens();
+        Assert.Contains("panels PanelHud PanelGoodJob\n", s[0]);
+        Assert.Contains("label LabelLevel: Level II - 2\n", s[0]);
+        Assert.Contains("label LabelGems: Gems 3/6\nNot so good...\n", s[0]);
+        Assert.DoesNotContain("label Trophy", s[0]);
+        Assert.Contains("buttons onBtnClickPause onBtnClickAccelerate onBtnClickNext onBtnClickRestartGoodJob onBtnClickMenu\n", s[0]);
+        // Key (bit 0) and gems 2, 4, 5 (bits 6, 8, 9).
+        foreach (string kv in new[] { "pack_2_1=3", "maxScore_pack_2_1=6", "maxScore_datas_2_1=833", "gemsPack2=3", "overAllGems=129", "maxLevel=23" })
+            Assert.Contains("\n" + kv + "\n", s[0]);
+        Assert.DoesNotContain("world3=", s[0]);
+        // The replay takes all 6: 3 are new, which opens world 3 (popup) on this level.
+        Assert.Contains("label LabelGems: Gems 6/6\nPerfect!\n", s[1]);
+        Assert.Contains("label Trophy: gold trophy\n", s[1]);
+        Assert.Contains("label LabelWelcome: World III unlocked!\n", s[1]);
+        var prefs = player.prefsFile();
+        Assert.Equal(new[] { "6", "1009", "6", "132", "1", "0", "2", "23" }, new[] { prefs["pack_2_1"], prefs["maxScore_datas_2_1"],
+            prefs["gemsPack2"], prefs["overAllGems"], prefs["world3"], prefs["firstUse"], prefs["maxWorld"], prefs["maxLevel"] });
+    }
+
+    [Fact]
+    public void nextRunsTheRobotOnIntoTheNextLevel()
+    {
+        var player = at(2, 0, 0);
+        player.run(level2 + all6 + "press onBtnClickNext;frames 10;screen;wait 5;screen");
+        var s = player.screens();
+        Assert.Contains("panels PanelHud\n", s[0]);
+        Assert.Contains("level 2-2 (", s[0]);
+        Assert.Matches("robot line -\\d+ column 4 direction \\^", s[0]);   // still on the way in, below the new level
+        Assert.Contains("robot line 0 column 4 direction ^", s[1]);   // waits on its start
+        Assert.DoesNotContain("UIWelcomeToPack", s[1]);
+        Assert.Equal("1", player.prefsFile()["maxLevel"]);
+    }
+
+    [Fact]
+    public void endOfPackJumpsIntoAnOpenPackOrShowsTheEndPackPanel()
+    {
+        // World 3 already open: Next pixelates into 3-0, which welcomes.
+        var player = at(2, 22, 200, "world3\tint\t1");
+        player.run(level24 + "screen;press onBtnClickNext;frames 10;screen;wait 1;screen;wait 1;screen");
+        var s = player.screens();
+        Assert.Contains("label LabelGems: Gems 7/7\nPerfect!\n", s[0]);
+        Assert.DoesNotContain("UIWelcomeToPack", s[0]);
+        Assert.Contains("pixelize ", s[1]);
+        Assert.Contains("level 3-0 (", s[2]);
+        Assert.DoesNotContain("pixelize", s[3]);
+        Assert.Contains("label LabelWelcome: Welcome to world III\n", s[3]);
+        Assert.Equal("23", player.prefsFile()["maxLevel"]);
+
+        // World 3 closed, enough gems: the run-out, the door, the panel, the gems; Continue goes into 3-0.
+        player = at(2, 22, 200);
+        player.run(level24 + "press onBtnClickNext;wait 4;screen;wait 11;screen;effects;press onBtnClickEndPackContinue;wait 4;screen");
+        s = player.screens();
+        Assert.Contains("door closed", s[0]);
+        Assert.Contains("panels PanelHud UIEndPackPanel\n", s[1]);
+        Assert.Contains("label LabelPackUnlock: World III unlocked!\nlabel LabelCongrat: Congratulations!\n", s[1]);
+        // World 2's 157 gems: the 7 taken stay, the 150 others fall.
+        Assert.Contains("effect GoalBurst instanceGoalWithoutParticles(Clone) x7:", s[1]);
+        Assert.Contains("effect GoalNotTakenFall instanceGoalWithoutParticlesNotTaken(Clone) x150:", s[1]);
+        Assert.Contains("level 3-0 (", s[2]);
+        Assert.Contains("label LabelWelcome: Welcome to world III\n", s[2]);
+        Assert.Equal("1", player.prefsFile()["world3"]);
+
+        // Not enough gems: "Sorry", and Continue returns to the menu.
+        player = at(2, 22, 20);
+        player.run(level24 + "press onBtnClickNext;wait 15;screen;press onBtnClickEndPackContinue;wait 4;screen");
+        s = player.screens();
+        Assert.Contains("label LabelPackUnlock: Not enough gems to open world III\nlabel LabelCongrat: Sorry!\n", s[0]);
+        Assert.Contains("scene Menu", s[1]);
+        Assert.False(player.prefsFile().ContainsKey("world3"));
+
+        // World 10's last level: Next returns to the menu, the win counted once.
+        player = at(10, 22, 2000);
+        string o = player.run("wait 5;press onClickBtnPlay;wait 3;tap 100 166;wait 6;tap 240 229;wait 20;press onBtnClickNext;wait 4;screen");
+        Assert.Contains("scene Menu", player.screens()[0]);
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(o, "goodJob/win/10/23"));
+        Assert.Equal("2", player.prefsFile()["numberOfGoodJob"]);
+    }
+
+    // In-process: a fresh engine and PlayerPrefs, a game (not the home demo, not from the menu: no achievements) at
+    // world w level l, progress at maxWorld mw level ml.
+    static void inGame(int w, int l, int mw, int ml)
+    {
+        Engine.Reset();
+        Engine.prefsPath = Path.GetTempFileName();
+        GameManager.instance = new GameObject("GameManager").AddComponent<GameManager>();
+        new GameObject("Tuto").AddComponent<Tuto>();
+        ManagerVars.fromMenu = false;
+        ManagerVars.unloadAlreadyTook();
+        ManagerVars.world = w; ManagerVars.level = l; ManagerVars.maxWorld = mw; ManagerVars.maxLevel = ml;
+    }
+
+    [Fact]
+    public void highScoreAddsOnlyNewGemsAndGoalBitsAndRaisesTheFurthestLevel()
+    {
+        inGame(3, 4, 3, 2);
+        ManagerVars.checkNewHighScore(2, 5, 1 + 16 + 64);   // key, gems 0 and 2
+        Assert.Equal(new[] { 2, 5, 81, 2, 2, 3, 4 }, new[] { ManagerVars.getScore(3, 4), ManagerVars.getMaxScore(3, 4), ManagerVars.getGoalDatas(3, 4),
+            ManagerVars.getGems(3), ManagerVars.getOverAllGems(), PlayerPrefs.GetInt("maxWorld"), PlayerPrefs.GetInt("maxLevel") });
+        Assert.True(ManagerVars.goalAlreadyTook(0) && ManagerVars.goalAlreadyTook(4) && ManagerVars.goalAlreadyTook(6));
+        Assert.False(ManagerVars.goalAlreadyTook(5) || ManagerVars.goalAlreadyTook(3, 3, 0));
+        // A replay with gem 1 new: the score 3 adds 1, its bit joins; an earlier level keeps the furthest.
+        ManagerVars.level = 1;
+        ManagerVars.checkNewHighScore(0, 4, 0);
+        ManagerVars.level = 4;
+        ManagerVars.checkNewHighScore(3, 5, 32);
+        Assert.Equal(new[] { 3, 113, 3, 4 }, new[] { ManagerVars.getScore(3, 4), ManagerVars.getGoalDatas(3, 4), ManagerVars.getOverAllGems(), ManagerVars.maxLevel });
+        // Preloaded, the level's bits are read whatever level is asked; -1 stored means none taken.
+        ManagerVars.preloadAlreadyTook();
+        Assert.True(ManagerVars.goalAlreadyTook(3, 1, 5));
+        ManagerVars.unloadAlreadyTook();
+        PlayerPrefs.SetInt("maxScore_datas_3_4", -1);
+        Assert.False(ManagerVars.goalAlreadyTook(0));
+        // A later world raises the furthest even at a lower level; nothing counts as taken in the home demo.
+        ManagerVars.world = 4; ManagerVars.level = 0;
+        ManagerVars.checkNewHighScore(1, 3, 16);
+        Assert.Equal(new[] { 4, 0 }, new[] { ManagerVars.maxWorld, ManagerVars.maxLevel });
+        GameManager.instance.withinHomePlayer = true;
+        Assert.False(ManagerVars.goalAlreadyTook(4));
+
+        // Tutorial (world 1, levels 0..7): nothing counts as taken, and the bits are replaced, not added.
+        inGame(1, 2, 1, 5);
+        ManagerVars.checkNewHighScore(2, 2, 1 + 16 + 32);
+        Assert.False(ManagerVars.goalAlreadyTook(0));
+        ManagerVars.checkNewHighScore(2, 2, 1 + 16);
+        Assert.Equal(17, ManagerVars.getGoalDatas(1, 2));
+    }
+
+    [Fact]
+    public void packUnlocksAfterTheLastLevelOfThePackBeforeWithEnoughGems()
+    {
+        Assert.Equal(new[] { 0, 38, 132, 248, 370 }, new[] { 1, 2, 3, 4, 5 }.Select(ManagerVars.neededGemsToUnlockPack));
+        inGame(2, 23, 2, 22);
+        ManagerVars.setOverAllGems(500);
+        Assert.Equal(-1, ManagerVars.checkPackUnlock());   // level 23 not done yet
+        ManagerVars.maxLevel = 23;
+        ManagerVars.setOverAllGems(131);
+        Assert.Equal(-1, ManagerVars.checkPackUnlock());
+        Assert.True(ManagerVars.worldLocked(3));
+        ManagerVars.setOverAllGems(132);
+        Assert.Equal(3, ManagerVars.checkPackUnlock());
+        Assert.False(ManagerVars.worldLocked(3));
+        Assert.Equal(-1, ManagerVars.checkPackUnlock());   // already open
+        Assert.True(ManagerVars.worldLocked(4) && ManagerVars.worldLocked(11) && !ManagerVars.worldLocked(1));
+        // The debug bypass opens every reached pack the gems allow, and names the lowest.
+        ManagerVars.maxWorld = 5; ManagerVars.maxLevel = 3;
+        ManagerVars.setOverAllGems(250);
+        Assert.Equal(2, ManagerVars.checkPackUnlock(true));
+        Assert.True(!ManagerVars.worldLocked(2) && !ManagerVars.worldLocked(4) && ManagerVars.worldLocked(5));
+        // World 10's last level done: pack 10 is marked finished.
+        ManagerVars.maxWorld = 10; ManagerVars.maxLevel = 23;
+        ManagerVars.checkPackUnlock();
+        Assert.Equal(1, PlayerPrefs.GetInt("world10"));
+    }
+
+    [Fact]
+    public void nextLevelGoesOnToTheNextWorldExceptAfterWorld10AndDoneAndDoableFollowTheFurthest()
+    {
+        inGame(2, 5, 2, 5);
+        ManagerVars.setNextLevel();
+        Assert.Equal((2, 6), (ManagerVars.world, ManagerVars.level));
+        ManagerVars.level = 23;
+        ManagerVars.setNextLevel();
+        Assert.Equal((3, 0), (ManagerVars.world, ManagerVars.level));
+        ManagerVars.world = 10; ManagerVars.level = 23;
+        ManagerVars.setNextLevel();
+        Assert.Equal((10, 23), (ManagerVars.world, ManagerVars.level));
+
+        ManagerVars.maxWorld = 2; ManagerVars.maxLevel = 5;
+        Assert.True(ManagerVars.isDone(23, 1) && ManagerVars.isDone(5, 2));
+        Assert.False(ManagerVars.isDone(6, 2) || ManagerVars.isDone(0, 3));
+        Assert.True(ManagerVars.isDoable(6, 2));
+        Assert.False(ManagerVars.isDoable(7, 2) || ManagerVars.isDoable(0, 3) || ManagerVars.isDoable(5, 2));
+        ManagerVars.maxLevel = 23;
+        Assert.True(ManagerVars.isDoable(0, 3));
+        Assert.False(ManagerVars.isDoable(0, 4) || ManagerVars.isDoable(1, 3));
+    }
+}
