@@ -51,9 +51,11 @@ static class Effects
         fade.durationFade = 1;
     }
 
-    // One line per effect and object name (copies share it, counted): the object, then each live object it drives.
+    // The main camera (the home orbit, ManagerCamera's shake), then one line per effect and object name (copies share it,
+    // counted): the object, then each live object it drives.
     public static void Print()
     {
+        if (Camera.main != null) Console.WriteLine("camera " + State(Camera.main.gameObject));
         var live = new HashSet<GameObject>(Engine.sceneObjects.Where(o => o.activeInHierarchy));
         foreach (var g in live
             .SelectMany(o => o.GetComponents<MonoBehaviour>().Where(m => m != null && types.Contains(m.GetType())))

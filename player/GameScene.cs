@@ -147,8 +147,10 @@ static class GameScene
         ball.layer = RobotLayer;
         ball.GetComponent<SphereCollider>().radius = 1.5f;   // scaled by Mapp.BALL_SCALE: about half a cell
         Ball b = ball.GetComponent<Ball>();
-        // The robot stands while it turns at a wall for hitWallDelay; the script's 20.5 s default is not a prefab's
-        // value (it would stop the robot 20 s at each wall): 0.3 s, as long as a reversal in a turn (do180Delay).
+        // The robot stands while it turns at a wall, a closed door or a tap for hitWallDelay, and a second tap is
+        // ignored till then; the script's 20.5 s default would hold it 20 s each time. Ball turns robotDown through
+        // 180° over hitWallDelay as it turns robotUp through 180° over do180Delay (0.3 s) on a reversal in a turn:
+        // the same half turn, so the same 0.3 s.
         b.hitWallDelay = 0.3f;
         b.trailMat = Mat();
         b.psSmoke = Common.Obj("Smoke", ball, typeof(ParticleSystem));

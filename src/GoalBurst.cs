@@ -60,7 +60,10 @@ public class GoalBurst : MonoBehaviour {
         }
         else
         {
-            transform.position = new Vector3(to.x, to.y, to.z);
+            // A taken goal stays at its place; an untaken one is left to its fall, which setting
+            // the place every frame would hold back.
+            if(taken)
+                transform.position = new Vector3(to.x, to.y, to.z);
 
             // After the move ends, an untaken goal calls init on GoalNotTakenFall every frame, not
             // once.

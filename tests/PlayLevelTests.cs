@@ -1,62 +1,225 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
-public class PlayLevelTests
+/// <summary>Playing a level (issue 7): J7 play, J8 accelerate, J9 pause and leave, from the player on world 7 level 0;
+/// then the rules of Ball.hit and Mapp.checkCollision on small levels run by the game in the player's Game scene.</summary>
+public class PlayLevelTests : IDisposable
 {
-    readonly ITestOutputHelper o;
-    public PlayLevelTests(ITestOutputHelper o) { this.o = o; }
+    // World 7 level 0 from the pack selector: the start at the top (240,606), a flip under it (240,566), an enemy mid-level.
+    const string level70 = "wait 3;press onClickBtnPlay;wait 3;tap 100 634;wait 5;";
 
-    static readonly string resources = Engine.resourcesPath;
+    static PlayerRun player(string commands, string prefs = "")
+    {
+        var p = new PlayerRun();
+        File.WriteAllText(p.prefs, "maxWorld\tint\t7\nmaxLevel\tint\t0\nworld7\tint\t1\nlastWorldPlay\tint\t7\nfirstUse\tint\t0\n" + prefs);
+        p.run(level70 + commands);
+        return p;
+    }
 
-    // Builds the player's Game scene in this process on world 2 level 1 = the given content rows (all yellow ground).
+    static string robot(string screen) => Regex.Match(screen, "robot .*").Value;
+
+    [Fact]
+    public void startFlipAndRobotTapsSteerTheRobotAndTheEnemyRestartsTheLevel()
+    {
+        var s = player("screen;tap 240 606;wait 3;screen;wait 5;screen;tap 240 566;screen;tap 240 606;wait 2;tap 93 480;wait 0.1;screen;"
+            + "tap 240 606;screen").screens();
+        Assert.Contains("robot line 8 column 4 direction v", s[0]);
+        Assert.Contains("hud gems 0/6", s[0]);
+        Assert.Contains("\n$/..\\.G\\$\n$K$$.$$G$\n", s[0]);
+        // Launched: down, right along the top, down the right side taking gems (gone from the grid, counted by the HUD).
+        Assert.Contains("robot line 2 column 7 direction v", s[1]);
+        Assert.Contains("\n$/..\\..\\$\n$K$$.$$.$\n", s[1]);
+        Assert.Contains("hud gems 3/6", s[1]);
+        // On up the middle into the enemy: the level starts over, the robot waits on the start, the gems are back.
+        Assert.Contains("robot line 8 column 4 direction v", s[2]);
+        Assert.Contains("hud gems 0/6", s[2]);
+        Assert.Contains("\n$/..\\.G\\$\n$K$$.$$G$\n", s[2]);
+        // The tapped flip turns; the robot now goes left, down the left side, and a tap on it sends it back up.
+        Assert.Contains("\n$/../.G\\$\n", s[3]);
+        Assert.Contains("robot line 5 column 1 direction ^", s[4]);
+        Assert.Equal(robot(s[4]), robot(s[5]));   // a second tap on the start launches nothing
+    }
+
+    static double y(string screen) => double.Parse(Regex.Match(screen, @"robot .* y ([\d.]+)\)").Groups[1].Value);
+
+    [Fact]
+    public void accelerateLaunchesAtSpeedAndReleaseSlowsTheRobotButNotInPause()
+    {
+        var s = player("press onBtnClickPause;wait 0.5;press onBtnClickAccelerate;screen;press onBtnClickUnpause;wait 0.5;"
+            + "press onBtnClickAccelerate;wait 0.3;screen;release onBtnClickReleaseAccelerate;wait 0.5;screen;wait 0.5;screen").screens();
+        Assert.Contains("robot line 8 column 4 direction v", s[0]);
+        Assert.DoesNotContain("SFX_BUTTON_PRESS", s[0]);
+        // 0.3 s after the press the robot is 4 or 5 cells on (1 at the normal speed), the loop sound on.
+        Assert.Contains("robot line 7 column 7 direction v", s[1]);
+        Assert.Contains("SFX_BUTTON_PRESS", s[1]);
+        Assert.DoesNotContain("SFX_BUTTON_PRESS", s[2]);
+        Assert.Equal(1.5, y(s[2]) - y(s[3]), 1);   // 3 cells a second once slowed down
+    }
+
+    [Fact]
+    public void pauseStopsTheRobotUntilResumedRestartRebuildsTheLevelAndMenuLeaves()
+    {
+        // A saved score of 2: goals 0 and 1 taken before.
+        var s = player("tap 240 606;wait 2;press onBtnClickPause;wait 0.5;screen;wait 1;screen;press onBtnClickUnpause;wait 0.5;screen;"
+            + "escape;wait 0.5;screen;escape;wait 0.3;screen;pause;wait 0.5;screen;resume;wait 0.5;screen;press onBtnClickRestartPause;wait 1;screen;"
+            + "press onBtnClickPause;press onBtnClickMenu" + string.Concat(Enumerable.Repeat(";frames 1;screen", 30)) + ";wait 3;screen",
+            "pack_7_0\tint\t2\nmaxScore_datas_7_0\tint\t48\n").screens();
+        Assert.Contains("PanelPause", s[0]);
+        Assert.Contains("label LabelLevel: Level VII - 1\n", s[0]);
+        Assert.Contains("hud gems 4/6", s[0]);
+        Assert.Equal(robot(s[0]), robot(s[1]));
+        Assert.DoesNotContain("PanelPause", s[2]);
+        Assert.NotEqual(robot(s[1]), robot(s[2]));
+        Assert.Contains("PanelPause", s[3]);            // Escape pauses,
+        Assert.DoesNotContain("PanelPause", s[4]);      // and resumes
+        Assert.NotEqual(robot(s[3]), robot(s[4]));
+        Assert.Contains("PanelPause", s[5]);            // the app in the background pauses; back in front, it waits for Resume
+        Assert.Contains("PanelPause", s[6]);
+        Assert.Equal(robot(s[5]), robot(s[6]));
+        Assert.DoesNotContain("PanelPause", s[7]);
+        Assert.Contains("robot line 8 column 4 direction v", s[7]);
+        Assert.Contains("hud gems 2/6", s[7]);
+        Assert.Contains("\n$.$$.$$.$\n$\\..\\../F\n", s[7]);   // the gems taken before are gone, the others back
+        int loading = s.FindIndex(x => x.StartsWith("scene Loading"));
+        Assert.True(loading > 8);
+        Assert.All(s.Skip(8).Take(loading - 8), x => Assert.StartsWith("scene Game", x));
+        Assert.StartsWith("scene Menu\ndoor open\npanels UIHome", s.Last());
+    }
+
+    // ---- The rules, in this process ----
+
+    static readonly string resources = Engine.resourcesPath, copy = Directory.CreateTempSubdirectory().FullName;
+    static readonly Action build = (Action)Delegate.CreateDelegate(typeof(Action), typeof(ButtonMessage).Assembly.GetType("GameScene").GetMethod("Build"));
+
+    public void Dispose() { Engine.resourcesPath = resources; }
+
+    // The Game scene on world 2 level 1 made of these rows (yellow ground; the finish on the right edge, as the next
+    // level starts on the left), the robot launched from its start.
     static Mapp level(params string[] rows)
     {
         Engine.Reset();
-        Engine.resourcesPath = resources;
-        string dir = Path.Combine(Path.GetTempPath(), "res-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dir);
-        foreach (string f in Directory.GetFiles(resources)) File.Copy(f, Path.Combine(dir, Path.GetFileName(f)));
+        foreach (string f in Directory.GetFiles(resources)) File.Copy(f, Path.Combine(copy, Path.GetFileName(f)), true);
         string lv = string.Join("\n", rows.Select(r => new string('1', r.Length))) + "\n--------\n" + string.Join("\n", rows);
-        File.WriteAllText(Path.Combine(dir, "pack0002.txt"), string.Join("\n@@@@@@@@\n", lv, lv, lv));
-        Engine.resourcesPath = dir;
+        File.WriteAllText(Path.Combine(copy, "pack0002.txt"), string.Join("\n@@@@@@@@\n", lv, lv, "111\n111\n111\n--------\n$$$\n>.F\n$$$"));
+        Engine.resourcesPath = copy;
         Engine.prefsPath = Path.GetTempFileName();
         PlayerPrefs.SetInt("lastWorldPlay", 2);
-        PlayerPrefs.SetInt("firstUse", 0);
         ManagerVars.level = 1;
-        Action build = (Action)Delegate.CreateDelegate(typeof(Action), typeof(ButtonMessage).Assembly.GetType("GameScene").GetMethod("Build"));
         Engine.RegisterScene("Game", build);
         Engine.LoadScene("Game");
-        frames(60);
+        frames(30);
+        Mapp.instance.action(Mapp.instance.spawnObj);
         return Mapp.instance;
     }
+
+    static Mapp corridor(string row) => level(new string('$', row.Length), row, new string('$', row.Length));
 
     static void frames(int n) { for (int i = 0; i < n; i++) Engine.Frame(); }
 
     static Ball ball => Mapp.instance.ball.GetComponent<Ball>();
-    static string cell { get { Vector3 p = ball.transform.localPosition - Mapp.center; return Mathf.Round(p.y) + "," + Mathf.Round(p.x) + ball.direction; } }
 
-    void trace(Mapp m, int n)
+    // The robot's way over n frames: "line,column direction" where it turns or jumps.
+    static string way(int n)
     {
-        m.action(m.spawnObj);
-        string last = "";
-        for (int i = 0; i < n; i++) { frames(1); string c = cell + " g" + GameManager.instance.goalsCaugth + (Ball.levelKeyFound ? "K" : "") + (GameManager.alive ? "" : " dead") + (ball.hitWall ? " wall" : "") + " " + ball.lastObject?.name; if (c != last) o.WriteLine(i + " " + c); last = c; }
+        var w = new List<string>();
+        Vector3 last = ball.transform.localPosition;
+        for (int i = 0; i < n; i++)
+        {
+            char d = ball.direction;
+            Engine.Frame();
+            Vector3 p = ball.transform.localPosition - Mapp.center;
+            if (ball.direction != d || (p - last).magnitude > 0.5f) w.Add(Mathf.Round(p.y) + "," + Mathf.Round(p.x) + ball.direction);
+            last = p;
+        }
+        return string.Join(" ", w);
+    }
+
+    static FlipObject at(int line, int column) => Mapp.instance.map[line, column].GetComponent<FlipObject>();
+
+    [Fact]
+    public void wallsPipesClosedDoorsTheStartAndTheShutFinishSendTheRobotBack()
+    {
+        corridor(">.A.$.F");                    // through the pipe along it, back from the wall, and from the start
+        Assert.Equal("1,3< 1,0>", way(100));
+        corridor(">.a...F");                    // a pipe across
+        Assert.Equal("1,2< 1,0>", way(40));
+        corridor(">.X...F");                    // a closed door
+        Assert.Equal("1,2< 1,0>", way(40));
+        level("$$v$$$$", "$$a$$$$", "$$\\...F", "$$$$$$$");   // down through the pipe along it; a finish without the key
+        Assert.Equal("1,2> 1,5< 1,2^", way(100));
     }
 
     [Fact]
-    public void explore()
+    public void quarterWallsFlipsAutoFlipsAndOneWayTilesTurnTheRobot()
     {
-        var err = new StringWriter(); Console.SetError(err);
-        Mapp m = level("$$$$$$$$$", "$.......$", ">...E..KF", "$.......$", "$$$$$$$$$");
-        foreach (var e in Engine.sceneObjects.Where(x => x.name.Contains("Ennemy"))) o.WriteLine("enemy " + e.transform.position + " " + e.activeInHierarchy + " " + e.GetComponent<EnemyScript>());
-        o.WriteLine("balls " + Engine.sceneObjects.Count(x => x.GetComponent<Ball>() != null && x.activeInHierarchy));
-        trace(m, 300);
-        foreach (var e in Engine.sceneObjects.Select(x => x.GetComponent<EnemyScript>()).Where(x => x != null)) o.WriteLine("enemy " + e.transform.position);
-        o.WriteLine("balls " + Engine.sceneObjects.Count(x => x.GetComponent<Ball>() != null && x.activeInHierarchy));
-        o.WriteLine(string.Join("\n", err.ToString().Split('\n').Take(30)));
+        level("$$$$$$$$$", "$o..b..p$", "$.$$$$$.$", ">/.....iF", "$$$$$$$$$");
+        // The flip / up, the quarter wall o right, the auto-flip b down; back from the wall to b, now turned: right;
+        // p down, i left, / down, back from the wall, / right, i up, p left.
+        Assert.Equal("1,1^ 3,1> 3,4v 2,4^ 3,4> 3,7v 1,7< 1,1v 0,1^ 1,1> 1,7^ 3,7<", way(300));
+        // One-way tiles: R lets the robot by its way; U turns it up, and sends it up again when it comes back down.
+        level("$$$$$$$$", "$$$$.$$$", "$$$$.$$$", ">.R.U..F", "$$$$$$$$");
+        Assert.Equal("1,4^ 3,4v 2,4^", way(100));
+    }
+
+    [Fact]
+    public void gemKeyColourButtonHoleButtonAndTeleportDoTheirWork()
+    {
+        level("$$$$$$$$$$$$", ">GxXzT$$$$$$", "$$$$$$$$$$$$", "$...T.HK...F", "$$$$$$$$$$$$");
+        FlipObject door = at(3, 3), hole = at(1, 6), finish = at(1, 11);
+        Assert.False(door.child.activeSelf || finish.child.activeSelf);
+        // Over the gem, the red button, through its door (the robot waits while the camera moves on), over the hole
+        // button to the teleport, and on from its pair.
+        Assert.Equal("1,4>", way(120));
+        Assert.Equal(1, GameManager.instance.goalsCaugth);   // the gem, on the HUD
+        Assert.True(door.child.activeSelf);                  // the red button opened the red door
+        Assert.True(hole.transform.localPosition.z < 0);     // the hole button raised the hole into a bridge
+        while (!Ball.levelKeyFound) { Assert.False(finish.child.activeSelf); frames(1); }
+        Assert.True(finish.child.activeSelf);                // the key opened the finish
+        while (!GameManager.instance.passedWinDoorr) frames(1);
+        GameManager.instance.onBtnClickAccelerate();        // the robot through the finish: accelerate does nothing
+        Assert.DoesNotContain(SoundManager.instance.audioSourceEffects, a => a.isPlaying && a.clip.name == "SFX_BUTTON_PRESS");
+    }
+
+    [Fact]
+    public void anEnemyEndsTheRunAndRestartsTheLevelEachTime()
+    {
+        Mapp m = corridor(">.G.E.KF");
+        for (int run = 0; run < 2; run++)
+        {
+            Assert.Equal("1,0>", way(40));      // from just before the enemy back to the start
+            Assert.False(GameManager.alive);
+            Assert.Equal(0, GameManager.instance.goalsCaugth);
+            Assert.Equal(m.spawnObj.transform.position, ball.transform.position);
+            Assert.Single(Engine.sceneObjects, o => o.GetComponent<Ball>() != null && o.activeInHierarchy);
+            m.action(m.spawnObj);
+        }
+    }
+
+    [Fact]
+    public void tapsInThePauseStripAreNotTaps()
+    {
+        // A tall level with flips up its left side: the camera at its start sees the top ones in the strip.
+        level(new[] { "$$$$$$$" }.Concat(Enumerable.Repeat("$\\$$$$$", 20)).Concat(new[] { ">....$F", "$$$$$$$" }).ToArray());
+        Vector3 strip = point(at(19, 1)), below = point(at(18, 1));
+        Assert.True(strip.y > 0.93f * 800 && below.y < 0.93f * 800);
+        tap(strip);
+        tap(below);
+        Assert.Equal('\\', at(19, 1).type);
+        Assert.Equal('/', at(18, 1).type);
+    }
+
+    // Where a piece's tap collider shows on the screen.
+    static Vector3 point(Component c) => Camera.main.WorldToScreenPoint(c.transform.TransformPoint(c.GetComponent<BoxCollider>().center));
+
+    static void tap(Vector3 p)
+    {
+        Engine.mousePosition = p;
+        Engine.fire1Down = true; Engine.Frame();
+        Engine.fire1Up = true; Engine.Frame();
     }
 }

@@ -6,7 +6,7 @@ using Xunit;
 /// <summary>Issue 8: win a level (J10), next level (J11), end of a pack (J12), and the progress rules of ManagerVars.</summary>
 public class ProgressTests
 {
-    // Progress in a PlayerPrefs file the player starts with: world W open and played last, level `done` its furthest.
+    // The PlayerPrefs the player starts with: world W open and played last, level `done` its furthest.
     static PlayerRun at(int world, int done, int gems, params string[] more)
     {
         var player = new PlayerRun();
@@ -15,27 +15,27 @@ public class ProgressTests
         return player;
     }
 
-    // From the pack selector: level 2 of the world (its marker at 193 634), or level 24 (at 100 166), each played
-    // the way that wins it in world 2. Level 2: the top flip turned, so the robot takes all 6 gems; with the bottom
-    // flip turned too, it takes only the 3 on its left. Level 24: its first flip turned, the robot takes all 7.
-    const string level2 = "wait 5;press onClickBtnPlay;wait 3;tap 193 634;wait 6;";
-    const string all6 = "tap 240 566;tap 240 229;wait 15;", left3 = "tap 240 285;" + all6;
-    const string level24 = "wait 5;press onClickBtnPlay;wait 3;tap 100 166;wait 6;tap 190 435;tap 140 435;wait 20;";
+    // Level markers of the pack selector and the flips to turn (before the robot starts) that win these levels of
+    // src/Resources: world 2 level 5 takes 3 of its 6 gems with both flips turned, all 6 with the top one only;
+    // level 3, 5 of 6 untouched; level 24, 6 of 7 with two flips turned; world 10 level 24, all 7 with one.
+    const string select = "wait 5;press onClickBtnPlay;wait 3;tap ";
+    const string level5 = select + "380 540;wait 6;", all6 = "tap 240 481;tap 240 524;wait 15;", three = "tap 240 172;" + all6;
+    const string level24 = select + "100 166;wait 6;tap 474 566;tap 190 435;tap 140 435;wait 20;";
 
     [Fact]
     public void winSavesTheGemsAndShowsTheGoodJobAndAReplayCountsOnlyNewGems()
     {
         // World 2 done to its end, 126 gems: 6 short of world 3 (needs 132).
         var player = at(2, 23, 126);
-        player.run(level2 + left3 + "screen;prefs;press onBtnClickRestartGoodJob;wait 2;" + all6 + "screen");
+        player.run(level5 + three + "screen;prefs;press onBtnClickRestartGoodJob;wait 2;" + all6 + "screen");
         var s = player.screens();
         Assert.Contains("panels PanelHud PanelGoodJob\n", s[0]);
-        Assert.Contains("label LabelLevel: Level II - 2\n", s[0]);
+        Assert.Contains("label LabelLevel: Level II - 5\n", s[0]);
         Assert.Contains("label LabelGems: Gems 3/6\nNot so good...\n", s[0]);
         Assert.DoesNotContain("label Trophy", s[0]);
         Assert.Contains("buttons onBtnClickPause onBtnClickAccelerate onBtnClickNext onBtnClickRestartGoodJob onBtnClickMenu\n", s[0]);
-        // Key (bit 0) and gems 2, 4, 5 (bits 6, 8, 9).
-        foreach (string kv in new[] { "pack_2_1=3", "maxScore_pack_2_1=6", "maxScore_datas_2_1=833", "gemsPack2=3", "overAllGems=129", "maxLevel=23" })
+        // Key (bit 0) and gems 0, 1, 2 (bits 4, 5, 6).
+        foreach (string kv in new[] { "pack_2_4=3", "maxScore_pack_2_4=6", "maxScore_datas_2_4=113", "gemsPack2=3", "overAllGems=129", "maxLevel=23" })
             Assert.Contains("\n" + kv + "\n", s[0]);
         Assert.DoesNotContain("world3=", s[0]);
         // The replay takes all 6: 3 are new, which opens world 3 (popup) on this level.
@@ -43,22 +43,23 @@ public class ProgressTests
         Assert.Contains("label Trophy: gold trophy\n", s[1]);
         Assert.Contains("label LabelWelcome: World III unlocked!\n", s[1]);
         var prefs = player.prefsFile();
-        Assert.Equal(new[] { "6", "1009", "6", "132", "1", "0", "2", "23" }, new[] { prefs["pack_2_1"], prefs["maxScore_datas_2_1"],
+        Assert.Equal(new[] { "6", "1009", "6", "132", "1", "0", "2", "23" }, new[] { prefs["pack_2_4"], prefs["maxScore_datas_2_4"],
             prefs["gemsPack2"], prefs["overAllGems"], prefs["world3"], prefs["firstUse"], prefs["maxWorld"], prefs["maxLevel"] });
     }
 
     [Fact]
     public void nextRunsTheRobotOnIntoTheNextLevel()
     {
-        var player = at(2, 0, 0);
-        player.run(level2 + all6 + "press onBtnClickNext;frames 10;screen;wait 5;screen");
+        var player = at(2, 1, 0);
+        player.run(select + "287 634;wait 6;tap 340 435;wait 15;screen;press onBtnClickNext;frames 10;screen;wait 5;screen");
         var s = player.screens();
-        Assert.Contains("panels PanelHud\n", s[0]);
-        Assert.Contains("level 2-2 (", s[0]);
-        Assert.Matches("robot line -\\d+ column 4 direction \\^", s[0]);   // still on the way in, below the new level
-        Assert.Contains("robot line 0 column 4 direction ^", s[1]);   // waits on its start
-        Assert.DoesNotContain("UIWelcomeToPack", s[1]);
-        Assert.Equal("1", player.prefsFile()["maxLevel"]);
+        Assert.Contains("label LabelGems: Gems 5/6\nGood!\n", s[0]);
+        Assert.Contains("panels PanelHud\n", s[1]);
+        Assert.Contains("level 2-3 (", s[1]);
+        Assert.Matches("robot line 4 column \\d\\d direction <", s[1]);   // still on the way in, right of the new level
+        Assert.Contains("robot line 4 column 8 direction <", s[2]);   // waits on its start
+        Assert.DoesNotContain("UIWelcomeToPack", s[2]);
+        Assert.Equal("2", player.prefsFile()["maxLevel"]);
     }
 
     [Fact]
@@ -68,26 +69,27 @@ public class ProgressTests
         var player = at(2, 22, 200, "world3\tint\t1");
         player.run(level24 + "screen;press onBtnClickNext;frames 10;screen;wait 1;screen;wait 1;screen");
         var s = player.screens();
-        Assert.Contains("label LabelGems: Gems 7/7\nPerfect!\n", s[0]);
-        Assert.DoesNotContain("UIWelcomeToPack", s[0]);
+        Assert.Contains("label LabelGems: Gems 6/7\nGood!\n", s[0]);
         Assert.Contains("pixelize ", s[1]);
         Assert.Contains("level 3-0 (", s[2]);
         Assert.DoesNotContain("pixelize", s[3]);
         Assert.Contains("label LabelWelcome: Welcome to world III\n", s[3]);
         Assert.Equal("23", player.prefsFile()["maxLevel"]);
 
-        // World 3 closed, enough gems: the run-out, the door, the panel, the gems; Continue goes into 3-0.
+        // World 3 closed, enough gems: opened, without the popup on level 24; then the run-out, the door, the panel,
+        // the gems; Continue goes into 3-0.
         player = at(2, 22, 200);
-        player.run(level24 + "press onBtnClickNext;wait 4;screen;wait 11;screen;effects;press onBtnClickEndPackContinue;wait 4;screen");
+        player.run(level24 + "screen;press onBtnClickNext;wait 4;screen;wait 11;screen;effects;press onBtnClickEndPackContinue;wait 4;screen");
         s = player.screens();
-        Assert.Contains("door closed", s[0]);
-        Assert.Contains("panels PanelHud UIEndPackPanel\n", s[1]);
-        Assert.Contains("label LabelPackUnlock: World III unlocked!\nlabel LabelCongrat: Congratulations!\n", s[1]);
-        // World 2's 157 gems: the 7 taken stay, the 150 others fall.
-        Assert.Contains("effect GoalBurst instanceGoalWithoutParticles(Clone) x7:", s[1]);
-        Assert.Contains("effect GoalNotTakenFall instanceGoalWithoutParticlesNotTaken(Clone) x150:", s[1]);
-        Assert.Contains("level 3-0 (", s[2]);
-        Assert.Contains("label LabelWelcome: Welcome to world III\n", s[2]);
+        Assert.DoesNotContain("UIWelcomeToPack", s[0]);
+        Assert.Contains("door closed", s[1]);
+        Assert.Contains("panels PanelHud UIEndPackPanel\n", s[2]);
+        Assert.Contains("label LabelPackUnlock: World III unlocked!\nlabel LabelCongrat: Congratulations!\n", s[2]);
+        // World 2's 157 gems: the 6 taken stay, the 151 others fall.
+        Assert.Contains("effect GoalBurst instanceGoalWithoutParticles(Clone) x6:", s[2]);
+        Assert.Contains("effect GoalNotTakenFall instanceGoalWithoutParticlesNotTaken(Clone) x151:", s[2]);
+        Assert.Contains("level 3-0 (", s[3]);
+        Assert.Contains("label LabelWelcome: Welcome to world III\n", s[3]);
         Assert.Equal("1", player.prefsFile()["world3"]);
 
         // Not enough gems: "Sorry", and Continue returns to the menu.
@@ -100,14 +102,14 @@ public class ProgressTests
 
         // World 10's last level: Next returns to the menu, the win counted once.
         player = at(10, 22, 2000);
-        string o = player.run("wait 5;press onClickBtnPlay;wait 3;tap 100 166;wait 6;tap 240 229;wait 20;press onBtnClickNext;wait 4;screen");
+        string o = player.run(select + "100 166;wait 6;tap 381 566;tap 40 435;wait 25;press onBtnClickNext;wait 4;screen");
         Assert.Contains("scene Menu", player.screens()[0]);
         Assert.Single(System.Text.RegularExpressions.Regex.Matches(o, "goodJob/win/10/23"));
         Assert.Equal("2", player.prefsFile()["numberOfGoodJob"]);
     }
 
-    // In-process: a fresh engine and PlayerPrefs, a game (not the home demo, not from the menu: no achievements) at
-    // world w level l, progress at maxWorld mw level ml.
+    // In-process: fresh engine and PlayerPrefs, a game (not the demo, not from the menu: no achievements) at world w
+    // level l, the furthest at world mw level ml.
     static void inGame(int w, int l, int mw, int ml)
     {
         Engine.Reset();

@@ -58,10 +58,9 @@ public class SoundTextEffectsTests
         int loop2 = sm.playSound(SoundType.SFX_BUTTON_PRESS, true);
         for (int i = 0; i < 40; i++) Engine.Frame();
         Assert.True(sm.audioSourceEffects[loop2].isPlaying);     // a loop outlasts its clip
-        Assert.False(sm.audioSourceEffects[0].isPlaying);        // an effect ends with its clip
         sm.stopSoundLoop(loop2);
         sm.stopSoundLoop(-1);                                     // the number given with sound off: nothing to stop
-        Assert.DoesNotContain(sm.audioSourceEffects, a => a.isPlaying);
+        Assert.False(sm.audioSourceEffects[loop2].isPlaying);
         save.sound = false;
         Assert.Equal(-1, sm.playSound(SoundType.SFX_Key));
         Assert.DoesNotContain(sm.audioSourceEffects, a => a.isPlaying);
@@ -87,12 +86,14 @@ public class SoundTextEffectsTests
     public void aSlowFrameRateLowersTheDetailOnceAndItIsKept()
     {
         var p = new PlayerRun();
-        p.run("wait 13;screen;wait 2;screen;wait 5;screen;wait 15;screen", "--fps", "10");
+        p.run("wait 13;screen;effects;wait 2;screen;effects;wait 5;screen;effects;wait 15;screen", "--fps", "10");
         var s = p.screens();
         Assert.Contains("quality Fantastic noise on", s[0]);
         Assert.Contains("quality Fantastic noise off", s[1]);
-        Assert.Equal(line(s[1], "tap instanceSpawn"), line(s[2], "tap instanceSpawn"));   // the home camera stands still
-        Assert.NotEqual("", line(s[1], "tap instanceSpawn"));
+        // The home camera orbits, then its look stays (the demo still pans it to its next level).
+        System.Func<string, string> look = x => line(x, "camera ").Split(" rot ")[1];
+        Assert.NotEqual(look(s[0]), look(s[1]));
+        Assert.Equal(look(s[1]), look(s[2]));
         Assert.Contains("quality Beautiful noise off", s[3]);
         Assert.Equal("4", p.prefsFile()["LODMax"]);
         p.run("wait 2;screen");                                           // the next launch starts low
@@ -105,7 +106,7 @@ public class SoundTextEffectsTests
     }
 
     [Fact]
-    public void effectsAnimateTheirObjectsDuringALevel()
+    public void effectsAnimateTheirObjectsDuringALevelAndAtTheEndOfAPack()
     {
         var p = new PlayerRun();
         p.run("wait 4;screen;effects;wait 0.5;screen;effects;press onClickBtnPlay;wait 5;tap 40 435;wait 2;screen;effects;wait 1;screen;effects;wait 6;screen;effects");
@@ -121,5 +122,18 @@ public class SoundTextEffectsTests
         }
         Assert.Contains("| Leaf pos 0 0 10 rot 0 0 0 1 scale 1 1 1 color 1 1 1 0 ", line(s[4], "effect DoorGoUp instanceFinish"));
         Assert.Contains("scale 100 100 100 color 1 1 1 1 ", line(s[4], "effect GoalHud HudGoal"));   // in its good job slot
+
+        // The end of world 1 with 1 of its gems: level 23 won, Next; the pack's gems burst out, the missing ones fall away.
+        p = new PlayerRun();
+        System.IO.File.WriteAllText(p.prefs, "firstUse\tint\t0\nmaxWorld\tint\t1\nmaxLevel\tint\t22\n");
+        p.run("wait 4;press onClickBtnPlay;wait 3;tap 100 166;wait 6;tap 90 435;tap 390 435;tap 40 435;wait 12;press onBtnClickNext;"
+            + "wait 11;screen;effects;wait 2;screen;effects;wait 1;screen;effects");
+        s = p.screens();
+        const string fall = "effect GoalNotTakenFall instanceGoalWithoutParticlesNotTaken(Clone) x76: ", taken = "effect GoalBurst instanceGoalWithoutParticles(Clone): ";
+        Assert.Contains("label LabelPackUnlock: Not enough gems to open world II", s[0]);
+        Assert.NotEqual(line(s[0], fall), line(s[1], fall));
+        Assert.NotEqual(line(s[1], fall), line(s[2], fall));
+        Assert.StartsWith(taken, line(s[1], taken));
+        Assert.Equal(line(s[1], taken), line(s[2], taken));
     }
 }

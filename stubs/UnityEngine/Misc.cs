@@ -1,5 +1,6 @@
 // Stand-in for the rest of Unity's API the game calls: Debug, Application, Time, Input, Screen, Resources,
-// QualitySettings, and renderers, materials, audio and particles that only hold what is set on them.
+// QualitySettings, and renderers, materials, audio and particles that only hold what is set on them (a source plays
+// for its clip's length).
 using System;
 using System.Collections.Generic;
 using System.IO;
