@@ -86,7 +86,7 @@ static class Common
         l.font = latin;
         TranslationCCText t = go.AddComponent<TranslationCCText>();
         t.FontJap = japanese; t.FontChinese = chinese; t.FontKorean = korean;
-        t.translateMe = text != null && TextManager.translate.ContainsKey(text);
+        t.translateMe = TextManager.translate.ContainsKey(text);
         if (t.translateMe) go.AddComponent<ResizeFontTranslation>();
         return l;
     }

@@ -67,8 +67,6 @@ static class Effects
             {
                 if (f.GetValue(m) is GameObject d && d != null && d != m.gameObject && live.Contains(d) && d.GetComponent<ParticleSystem>() == null)
                     parts.Add(d.name + " " + State(d));
-                if (f.GetValue(m) is List<Material> mats)
-                    parts.AddRange(mats.Select(x => "material color " + V(x.color)));
             }
             Console.WriteLine("effect " + g.Key + (g.Count() > 1 ? " x" + g.Count() : "") + ": " + string.Join(" | ", parts));
         }

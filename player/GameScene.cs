@@ -34,7 +34,7 @@ static class GameScene
         root.transform.localScale = Vector3.one * (2f / Engine.screenHeight);
         GameObject mui = Common.Obj("ManagerUI", root, typeof(ManagerUI), typeof(AudioSource));
         ManagerUI m = mui.GetComponent<ManagerUI>();
-        mui.GetComponent<AudioSource>().clip = SoundManager.instance != null ? SoundManager.instance.listSound[(int)SoundType.SFX_Back] : Common.Clip("SFX_Back");
+        mui.GetComponent<AudioSource>().clip = Common.Clip("SFX_Back");
         GameObject cam = Common.Obj("CameraHUD", root, typeof(Camera));
         cam.transform.localPosition = new Vector3(0, 0, -Engine.screenHeight / 2f / Mathf.Tan(30 * Mathf.Deg2Rad));
         m.cameraHUD = cam.GetComponent<Camera>();

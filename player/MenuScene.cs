@@ -44,10 +44,8 @@ static class MenuScene
         hp.cam = cam.gameObject;
         hp.parent = demo;
         hp.moveCam = false;   // activate() (home panel shown) starts the orbit
-        m.titleCam = titleCam.GetComponent<Camera>();
         m.title = title;
         ts.eventReceiver = mm; ts.callWhenFinished = "titleBounce1";   // each end of the title's tween steps its bounce
-        m.cameraPS = cam;
 
         m.UIHome = Panel("UIHome", ui);
         Common.Button("onClickBtnPlay", m.UIHome, "Play");
@@ -62,7 +60,6 @@ static class MenuScene
         Common.Button("onClickBtnOtherGames", m.downButtonsAndroid, "OtherGames");
         m.iconGameCenterAndroid = Common.Obj("IconGameCenterAndroid", m.downButtonsAndroid, typeof(UISprite));
         m.downButtonsIOS = Common.Obj("DownButtonsIOS", m.UIDownButtons);
-        m.buttonAppOfDay = Common.Button("onClickBtnAppOfDay", m.downButtonsIOS, null);
 
         m.UISettings = Panel("UISettings", ui);
         Common.Label("LabelSettings", m.UISettings, "Settings");
@@ -71,7 +68,7 @@ static class MenuScene
         m.checkboxSFX = Common.Button("onClickBtnSound", m.UISettings, "Sound");
         m.checkboxSFX.AddComponent<UICheckbox>();
         m.iconGameCenterInSettings = Common.Button("onClickBtnGameCenter", m.UISettings, "Achievements").AddComponent<UISprite>();
-        m.beta = Common.Button("onClickBtnBeta", m.UISettings, "Beta").AddComponent<UISprite>();
+        Common.Button("onClickBtnBeta", m.UISettings, "Beta");
         Common.Button("onClickBtnFeedBacks", m.UISettings, "Feedback");
         GameObject input = Common.Obj("DebugInput", m.UISettings, typeof(UIInput));
         m.debugInput = input.GetComponent<UIInput>();
@@ -95,24 +92,16 @@ static class MenuScene
         m.UIPacks = Panel("UIPacks", ui);
         PackSelectorCamera p = Common.Obj("PackSelectorCamera", m.UIPacks, typeof(PackSelectorCamera)).GetComponent<PackSelectorCamera>();
         p.parent = ps;
-        p.menuManager = mm;
-        p.viewCamera = cam;
         p.labelWorld = Common.Label("LabelWorld", m.UIPacks, "");
         p.labelStats = Common.Label("LabelStats", m.UIPacks, "");
         p.numberOfGemsTotal = Common.Label("LabelGemsTotal", m.UIPacks, "");
         p.locker = Common.Obj("Locker", m.UIPacks, typeof(UISprite));
         p.lockerNumberOfGems = Common.Label("LabelLockerGems", p.locker, "");
-        p.bg = Common.Obj("Bg", m.UIPacks, typeof(UISprite)).GetComponent<UISprite>();
         p.previousPack = Arrow("onClickBtnPrevious", m.UIPacks);
         p.nextPack = Arrow("onClickBtnNext", m.UIPacks);
         p.previousPack2 = Arrow("PreviousPack2", m.UIPacks);
         p.nextPack2 = Arrow("NextPack2", m.UIPacks);
         Common.Button("onClickBtnProgression", m.UIPacks, "Progression");
-        p.grid = Common.Obj("Grid", m.UIPacks, typeof(UIGrid));
-        p.table = Common.Obj("Table", m.UIPacks, typeof(UITable)).GetComponent<UITable>();
-        p.cameraDrag = Common.Obj("CameraDrag", m.UIPacks, typeof(UIDraggableCamera)).GetComponent<UIDraggableCamera>();
-        p.downRightANdroid = Common.Obj("DownRightAndroid", m.UIPacks).transform;
-        p.downRightIOS = Common.Obj("DownRightIOS", m.UIPacks).transform;
         Prefabs();
         p.instance_levelTODO = levelTodo; p.instance_levelDOABLE = levelDoable; p.instance_levelDONE = levelDone;
         p.instancePS_parent = world;

@@ -27,7 +27,7 @@ static class Program
         while (!Engine.quit && (line = Console.ReadLine()) != null)
         {
             string[] w = line.Trim().Split((char[])null, 2, StringSplitOptions.RemoveEmptyEntries);
-            if (w.Length == 0 || w[0].StartsWith("#")) continue;
+            if (w.Length == 0) continue;
             string arg = w.Length > 1 ? w[1] : "";
             if (w[0] == "quit") break;
             Run(w[0], arg);
@@ -158,13 +158,8 @@ static class Program
             {
                 Vector3 p = cam.WorldToScreenPoint(o.transform.position);
                 if (p.z <= 0 || !cam.pixelRect.Contains(p)) continue;
-                RaycastHit hit;
-                string by = cam == Camera.main ? "" : " (" + cam.name + ")";
-                if (Physics.Raycast(cam.ScreenPointToRay(p), out hit) && hit.collider.gameObject != o)
-                    by += " behind " + hit.collider.gameObject.name;
                 PS_level lv = o.GetComponent<PS_level>();
-                if (lv != null) by += " level " + lv.worldNumber + "-" + lv.levelNumber + (lv.done ? " done" : lv.doable ? " doable" : " todo");
-                Console.WriteLine("tap " + o.name + ": " + P(p) + by);
+                Console.WriteLine("tap " + o.name + ": " + P(p) + (lv != null ? " level " + lv.worldNumber + "-" + lv.levelNumber + (lv.done ? " done" : lv.doable ? " doable" : " todo") : ""));
                 break;
             }
         }
@@ -200,16 +195,14 @@ static class Program
             bool demo = GameManager.instance != null && GameManager.instance.withinHomePlayer;
             Console.WriteLine("level " + (demo ? "home demo" : ManagerVars.world + "-" + ManagerVars.level) + " (" + m.height + " lines, top line first; @ robot)");
             // What is there now, not the level's text: a piece gone or on its way to the HUD (a gem, the key) is '.', a
-            // hole raised into a bridge '=', an enemy shows where it stands; the opened finish and doors are listed below.
+            // hole raised into a bridge '=', an enemy shows where it stands.
             char[,] grid = new char[m.height, m.width];
-            List<string> opened = new List<string>();
             for (int l = 0; l < m.height; l++)
                 for (int c = 0; c < m.width; c++)
                 {
                     GameObject g = m.map[l, c];
                     FlipObject f = g != null ? g.GetComponent<FlipObject>() : null;
                     grid[l, c] = f == null || f.alreadyCaught || f.type == Mapp.E ? '.' : f.type == Mapp.HOLE && g.transform.localPosition.z < 1 ? '=' : f.type;
-                    if (f != null && f.child != null && f.child.activeSelf) opened.Add(f.type == Mapp.FUP || f.type == Mapp.FDOWN ? "finish" : "door " + f.type);
                 }
             foreach (EnemyScript e in live.Select(o => o.GetComponent<EnemyScript>()).Where(e => e != null))
             {
@@ -220,7 +213,6 @@ static class Program
             if (rl >= 0 && rl < m.height && rc >= 0 && rc < m.width) grid[rl, rc] = '@';
             for (int l = m.height - 1; l >= 0; l--)
                 Console.WriteLine(new string(Enumerable.Range(0, m.width).Select(c => grid[l, c]).ToArray()));
-            if (opened.Count > 0) Console.WriteLine("opened " + string.Join(", ", opened.Distinct()));
             // The HUD's gem count: the gems taken in this run on top of the level's saved score.
             if (!demo && GameManager.instance != null) Console.WriteLine("hud gems " + GameManager.instance.goalsCaugth + "/" + m.goals);
         }

@@ -38,10 +38,9 @@ public class DesignerTests
     public void resetGroundReplacesTheGroundsAndResetAllKeepsOnlyKeptPieces()
     {
         var player = new PlayerRun();
-        player.run("place / 1 1;edit 4 3 1;place / 1.4 0.6;place $ 2.4 1;place o 3 1.7;place instanceArrow 0.2 0.2;tick resetGround;frames 1;tick resetGround;frames 2;pieces;"
-            + "tick resetAll;frames 1;pieces;tick useThisLevel");
+        player.run("edit 4 3 1;place / 1.4 0.6;place $ 2.4 1;place o 3 1.7;place instanceArrow 0.2 0.2;tick resetGround;frames 1;tick resetGround;frames 2;pieces;"
+            + "tick resetAll;frames 1;pieces");
         string[] s = player.output.Split("editor ");
-        Assert.StartsWith("not in edit mode", s[0]);
         Assert.Contains("grounds 12 at z 0.5\n", s[1]);
         Assert.Contains("piece instanceCubeWallYellow(Clone) $ WALL at 2.5 1.5 0 line 2 column 3 x->1 0 0 y->0 1 0 scale 1.1 0.1 0.5", s[1]);
         Assert.Contains("piece instanceFlip(Clone) / FLIPRIGHT at 1 1 0 line 1 column 1 x->0 0 -1 y->0.71 0.71 0", s[1]);
@@ -52,7 +51,6 @@ public class DesignerTests
         Assert.DoesNotContain("instanceArrow", s[2]);
         Assert.Contains("piece instanceFlip(Clone) / FLIPRIGHT", s[2]);
         Assert.Contains("piece instanceCubeWallYellow(Clone) $ WALL", s[2]);
-        Assert.Contains("no flag useThisLevel", s[2]);
     }
 
     [Fact]

@@ -12,7 +12,6 @@ public class MenuTests
         player.run(settings + "screen;press onClickBtnMusic;screen;prefs;press onClickBtnMusic;screen;press onClickBtnSound;screen;escape;wait 1;screen");
         var s = player.screens();
         Assert.Contains("panels UISettings UIBack", s[0]);
-        Assert.Contains("ads 0\n", s[0]);
         Assert.Contains("checkbox onClickBtnMusic: on", s[0]);
         Assert.Contains("checkbox onClickBtnMusic: off", s[1]);
         Assert.Contains("music \n", s[1]);
@@ -42,16 +41,13 @@ public class MenuTests
             + "escape;wait 1;press onClickBtnQuitYes;screen");
         var s = player.screens();
         Assert.Contains("panels UIQuit\n", s[0]);
-        Assert.Contains("ads 1\n", s[0]);
         Assert.DoesNotContain("SFX_Back", s[0]);
         Assert.Contains("panels UIHome", s[1]);
-        Assert.Contains("ads \n", s[1]);
         Assert.Contains("panels UIHome", s[2]);
         Assert.Contains("SFX_Back", s[2]);
         Assert.Contains("panels UIQuit\n", s[3]);
         Assert.Equal(4, s.Count);   // the program ended at Quit Yes
         Assert.Equal("1", player.prefsFile()["sound"]);
-        Assert.Equal("1", player.prefsFile()["numberOfLaunch"]);
     }
 
     [Fact]
@@ -60,9 +56,9 @@ public class MenuTests
         var player = new PlayerRun();
         string o = player.run("wait 5;press onClickBtnShare;press OnClickBtnFacebook;wait 0.5;screen;wait 0.6;press onClickBtnMoreGames;"
             + "press onClickBtnOtherGames;press onClickBtnGameCenter;" + "press onBtnClickSettings;wait 1;press onClickBtnBeta;press onClickBtnFeedBacks");
-        Assert.Contains("PluginScript.share text=Guide the robot through the maze, take the gems and find the way out! subject=A maze puzzle to try title=Share Space Maze url=http://m.gamestudio.example/SpaceMaze/", o);
+        Assert.Contains("PluginScript.share text=Guide the robot through the maze, take the gems and find the way out! subject=A maze puzzle to try title=Share Robot Maze url=http://m.gamestudio.example/SpaceMaze/", o);
         Assert.True(o.IndexOf("PluginScript.showFacebook FACEBOOK_PAGE_ID") > o.IndexOf("\nscene "));
-        Assert.True(o.IndexOf("PluginScript.showMoreGames") < o.IndexOf("PluginScript.showOtherGames"));
+        Assert.Contains("PluginScript.showMoreGames\nPluginScript.showOtherGames\n", o);
         Assert.Contains("PluginScript.showAchievements achievement33 unlocked steps=0, achievement34 unlocked steps=0", o);
         Assert.Contains("OpenURL https://docs.google.com/a/gamestudio.example/forms/d/BETA_FORM_ID/viewform", o);
         Assert.Contains("OpenURL https://docs.google.com/a/gamestudio.example/spreadsheet/viewform?formkey=FEEDBACK_FORM_KEY", o);

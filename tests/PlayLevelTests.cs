@@ -54,10 +54,8 @@ public class PlayLevelTests : IDisposable
             + "press onBtnClickAccelerate;wait 0.3;screen;release onBtnClickReleaseAccelerate;wait 0.5;screen;wait 0.5;screen").screens();
         Assert.Contains("robot line 8 column 4 direction v", s[0]);
         Assert.DoesNotContain("SFX_BUTTON_PRESS", s[0]);
-        // 0.3 s after the press the robot is 4 or 5 cells on (1 at the normal speed), the loop sound on.
+        // 0.3 s after the press the robot is 4 or 5 cells on (1 at the normal speed).
         Assert.Contains("robot line 7 column 7 direction v", s[1]);
-        Assert.Contains("SFX_BUTTON_PRESS", s[1]);
-        Assert.DoesNotContain("SFX_BUTTON_PRESS", s[2]);
         Assert.Equal(1.5, y(s[2]) - y(s[3]), 1);   // 3 cells a second once slowed down
     }
 

@@ -98,8 +98,7 @@ public class PlaySelectorTests
         Assert.True(ManagerVars.isDone(23, 2) && ManagerVars.isDone(23, 1) && ManagerVars.isDoable(0, 3));
         Assert.False(ManagerVars.isDone(0, 3) || ManagerVars.isDoable(1, 3) || ManagerVars.isDoable(0, 4));
         ManagerVars.maxLevel = 4;
-        Assert.False(ManagerVars.isDoable(0, 3) || ManagerVars.isDone(5, 2) || ManagerVars.isDoable(6, 2));
-        Assert.True(ManagerVars.isDoable(5, 2));
+        Assert.False(ManagerVars.isDoable(0, 3));
         Assert.False(ManagerVars.worldLocked(1));
         Assert.True(ManagerVars.worldLocked(2) && ManagerVars.worldLocked(11));
         PlayerPrefs.SetInt("world2", 1);

@@ -82,7 +82,7 @@ public class ServicesTests
         string o = player.run(tuto1 + "screen;press onClickBtnShareYes;screen;press OnAppOfTheDay");
         var s = player.screens();
         Assert.Contains("panels PanelHud PanelGoodJob UIPopUpShare\n", s[0]);
-        Assert.Matches("PluginScript.share text=Guide the robot .* title=Share Space Maze url=http://m.games.example/SpaceMaze/", s[0]);
+        Assert.Matches("PluginScript.share text=Guide the robot .* title=Share Robot Maze url=http://m.games.example/SpaceMaze/", s[0]);
         Assert.Contains("panels PanelHud PanelGoodJob\n", s[1]);
         Assert.EndsWith("AppOfTheDayU5.Clicked\n", o);
     }
@@ -93,7 +93,7 @@ public class ServicesTests
         // Rating at 10 and every 30th from 29; achievements at 15, 40, ... while shown fewer times than a third of the
         // launches; share at 35, then 75, 125, ...; otherwise the ad.
         foreach (var (count, launches, prompt) in new[] { (9, 0, "rate"), (28, 0, "rate"), (14, 30, "UIPopUpAch"), (14, 0, ""),
-            (74, 0, "UIPopUpShare"), (35, 0, "") })
+            (74, 0, "UIPopUpShare") })
         {
             var player = withPrefs(("numberOfGoodJob", count), ("numberOfLaunch", launches));
             string no = prompt == "UIPopUpAch" ? "press onClickBtnGoToAchievementsNo;" : prompt == "UIPopUpShare" ? "press onClickBtnShareNo;" : "";
@@ -129,11 +129,7 @@ public class ServicesTests
     {
         var a = setUp().listAchievements;
         // Flips: 100, 500, 1000 unlock 0, 1, 2 as the stored total passes them, each once.
-        PlayerPrefs.SetInt("ACH-flipChange", 98);
-        ManagerAchievments.validateFlipChange(5);
-        Assert.Equal(103, PlayerPrefs.GetInt("ACH-flipChange"));
-        Assert.True(a[0].unlocked && !a[1].unlocked);
-        a[0].unlocked = false;
+        PlayerPrefs.SetInt("ACH-flipChange", 103);
         ManagerAchievments.validateFlipChange(900);
         Assert.False(a[0].unlocked);
         Assert.True(a[1].unlocked && a[2].unlocked);

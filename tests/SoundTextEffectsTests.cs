@@ -78,7 +78,7 @@ public class SoundTextEffectsTests
         {
             p.run("frames 2;screen", "--lang", lang[i]);
             Assert.Contains(expected[i], p.screens()[0]);
-            Assert.Contains("label LabelTitle: Space Maze", p.screens()[0]);
+            Assert.Contains("label LabelTitle: Robot Maze", p.screens()[0]);
         }
     }
 

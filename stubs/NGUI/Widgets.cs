@@ -5,9 +5,8 @@ using UnityEngine;
 // Base of everything NGUI draws: a tint whose alpha is the widget's opacity.
 public abstract class UIWidget : MonoBehaviour
 {
-    Color mColor = Color.white;
-    public Color color { get { return mColor; } set { mColor = value; } }
-    public float alpha { get { return mColor.a; } set { Color c = mColor; c.a = value; mColor = c; } }
+    public Color color = Color.white;
+    public float alpha { get { return color.a; } set { color.a = value; } }
 }
 
 public class UILabel : UIWidget
@@ -33,12 +32,10 @@ public class UITable : MonoBehaviour { }
 
 public class UIDraggableCamera : MonoBehaviour { }
 
-// A text field; what is typed shows in its label, when it has one.
+// A text field.
 public class UIInput : MonoBehaviour
 {
-    public UILabel label;
-    string mText = "";
-    public string text { get { return mText; } set { mText = value ?? ""; if (label != null) label.text = mText; } }
+    public string text = "";
 }
 
 public class UICheckbox : MonoBehaviour

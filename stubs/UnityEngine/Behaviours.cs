@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.MonoBehaviour and its coroutines (Coroutine, WaitForSeconds) plus the script attributes.
+// Stand-in for UnityEngine.MonoBehaviour and its coroutines (Coroutine, WaitForSeconds) plus the ExecuteInEditMode attribute.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,15 +10,14 @@ namespace UnityEngine
 		internal bool started;
 
 		// Runs at once up to the first yield; Unity refuses it on an inactive object.
-		public Coroutine StartCoroutine(IEnumerator routine) { return StartCoroutine(routine, null); }
-		Coroutine StartCoroutine(IEnumerator routine, string method)
+		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			if (!go.activeInHierarchy)
 			{
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine { owner = this, root = routine, method = method };
+			Coroutine c = new Coroutine { owner = this, root = routine };
 			c.stack.Push(routine);
 			Engine.routines.Add(c);
 			c.Step();
@@ -28,21 +27,15 @@ namespace UnityEngine
 		{
 			var m = Engine.FindMethod(GetType(), methodName, 0);
 			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-			return StartCoroutine((IEnumerator)Engine.Invoke(m, this, null), methodName);
+			return StartCoroutine((IEnumerator)Engine.Invoke(m, this, null));
 		}
 		public void StopCoroutine(IEnumerator routine)
 		{
 			foreach (Coroutine c in Engine.routines) if (c.owner == this && c.root == routine) c.done = true;
 		}
-		public void StopCoroutine(string methodName)
-		{
-			foreach (Coroutine c in Engine.routines) if (c.owner == this && c.method == methodName) c.done = true;
-		}
 	}
 
-	public class YieldInstruction { }
-
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
@@ -50,11 +43,10 @@ namespace UnityEngine
 
 	// A running coroutine: a stack of enumerators (a yielded IEnumerator runs nested), waiting for
 	// a game time, another coroutine, or the next frame.
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator root;
-		internal string method;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal double until;
 		internal Coroutine wait;
@@ -92,8 +84,4 @@ namespace UnityEngine
 
 	[AttributeUsage(AttributeTargets.Class, Inherited = false)]
 	public sealed class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class HideInInspector : Attribute { }
 }

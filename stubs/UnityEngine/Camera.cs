@@ -5,8 +5,7 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f;
-		public float fov { get { return fieldOfView; } set { fieldOfView = value; } }
+		public float fov = 60f, nearClipPlane = 0.3f;
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 		public Rect pixelRect { get { return new Rect(0, 0, Screen.width, Screen.height); } }
 
@@ -21,7 +20,7 @@ namespace UnityEngine
 			}
 		}
 
-		float TanHalf { get { return (float)Math.Tan(fieldOfView * Math.PI / 360); } }
+		float TanHalf { get { return (float)Math.Tan(fov * Math.PI / 360); } }
 
 		// z of the point is the distance in front of the camera.
 		public Vector3 ScreenToWorldPoint(Vector3 p)

@@ -245,7 +245,7 @@ namespace UnityEngine
 			foreach (Transform k in src.transform.kids) CopyTree(k.go, g.transform, map);
 			return g;
 		}
-		// Game scripts: public and [SerializeField] fields; the stand-ins' own classes: all their fields.
+		// Game scripts: public fields; the stand-ins' own classes: all their fields.
 		// [NonSerialized], readonly and fields of kinds Unity does not serialize keep the new object's initial value.
 		static void CopyFields(object src, object dst, Type type, Dictionary<object, object> map)
 		{
@@ -255,7 +255,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !Serialized(f.FieldType)) continue;
-					if (!stub && !f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
+					if (!stub && !f.IsPublic) continue;
 					f.SetValue(dst, CopyValue(f.GetValue(src), map));
 				}
 			}

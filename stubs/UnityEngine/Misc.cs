@@ -92,11 +92,10 @@ namespace UnityEngine
 
 	public class GUIStyle { }
 
-	// Holds named colours, floats and texture offsets; `color` is "_Color" (white until set).
+	// Holds named colours and texture offsets (floats are not read back); `color` is "_Color" (white until set).
 	public class Material : Object
 	{
 		Dictionary<string, Color> colors = new Dictionary<string, Color>();
-		Dictionary<string, float> floats = new Dictionary<string, float>();
 		Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
 
 		public Material(Shader shader) { }
@@ -104,14 +103,12 @@ namespace UnityEngine
 		{
 			name = source.name;
 			colors = new Dictionary<string, Color>(source.colors);
-			floats = new Dictionary<string, float>(source.floats);
 			offsets = new Dictionary<string, Vector2>(source.offsets);
 		}
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Color GetColor(string propertyName) { Color c; return colors.TryGetValue(propertyName, out c) ? c : Color.white; }
 		public void SetColor(string propertyName, Color color) { colors[propertyName] = color; }
-		public float GetFloat(string propertyName) { float f; floats.TryGetValue(propertyName, out f); return f; }
-		public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
+		public void SetFloat(string propertyName, float value) { }
 		public Vector2 GetTextureOffset(string propertyName) { Vector2 v; offsets.TryGetValue(propertyName, out v); return v; }
 		public void SetTextureOffset(string propertyName, Vector2 offset) { offsets[propertyName] = offset; }
 	}
@@ -124,7 +121,6 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 		public Material sharedMaterial;
 		[NonSerialized] bool own;
 		// As in Unity: the first read gives this renderer its own copy of the shared material.
@@ -180,17 +176,15 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		public float emissionRate = 10;
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
+		public void Play() { }
 	}
 
-	// The legacy particle emitter: holds whether it emits and how many particles it was asked for.
+	// The legacy particle emitter: holds whether it emits.
 	public class ParticleEmitter : Component
 	{
 		public bool emit = true;
-		public int particleCount;
-		public void Emit() { particleCount++; }
-		public void ClearParticles() { particleCount = 0; }
+		public void Emit() { }
+		public void ClearParticles() { }
 	}
 }
 

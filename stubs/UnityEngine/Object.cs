@@ -59,8 +59,6 @@ namespace UnityEngine
 		public Transform transform { get { return go.transform; } }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
 		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
-		public void SendMessage(string methodName) { go.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
 	}
 
 	public class Behaviour : Component
@@ -78,7 +76,6 @@ namespace UnityEngine
 		public int layer;
 		public bool isStatic;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;

@@ -33,7 +33,6 @@ namespace UnityEngine
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { object v; return P.TryGetValue(key, out v) && v is int i ? i : defaultValue; }
 		public static void SetInt(string key, int value) { P[key] = value; }
-		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { object v; return P.TryGetValue(key, out v) && v is string s ? s : defaultValue; }
 		public static void SetString(string key, string value) { P[key] = value ?? ""; }
 		public static bool HasKey(string key) { return P.ContainsKey(key); }
