@@ -156,7 +156,8 @@ static class Program
             if (col == null || !col.enabled) continue;
             foreach (Camera cam in cams)
             {
-                Vector3 p = cam.WorldToScreenPoint(o.transform.position);
+                // The point of the collider (a box may sit in front of its piece), where a finger hits it.
+                Vector3 p = cam.WorldToScreenPoint(o.transform.TransformPoint(col is BoxCollider ? ((BoxCollider)col).center : Vector3.zero));
                 if (p.z <= 0 || !cam.pixelRect.Contains(p)) continue;
                 PS_level lv = o.GetComponent<PS_level>();
                 Console.WriteLine("tap " + o.name + ": " + P(p) + (lv != null ? " level " + lv.worldNumber + "-" + lv.levelNumber + (lv.done ? " done" : lv.doable ? " doable" : " todo") : ""));
