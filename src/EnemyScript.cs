@@ -150,8 +150,7 @@ public class EnemyScript : MonoBehaviour {
             // Kill radius: squared distance 0.3, about 0.55 units, in world space.
             if ((this.transform.position - Mapp.instance.ball.transform.position).sqrMagnitude < 0.3f)
             {
-                // restart() itself gives the ball back to its pool and places a new one at the start: a
-                // destroyed ball would come back out of the pool, and a raised firstTimeSpawn spawned a second.
+                // restart() itself gives the ball back to its pool and places a new one at the start.
 
                 GameManager.instance.restart();
             }

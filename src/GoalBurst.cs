@@ -60,8 +60,7 @@ public class GoalBurst : MonoBehaviour {
         }
         else
         {
-            // A taken goal stays at its place; an untaken one is left to its fall, which setting
-            // the place every frame would hold back.
+            // A taken goal stays at its place; an untaken one is left to its fall.
             if(taken)
                 transform.position = new Vector3(to.x, to.y, to.z);
 

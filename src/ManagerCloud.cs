@@ -339,8 +339,8 @@ public class ManagerCloud : MonoBehaviour  {
                 globalPoints[i - 1] += datas.score;
                 worldPoints += datas.score;
             }
-            // World i+1 unlocks only when worlds 1..i hold the gems it needs (a total over the packs, as
-            // in checkPackUnlock) and that world is the next one open for play.
+            // World i+1 unlocks only when worlds 1..i hold the gems it needs (a total over the packs)
+            // and that world is the next one open for play.
             if ((worldPoints >= ManagerVars.neededGemsToUnlockPack(i+1)) && (nextLevelIsOpenForPlay(i+1,0,maxWorld,maxLevel)))
                 {
                 if (DEBUG)

@@ -570,7 +570,7 @@ public class PackSelectorCamera : MonoBehaviour
 	/// <summary>
 	/// The looping move sound starts only when no world is already moving, so repeated clicks do
 	/// not stack loops; checkIfOneMoving stops it once all have stopped. Instant steps (now) move
-	/// nothing, so they start no loop: one started there was never stopped.
+	/// nothing, so they start no loop.
 	/// </summary>
 	void worldMove(bool up, bool now)
 	{

@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-/// <summary>The designer's tools (issue 11): the level editor in edit mode (J21), the pack generator's input (J22).</summary>
+/// <summary>The designer's tools: the level editor in edit mode, the pack generator's input.</summary>
 public class DesignerTests
 {
     static string[] levels = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "pack0001.txt")).Split("\n@@@@@@@@\n");

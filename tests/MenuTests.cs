@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>The menu's own jobs (issue 5): settings (J2), back and quit (J3), links (J17), debug progress (J18), the title.</summary>
+/// <summary>The menu's own jobs: settings, back and quit, links, debug progress, the title.</summary>
 public class MenuTests
 {
     const string settings = "wait 5;press onBtnClickSettings;wait 1;";

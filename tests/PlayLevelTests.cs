@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Playing a level (issue 7): J7 play, J8 accelerate, J9 pause and leave, from the player on world 7 level 0;
+/// <summary>Playing a level: play, accelerate, pause and leave, from the player on world 7 level 0;
 /// then the rules of Ball.hit and Mapp.checkCollision on small levels run by the game in the player's Game scene.</summary>
 public class PlayLevelTests : IDisposable
 {
@@ -176,9 +176,11 @@ public class PlayLevelTests : IDisposable
         Assert.Equal(1, GameManager.instance.goalsCaugth);   // the gem, on the HUD
         Assert.True(door.child.activeSelf);                  // the red button opened the red door
         Assert.True(hole.transform.localPosition.z < 0);     // the hole button raised the hole into a bridge
-        while (!Ball.levelKeyFound) { Assert.False(finish.child.activeSelf); frames(1); }
+        for (int i = 0; i < 60 && !Ball.levelKeyFound; i++) { Assert.False(finish.child.activeSelf); frames(1); }
+        Assert.True(Ball.levelKeyFound);                     // the key taken within 2 s
         Assert.True(finish.child.activeSelf);                // the key opened the finish
-        while (!GameManager.instance.passedWinDoorr) frames(1);
+        for (int i = 0; i < 90 && !GameManager.instance.passedWinDoorr; i++) frames(1);
+        Assert.True(GameManager.instance.passedWinDoorr);   // through the finish within 3 s
         GameManager.instance.onBtnClickAccelerate();        // the robot through the finish: accelerate does nothing
         Assert.DoesNotContain(SoundManager.instance.audioSourceEffects, a => a.isPlaying && a.clip.name == "SFX_BUTTON_PRESS");
     }

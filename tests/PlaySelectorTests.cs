@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 6: Play on first use (J4), the pack selector (J5), picking a level (J6).</summary>
+/// <summary>Play on first use, the pack selector, picking a level.</summary>
 public class PlaySelectorTests
 {
     // Progress through the debug field: world 3 reached (levels 0..4 done), 100 gems; world 3 stays locked until

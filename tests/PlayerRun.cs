@@ -35,7 +35,7 @@ public class PlayerRun
         return output;
     }
 
-    /// <summary>The PlayerPrefs the run left in its file, read back through the game's own stand-in.</summary>
+    /// <summary>The PlayerPrefs the run left in its file, read from the file itself: each line's key and value as written.</summary>
     public Dictionary<string, string> prefsFile()
     {
         return File.ReadAllLines(prefs).Select(l => l.Split('\t')).Where(f => f.Length >= 3)

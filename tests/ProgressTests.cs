@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 8: win a level (J10), next level (J11), end of a pack (J12), and the progress rules of ManagerVars.</summary>
+/// <summary>Win a level, next level, end of a pack, and the progress rules of ManagerVars.</summary>
 public class ProgressTests
 {
     // The PlayerPrefs the player starts with: world W open and played last, level `done` its furthest.

@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 10: the games service, cloud save, ads and the good-job prompts (J14-J17) against the plug-in stand-ins.</summary>
+/// <summary>The games service (achievements), cloud save, ads, links and the good-job prompts against the plug-in stand-ins.</summary>
 public class ServicesTests
 {
     // From a new PlayerPrefs file Play opens tutorial 1 (world 1 level 0): a tap on the start at 40,435 wins it.

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Sound and music (J19), texts and languages (J20), the quality drop (J23), the effects (J24): issue 12.</summary>
+/// <summary>Sound and music, texts and languages, the quality drop, the effects.</summary>
 public class SoundTextEffectsTests
 {
     const string tutorial = "wait 5;press onClickBtnPlay;wait 5;";
@@ -33,6 +33,7 @@ public class SoundTextEffectsTests
         p = new PlayerRun();
         p.run("wait 5;press onBtnClickSettings;wait 1;press onClickBtnMusic;press onClickBtnSound;press onClickBtnBack;" + tutorial
             + "tap 40 435;wait 0.1;screen;wait 1;press onBtnClickPause;screen");
+        Assert.Equal(2, p.screens().Count);
         foreach (string x in p.screens()) Assert.Contains("music \nsounds \n", x);
     }
 

@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-/// <summary>The tutorial (J13, issue 9): hints that wait for the thing taught, the robot held on a tap step.</summary>
+/// <summary>The tutorial: hints that wait for the thing taught, the robot held on a tap step.</summary>
 public class TutorialTests
 {
     // From a new PlayerPrefs file Play opens tutorial 1 (world 1 level 0); the start is at 40,435.

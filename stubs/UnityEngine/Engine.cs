@@ -1,5 +1,5 @@
 // Not part of Unity's API: the host side of the engine stand-in (scenes, the frame loop, settings, input),
-// driven by player/ and tests/ (the contract agreed for them: ENGINE_API.md in the project notes).
+// driven by player/ and tests/.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -10,7 +10,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.Error.WriteLine(message ?? "Null"); }
-		public static void LogWarning(object message) { Console.Error.WriteLine(message ?? "Null"); }
 		public static void LogError(object message) { Console.Error.WriteLine(message ?? "Null"); }
 	}
 

@@ -46,7 +46,7 @@ namespace UnityEngine
 		{
 			GameObject g = target as GameObject ?? (target as Component)?.go;
 			if (g == null) return;
-			if (g.transform.par != null) Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
+			if (g.transform.par != null) Debug.Log("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
 			g.kept = true;
 		}
 	}
