@@ -1,4 +1,4 @@
-// The effect scripts the scenes carry (J24). The level code drives DoorGoUp, FadeMaterialColor, SpawnTorus, StartTorusMove,
+// The effect scripts the scenes carry. The level code drives DoorGoUp, FadeMaterialColor, SpawnTorus, StartTorusMove,
 // GoalHud, GoalBurst, GoalNotTakenFall and ManagerCamera on the objects GameScene gives them; the scripts that run by
 // themselves sit here on the objects they animate, with plain inspector values. The `effects` command prints what every
 // live effect sets: its object's (and the objects it drives') local position, rotation, scale, colour, texture offset.

@@ -116,7 +116,7 @@ static class MenuScene
         for (int i = 0; i < 10; i++) sl.labelsGems[i] = Common.Label("LabelGemsWorld" + (i + 1), m.UIHighScores, "");
         Common.Button("onClickBtnGameCenterFromStats", m.UIHighScores, "Achievements");
 
-        // Quality drop on a slow frame rate (J23).
+        // Quality drop on a slow frame rate.
         Common.Obj("FPSDisplay", null, typeof(FPSDisplay)).GetComponent<FPSDisplay>().changeQuality = true;
     }
 

@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-/// <summary>J1: the launch, from a new PlayerPrefs file to the home screen with the demo level.</summary>
+/// <summary>The launch, from a new PlayerPrefs file to the home screen with the demo level.</summary>
 public class LaunchTests
 {
     [Fact]
