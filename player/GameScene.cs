@@ -112,8 +112,7 @@ static class GameScene
 
     // GameManager with Mapp and MapsParser (one object, started in that order: MapsParser.Start builds the first
     // map with both), the map's parent, the parents of the touch particles and of the pack's end gems, and every
-    // prefab GameManager pools. The map is a sibling of GameManager: Mapp.createMap moves its own transform back on
-    // a level with a key. Returns the root, which HomePlayer shows and hides.
+    // prefab GameManager pools. The map is a sibling of GameManager. Returns the root, which HomePlayer shows and hides.
     public static GameObject BuildLevelSystem(bool withinHomePlayer)
     {
         Prefabs();

@@ -101,6 +101,7 @@ public class Ball : MonoBehaviour {
 		changeSpeed = false;
 		switchDirectionFromUser = false;
 		do180 = false;
+		percentRotationActual = 0;
 	}
 	
 	/// <summary>
@@ -1046,8 +1047,8 @@ public class Ball : MonoBehaviour {
 				
 		// A user reversal during a quarter turn runs back along the arc instead of bouncing.
 		if (qwIn && fromUser) {
-			switchDirectionFromUser = true;
 			switchDirectionBackFromInTurn();
+			switchDirectionFromUser = do180;
 			return;
 		}
 		if (fromUser) {

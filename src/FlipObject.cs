@@ -235,13 +235,14 @@ public class FlipObject : MonoBehaviour
         }
 
         // The button sinks zAddButton along local z over delayButton seconds, e.g. halfway after
-        // 0.25 s it is 0.5 lower.
-        if ((Timer.getTime() - timeStartButton) < delayButton && button)
+        // 0.25 s it is 0.5 lower, and ends at the full depth.
+        if (button)
         {
             float timeButton = (Timer.getTime() - timeStartButton)/delayButton;
             if (timeButton > 1.0f)
             {
                 button = false;
+                transform.localPosition = buttonStartPos + new Vector3(0,0,zAddButton);
             }
             else
             {

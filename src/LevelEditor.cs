@@ -370,7 +370,7 @@ public class LevelEditor : MonoBehaviour {
 
 	/// <summary>
 	/// Save character to piece, the inverse of convertFromEnum. Any unknown character loads as
-	/// EMPTY. 'M' is written for BOXMOVECAMERATOCENTER but is not read back here.
+	/// EMPTY.
 	/// </summary>
 	public static MapChar convertToEnum(char en)
 	{
@@ -409,6 +409,7 @@ public class LevelEditor : MonoBehaviour {
 		case 'K': return MapChar.LEVELKEY;
 		case 'A' : return MapChar.PIPELEFTRIGHT;
 		case 'a' : return MapChar.PIPEUPDOWN;
+		case 'M' : return MapChar.BOXMOVECAMERATOCENTER;
 		case 'e' : return MapChar.NEW_AUTOMOVEFLIP_RIGHT;
 		case 'b': return MapChar.NEW_AUTOMOVEFLIP_LEFT;
 		case 'U': return MapChar.NEW_DIRECTIONAL_UP;

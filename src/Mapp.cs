@@ -498,7 +498,8 @@ public class Mapp : MonoBehaviour
         buttonYellowActivatedFromAPreviousSession = false;
 
 
-        grounds = new List<GameObject>();
+        if (!restartSoLeaveWallsAndGrounds)
+            grounds = new List<GameObject>();
 
         GameManager.instance.makeSpawner();
         // Colour centres must be computed before any wall asks getColorAround for its colour.
@@ -643,6 +644,7 @@ public class Mapp : MonoBehaviour
                         // Ground sits at z = 1, one unit behind the objects at z = 0. Note that x
                         // is the column and y is the line.
                         inst.transform.localPosition = new Vector3(c * DIST, l * DIST, 1) + center;
+                        grounds.Add(inst);
                     }
                 }
 
@@ -914,18 +916,23 @@ public class Mapp : MonoBehaviour
                         {
                             break;
                         }
+                        // A split cell (100 or 200) takes the colour on its left. Code 57 gets no object,
+                        // as for walls.
                         switch (getColorAround(l, c))
                         {
                             case 49:
+                            case 100:
                                 inst = Spawner.Instantiate(GameManager.instance.instanceQuarterWallYellow);
                                 break;
                             case 50:
+                            case 200:
                                 inst = Spawner.Instantiate(GameManager.instance.instanceQuarterWallBlue);
                                 break;
                             case 51:
                                 inst = Spawner.Instantiate(GameManager.instance.instanceQuarterWallRed);
                                 break;
                         }
+                        if (inst == null) continue;
                         inst.transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, 0));
 
                         inst.transform.parent = parent;
@@ -942,15 +949,18 @@ public class Mapp : MonoBehaviour
                         switch (getColorAround(l, c))
                         {
                             case 49:
+                            case 100:
                                 inst = Spawner.Instantiate(GameManager.instance.instanceQuarterWallYellow);
                                 break;
                             case 50:
+                            case 200:
                                 inst = Spawner.Instantiate(GameManager.instance.instanceQuarterWallBlue);
                                 break;
                             case 51:
                                 inst = Spawner.Instantiate(GameManager.instance.instanceQuarterWallRed);
                                 break;
                         }
+                        if (inst == null) continue;
                         inst.transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, 90));
 
                         inst.transform.parent = parent;
@@ -967,15 +977,18 @@ public class Mapp : MonoBehaviour
                         switch (getColorAround(l, c))
                         {
                             case 49:
+                            case 100:
                                 inst = Spawner.Instantiate(GameManager.instance.instanceQuarterWallYellow);
                                 break;
                             case 50:
+                            case 200:
                                 inst = Spawner.Instantiate(GameManager.instance.instanceQuarterWallBlue);
                                 break;
                             case 51:
                                 inst = Spawner.Instantiate(GameManager.instance.instanceQuarterWallRed);
                                 break;
                         }
+                        if (inst == null) continue;
                         inst.transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, 270));
 
                         inst.transform.parent = parent;
@@ -992,15 +1005,18 @@ public class Mapp : MonoBehaviour
                         switch (getColorAround(l, c))
                         {
                             case 49:
+                            case 100:
                                 inst = Spawner.Instantiate(GameManager.instance.instanceQuarterWallYellow);
                                 break;
                             case 50:
+                            case 200:
                                 inst = Spawner.Instantiate(GameManager.instance.instanceQuarterWallBlue);
                                 break;
                             case 51:
                                 inst = Spawner.Instantiate(GameManager.instance.instanceQuarterWallRed);
                                 break;
                         }
+                        if (inst == null) continue;
                         inst.transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, 180));
                         inst.transform.parent = parent;
                         break;
@@ -1106,7 +1122,7 @@ public class Mapp : MonoBehaviour
                     }
                     if (mapType[l, c] == LEVELKEY)
                     {
-                        transform.localPosition = transform.localPosition + new Vector3(0, 0, -0.3f) + center;
+                        inst.transform.localPosition = inst.transform.localPosition + new Vector3(0, 0, -0.3f);
                     }
                     if (inst.GetComponent<FlipObject>().isButton())
                     {

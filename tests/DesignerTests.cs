@@ -54,6 +54,13 @@ public class DesignerTests
     }
 
     [Fact]
+    public void everyPieceTheEditorSavesReadsBackAsThatPiece()
+    {
+        foreach (LevelEditor.MapChar m in Enum.GetValues<LevelEditor.MapChar>())
+            if (LevelEditor.convertFromEnum(m) != '.') Assert.Equal(m, LevelEditor.convertToEnum(LevelEditor.convertFromEnum(m)));
+    }
+
+    [Fact]
     public void generatorSplitsTheLevelBankIntoItsLevels()
     {
         string bank = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "build", "levels", "1_RR.txt"));

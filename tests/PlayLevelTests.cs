@@ -96,13 +96,15 @@ public class PlayLevelTests : IDisposable
 
     public void Dispose() { Engine.resourcesPath = resources; }
 
-    // The Game scene on world 2 level 1 made of these rows (yellow ground; the finish on the right edge, as the next
-    // level starts on the left), the robot launched from its start.
-    static Mapp level(params string[] rows)
+    // The Game scene on world 2 level 1 made of these rows (yellow ground, or the grounds given; the finish on the right
+    // edge, as the next level starts on the left), the robot launched from its start.
+    static Mapp level(params string[] rows) => level(rows.Select(r => new string('1', r.Length)).ToArray(), rows);
+
+    static Mapp level(string[] grounds, string[] rows)
     {
         Engine.Reset();
         foreach (string f in Directory.GetFiles(resources)) File.Copy(f, Path.Combine(copy, Path.GetFileName(f)), true);
-        string lv = string.Join("\n", rows.Select(r => new string('1', r.Length))) + "\n--------\n" + string.Join("\n", rows);
+        string lv = string.Join("\n", grounds) + "\n--------\n" + string.Join("\n", rows);
         File.WriteAllText(Path.Combine(copy, "pack0002.txt"), string.Join("\n@@@@@@@@\n", lv, lv, "111\n111\n111\n--------\n$$$\n>.F\n$$$"));
         Engine.resourcesPath = copy;
         Engine.prefsPath = Path.GetTempFileName();
@@ -162,6 +164,29 @@ public class PlayLevelTests : IDisposable
         // One-way tiles: R lets the robot by its way; U turns it up, and sends it up again when it comes back down.
         level("$$$$$$$$", "$$$$.$$$", "$$$$.$$$", ">.R.U..F", "$$$$$$$$");
         Assert.Equal("1,4^ 3,4v 2,4^", way(100));
+    }
+
+    [Fact]
+    public void quarterWallsBetweenTwoGroundColoursOrWithNoneAroundStillBuildTheLevel()
+    {
+        // The p has yellow on its left and blue on its right; the i in the top corner has no ground around it.
+        level(new[] { "0011222", "0011222", "1112222", "1112222" }, new[] { "i$$$$$$", "$$.$$$$", ">.p...F", "$$$$$$$" });
+        Assert.Equal('p', at(1, 2).type);
+        Assert.Null(Mapp.instance.map[3, 0]);   // no colour: no piece, as for a wall
+        Assert.StartsWith("1,2v 0,2^ 1,2< 1,0>", way(100));
+    }
+
+    [Fact]
+    public void aReversalAskedDuringAFlipTurnLeavesLaterTapsOnTheRobotWorking()
+    {
+        level("$$$$$$$", "$$$.$$$", "$$$.$$$", ">../..F", "$$$$$$$");
+        for (int i = 0; i < 60 && !ball.qwIn; i++) frames(1);
+        ball.switchDirection(null, 0, true);    // asked of the robot itself (Mapp.action passes no tap here): a flip turn is not reversed
+        for (int i = 0; i < 60 && ball.qwIn; i++) frames(1);
+        Assert.Equal('^', ball.direction);
+        frames(3);
+        Mapp.instance.action(ball.gameObject);  // a tap on the robot now reverses it
+        Assert.Equal('v', ball.direction);
     }
 
     [Fact]
