@@ -20,12 +20,14 @@ public class EndLevelDoorScript : MonoBehaviour {
     public void open()
     {
         opening = true;
+        closing = false;
         timeStart = Timer.getTime();
     }
 
     public void close()
     {
         closing = true;
+        opening = false;
         timeStart = Timer.getTime();
     }
 
@@ -47,15 +49,14 @@ public class EndLevelDoorScript : MonoBehaviour {
             }
             else
             {
-                // Height is (YOpened - YClosed) * proc, measured from 0; e.g. YClosed 0.5, proc
-                // 0.5 gives 0.75.
-                float amount = (YOpened - YClosed) * proc;
+                // Height goes from YClosed to YOpened; e.g. YClosed 0.5, proc 0.5 gives 1.25.
+                float amount = YClosed + (YOpened - YClosed) * proc;
                 top.transform.localPosition = new Vector3(top.transform.localPosition.x, amount, top.transform.localPosition.z);
                 bottom.transform.localPosition = new Vector3(top.transform.localPosition.x, -amount, top.transform.localPosition.z);
             }
         }
 
-        // open and close share timeStart; with both flags set, this block writes last each frame.
+        // open and close share timeStart; each clears the other's flag, so the last call wins.
         if (closing)
         {
             float proc = (Timer.getTime() - timeStart) / DELAY;
@@ -68,7 +69,7 @@ public class EndLevelDoorScript : MonoBehaviour {
             }
             else
             {
-                float amount = (YClosed - YOpened) * proc;
+                float amount = YOpened + (YClosed - YOpened) * proc;
                 top.transform.localPosition = new Vector3(top.transform.localPosition.x, amount, top.transform.localPosition.z);
                 bottom.transform.localPosition = new Vector3(top.transform.localPosition.x, -amount, top.transform.localPosition.z);
             }

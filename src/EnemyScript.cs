@@ -26,11 +26,11 @@ public class EnemyScript : MonoBehaviour {
     bool nearStart()
     {
 
-        // The arrival window is ±0.05 on each axis, 0.1 wide; at SPEED 3 a frame longer than about
-        // 1/30 s steps past it.
-        if (Mathf.Abs(this.transform.localPosition.x - XStart) < 0.05f)
+        // Reached within 0.05 of the start or past it, measured from the end, so a frame that steps
+        // over the start still turns; nearEnd measures the same way from the start.
+        if (Mathf.Abs(this.transform.localPosition.x - XEnd) > Mathf.Abs(XStart - XEnd) - 0.05f)
         {
-            if (Mathf.Abs(this.transform.localPosition.y - YStart) < 0.05f)
+            if (Mathf.Abs(this.transform.localPosition.y - YEnd) > Mathf.Abs(YStart - YEnd) - 0.05f)
             {
                 // Side effect: records which end was reached last, so the next turn waits for the
                 // other end.
@@ -47,9 +47,9 @@ public class EnemyScript : MonoBehaviour {
     bool nearEnd()
     {
 
-        if (Mathf.Abs(this.transform.localPosition.x - XEnd) < 0.05f)
+        if (Mathf.Abs(this.transform.localPosition.x - XStart) > Mathf.Abs(XEnd - XStart) - 0.05f)
         {
-            if (Mathf.Abs(this.transform.localPosition.y - YEnd) < 0.05f)
+            if (Mathf.Abs(this.transform.localPosition.y - YStart) > Mathf.Abs(YEnd - YStart) - 0.05f)
             {
                 lastEqualStart = false;
 

@@ -25,6 +25,8 @@ public class GoalBurst : MonoBehaviour {
 	
     public void moveTo(Vector3 from,Vector3 to,float duration,float delay,bool taken)
     {
+        // Update waits for the delay, where the goal is, until moveTo2 has set the move.
+        enabled = false;
         StartCoroutine(moveTo2(from,to,duration,delay,taken));
     }
 
@@ -39,6 +41,7 @@ public class GoalBurst : MonoBehaviour {
         this.duration = duration;
         this.timeStart = Timer.getTime();
         this.taken = taken;
+        enabled = true;
 
         // Jumps to the target first; Update then eases from from to to.
         this.transform.position = to;

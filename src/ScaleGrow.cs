@@ -25,6 +25,10 @@ public class ScaleGrow : MonoBehaviour {
 
             transform.localScale = new Vector3(scale,scale,scale);
         }
+        else
+        {
+            transform.localScale = new Vector3(finalScale,finalScale,finalScale);
+        }
 	}
 
     public void restart()

@@ -55,7 +55,7 @@ public class StartTorusMove : MonoBehaviour {
 			// The eased value replaces the linear one computed just above.
 			newY = ExpEase.getDecelerateInterpolation(YMin, YMax - YMin, percent, 0.5f);
 			
-			transform.localPosition = positionStart + new Vector3(0, newY, 0);
+			transform.localPosition = positionStart + new Vector3(0, newY - YMin, 0);
 			
 			float					scaleNew = scaleMin + (scaleMax - scaleMin)* percent;
 			transform.localScale = new Vector3(scaleNew, scaleNew,scaleNew);

@@ -94,7 +94,7 @@ public class PlayLevelTests : IDisposable
     static readonly string resources = Engine.resourcesPath, copy = Directory.CreateTempSubdirectory().FullName;
     static readonly Action build = (Action)Delegate.CreateDelegate(typeof(Action), typeof(ButtonMessage).Assembly.GetType("GameScene").GetMethod("Build"));
 
-    public void Dispose() { Engine.resourcesPath = resources; }
+    public void Dispose() { Engine.resourcesPath = resources; Engine.frameRate = 30; }
 
     // The Game scene on world 2 level 1 made of these rows (yellow ground; the finish on the right edge, as the next
     // level starts on the left), the robot launched from its start.
@@ -198,6 +198,18 @@ public class PlayLevelTests : IDisposable
             Assert.Single(Engine.sceneObjects, o => o.GetComponent<Ball>() != null && o.activeInHierarchy);
             m.action(m.spawnObj);
         }
+    }
+
+    [Fact]
+    public void anEnemyTurnsAtBothEndsOfItsPathAtTenFramesASecond()
+    {
+        level("$$$$$$$$", "$E$$$$$$", "$$$$$$$$", ">......F", "$$$$$$$$");
+        GameObject body = new GameObject("Enemy");
+        body.transform.parent = at(3, 1).transform;
+        EnemyScript e = body.AddComponent<EnemyScript>();
+        e.XEnd = 2;                 // to the right two cells from its own and back, 0.3 a frame
+        Engine.frameRate = 10;
+        for (int i = 0; i < 30; i++) { frames(1); Assert.InRange(e.transform.localPosition.x, -0.3f, 2.3f); }
     }
 
     [Fact]

@@ -137,4 +137,36 @@ public class SoundTextEffectsTests
         Assert.StartsWith(taken, line(s[1], taken));
         Assert.Equal(line(s[1], taken), line(s[2], taken));
     }
+
+    // The end of pack pieces, in this process: the door closes from its open height down to its closed one; a gem of
+    // the burst waits where it is through its delay, then flies to its place.
+    [Fact]
+    public void theEndOfPackDoorClosesFromItsOpenHeight()
+    {
+        Engine.Reset();
+        EndLevelDoorScript door = new GameObject("Door").AddComponent<EndLevelDoorScript>();
+        door.top = new GameObject("Top");
+        door.bottom = new GameObject("Bottom");
+        door.top.transform.localPosition = new Vector3(0, 0.5f, 0);
+        Engine.Frame();
+        door.open();
+        for (int i = 0; i < 70; i++) Engine.Frame();
+        Assert.Equal(2, door.top.transform.localPosition.y);
+        door.close();
+        for (int i = 0; i < 30; i++) Engine.Frame();
+        Assert.InRange(door.top.transform.localPosition.y, 1f, 1.5f);   // half way down, 1.25
+    }
+
+    [Fact]
+    public void aBurstGemWaitsWhereItIsThroughItsDelay()
+    {
+        Engine.Reset();
+        GameObject gem = new GameObject("Gem");
+        gem.transform.position = new Vector3(5, 5, 5);
+        gem.AddComponent<GoalBurst>().moveTo(Vector3.one, new Vector3(9, 9, 9), 0.5f, 1, true);
+        for (int i = 0; i < 15; i++) Engine.Frame();
+        Assert.Equal(new Vector3(5, 5, 5), gem.transform.position);
+        for (int i = 0; i < 45; i++) Engine.Frame();
+        Assert.Equal(new Vector3(9, 9, 9), gem.transform.position);
+    }
 }
