@@ -168,7 +168,7 @@ public class ManagerAchievments : MonoBehaviour
 
             for (int i = 1; i < 11; i++)
             {
-                // Sends each pack as a percentage, e.g. 12 of 24 gems gives 0.5, which
+                // On iOS sends each pack as a percentage, e.g. 12 of 24 gems gives 0.5, which
                 // ToIntPercent turns into 50. A pack whose gem total is zero divides by zero here.
                 gotAllGemsInPackIOS(i, (float)ManagerVars.getGems(i) / (float)ManagerVars.getGemsInPack(i));
             }
@@ -278,10 +278,12 @@ public class ManagerAchievments : MonoBehaviour
             }
         }
 
-        // Progress is sent as a percentage of each goal, e.g. 250 flips gives 100, 50 and 25.
+        // On iOS progress is sent as a percentage of each goal, e.g. 250 flips gives 100, 50 and 25.
+#if UNITY_IOS
         PluginScript.Instance.submitAchievementIncrement(0, ToIntPercent(number / 100f));
         PluginScript.Instance.submitAchievementIncrement(1, ToIntPercent(number / 500f));
         PluginScript.Instance.submitAchievementIncrement(2, ToIntPercent(number / 1000f));
+#endif
         if (fireAndForget)
         {
             PluginScript.Instance.submitAchievementIncrement(0, numberNew);
@@ -356,11 +358,13 @@ public class ManagerAchievments : MonoBehaviour
                 PluginScript.Instance.submitAchievementIncrement(5, number - actualInCollection);
             }
         }
-     	// Percent progress goes out after the raw increments, e.g. 25 teleports gives 100, 50 and
-     	// 25.
+     	// On iOS percent progress goes out after the raw increments, e.g. 25 teleports gives 100,
+     	// 50 and 25.
+#if UNITY_IOS
      	PluginScript.Instance.submitAchievementIncrement(3, ToIntPercent(number / 10f));
    		PluginScript.Instance.submitAchievementIncrement(4, ToIntPercent(number / 50f));
     	PluginScript.Instance.submitAchievementIncrement(5, ToIntPercent(number / 100f));
+#endif
         PlayerPrefs.SetInt("ACH-enterATeleport", number);
 
     }
@@ -380,11 +384,6 @@ public class ManagerAchievments : MonoBehaviour
         {
             return; // no need to send an achievement. 
         }
-        // This uses the static per-level counter, not numberNew, so the amount sent depends on the
-        // caller having left actualDoorOpen set.
-        PluginScript.Instance.submitAchievementIncrement(6, actualDoorOpen);
-        PluginScript.Instance.submitAchievementIncrement(7, actualDoorOpen);
-        PluginScript.Instance.submitAchievementIncrement(8, actualDoorOpen);
         //ACHIEVMENT openADoor
         for (int i = 0; i < numberNew; i++)
         {
@@ -426,9 +425,11 @@ public class ManagerAchievments : MonoBehaviour
                 PluginScript.Instance.submitAchievementIncrement(8, number - actualInCollection);
             }
         }
+#if UNITY_IOS
         PluginScript.Instance.submitAchievementIncrement(6, ToIntPercent(number / 10f));
         PluginScript.Instance.submitAchievementIncrement(7, ToIntPercent(number / 50f));
         PluginScript.Instance.submitAchievementIncrement(8, ToIntPercent(number / 100f));
+#endif
         PlayerPrefs.SetInt("ACH-openADoor", number);
 	}
     public static void validateTapOnRobot(int numberNew, bool fireAndForget = false)
@@ -487,9 +488,11 @@ public class ManagerAchievments : MonoBehaviour
                 PluginScript.Instance.submitAchievementIncrement(11, number - actualInCollection);
             }
         }
+#if UNITY_IOS
         PluginScript.Instance.submitAchievementIncrement(9, ToIntPercent(number / 10f));
         PluginScript.Instance.submitAchievementIncrement(10, ToIntPercent(number / 50f));
         PluginScript.Instance.submitAchievementIncrement(11, ToIntPercent(number / 100f));
+#endif
         PlayerPrefs.SetInt("ACH-tapOnRobot", number);
 
 
@@ -549,7 +552,9 @@ public class ManagerAchievments : MonoBehaviour
             return;
         }
         // Gem achievements use ids 23 to 32 for worlds 1 to 10.
+#if UNITY_IOS
         PluginScript.Instance.submitAchievementIncrement(22 + world, ToIntPercent(percent));
+#endif
     }
     /// <summary>
     /// Stored totals above this value are no longer updated or reported.
@@ -558,8 +563,8 @@ public class ManagerAchievments : MonoBehaviour
     static int getAchievementIncrementalActualNumber(int i)
     {
 
-        // Looks up the step count the platform reported, keyed by the iOS id; when it is unknown,
-        // 100 is assumed, so -1 is never returned by this method.
+        // Looks up the step count the platform reported, keyed by the iOS id; -1 when it is
+        // unknown.
         string id = PluginScript.Instance.listAchievements[i].idIOS;
 
         if (CollectionEventManager.achievments_step.ContainsKey(id))
@@ -568,7 +573,7 @@ public class ManagerAchievments : MonoBehaviour
         }
         else {
             //we don't know the actual value
-            return 100;
+            return -1;
         }
     }
     public static void gotAllGemsInPackAndroid(int world, int actual, int toAdd)

@@ -146,14 +146,14 @@ public class ManagerCloud : MonoBehaviour  {
         saveDatasForCloud(s);
     }
     /// <summary>
-    /// UTF8.GetString never returns null, so the merge branch is the one that runs.
+    /// An empty record (no cloud save yet) is created from the local progress; any other is merged.
     /// </summary>
     public void loadDatas(byte[] datas)
     {
         string s = System.Text.Encoding.UTF8.GetString(datas);
 
         Debug.Log("////load datas : " + s);
-        if (s == null)
+        if (string.IsNullOrEmpty(s))
         {
             // create it !
             string s2 = makeDatasForCloud();

@@ -142,7 +142,7 @@ public class ManagerVars : MonoBehaviour {
 	}
 
 	public static void setScoreIfHigher (int pack, int level, int score, int maxScore, int goalDatas) {
-		PlayerPrefs.SetInt ("pack_" + pack + "_" + level, score);
+		PlayerPrefs.SetInt ("pack_" + pack + "_" + level, System.Math.Max (score, getScore (pack, level)));
 		PlayerPrefs.SetInt ("maxScore_pack_" + pack + "_" + level, maxScore);
 		PlayerPrefs.SetInt ("maxScore_datas_" + pack + "_" + level, goalDatas);
 	}
@@ -217,8 +217,8 @@ public class ManagerVars : MonoBehaviour {
 	public static void checkNewHighScore (int score, int scoreMax, int goalDatas) {
 
 		// The gems gained are the new score minus the stored score, and this must run before
-		// setScore overwrites it. A lower score gives a negative amount and takes gems away.
-		addGems (score - getScore (world, level));
+		// setScore raises it. A lower score adds nothing and takes no gems away.
+		addGems (System.Math.Max (0, score - getScore (world, level)));
 
 		if (DEBUG){
 			Debug.Log ("managervars: checknewhighscore level=" + level+ "world= "+world+" goalDatas="+goalDatas);

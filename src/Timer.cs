@@ -18,7 +18,8 @@ public class Timer
 
     public static void reset()
     {
-        timeStart = Time.time - timeStart;
+        timeStart = Time.time;
+        timeInPause = 0;
         paused = false;
     }
     void Update()

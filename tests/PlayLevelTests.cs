@@ -89,6 +89,16 @@ public class PlayLevelTests : IDisposable
         Assert.StartsWith("scene Menu\ndoor open\npanels UIHome", s.Last());
     }
 
+    [Fact]
+    public void theGameClockStartsAgainFromZeroAtEachReset()
+    {
+        Engine.Reset();
+        frames(30); Timer.pause(); frames(30); Timer.unpause();   // a second of pause
+        Timer.reset(); frames(15);
+        Timer.reset(); frames(30);
+        Assert.Equal(1f, Timer.getTime(), 3);
+    }
+
     // ---- The rules, in this process ----
 
     static readonly string resources = Engine.resourcesPath, copy = Directory.CreateTempSubdirectory().FullName;

@@ -48,6 +48,20 @@ public class ProgressTests
     }
 
     [Fact]
+    public void aReplayWithFewerGemsKeepsTheBestScoreAndTheGems()
+    {
+        // Tutorial 2 (world 1 level 1): its flip turned twice takes both gems and once more leaves; turned once, one gem.
+        var player = new PlayerRun();
+        player.run("wait 2;press onClickBtnPlay;wait 4;tap 40 435;wait 8;press onBtnClickNext;wait 6;tap 40 435;wait 2;tap 240 435;frames 2;"
+            + "tap 240 435;wait 4;tap 240 435;wait 12;screen;press onBtnClickRestartGoodJob;wait 3;tap 40 435;wait 2;tap 240 435;wait 12;screen");
+        var s = player.screens();
+        Assert.Contains("label LabelGems: Gems 2/2\n", s[0]);
+        Assert.Contains("label LabelGems: Gems 1/2\n", s[1]);
+        var prefs = player.prefsFile();
+        Assert.Equal(new[] { "2", "3", "3" }, new[] { "pack_1_1", "gemsPack1", "overAllGems" }.Select(k => prefs[k]));
+    }
+
+    [Fact]
     public void nextRunsTheRobotOnIntoTheNextLevel()
     {
         var player = at(2, 1, 0);

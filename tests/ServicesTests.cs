@@ -30,9 +30,10 @@ public class ServicesTests
         Assert.EndsWith("PluginScript.GPGSLogin\nPluginScript.track GPGSConnected", s[0]);
         Assert.Contains("faded \n", s[1]);   // signed in: full alpha
         Assert.Contains("PluginScript.showAchievements (none)", s[1]);
-        // The flip of tutorial 2 is the 100th: achievement 0; the 15th good job offers the achievements.
+        // The flip of tutorial 2 is the 100th: achievement 0, and one step to each flip goal; the 15th good job offers
+        // the achievements.
         Assert.Contains("panels PanelHud PanelGoodJob UIPopUpAch\n", s[2]);
-        Assert.Contains("PluginScript.showAchievements achievement0 unlocked steps=200, achievement1 steps=40, achievement2 steps=20", s[2]);
+        Assert.Contains("PluginScript.showAchievements achievement0 unlocked steps=1, achievement1 steps=1, achievement2 steps=1,", s[2]);
         Assert.Contains("panels PanelHud PanelGoodJob\n", s[3]);
         Assert.Equal(new[] { "100", "4" }, new[] { "ACH-flipChange", "numberOfShowAchievements" }.Select(k => player.prefsFile()[k]));
     }
@@ -137,26 +138,27 @@ public class ServicesTests
         PlayerPrefs.SetInt("ACH-enterATeleport", 9);
         ManagerAchievments.validatEnterATeleport(1);
         Assert.True(a[3].unlocked && !a[4].unlocked);
-        // Doors (6, 7, 8) and robot taps (9, 10, 11) reach their goal by a full 100 step, on top of the percent sent.
+        // Doors (6, 7, 8) and robot taps (9, 10, 11) reach their goal by a full 100 step.
         PlayerPrefs.SetInt("ACH-openADoor", 9);
         ManagerAchievments.validateOpenADoor(1);
-        Assert.Equal(new[] { 100 + 100, 20, 10 }, new[] { a[6].steps, a[7].steps, a[8].steps });
+        Assert.Equal(new[] { 100, 0, 0 }, new[] { a[6].steps, a[7].steps, a[8].steps });
         PlayerPrefs.SetInt("ACH-tapOnRobot", 49);
         ManagerAchievments.validateTapOnRobot(1);
-        Assert.Equal(new[] { 100, 100 + 100, 50 }, new[] { a[9].steps, a[10].steps, a[11].steps });
+        Assert.Equal(new[] { 0, 100, 0 }, new[] { a[9].steps, a[10].steps, a[11].steps });
         // Beyond 65000 nothing more is counted or sent.
         PlayerPrefs.SetInt("ACH-tapOnRobot", 65001);
         ManagerAchievments.validateTapOnRobot(10);
         Assert.Equal(65001, PlayerPrefs.GetInt("ACH-tapOnRobot"));
-        Assert.Equal(100, a[9].steps);
-        // All flips of a level once; pack n finished is 12 + n; the gems of pack n go to 22 + n as a percent.
+        Assert.Equal(0, a[9].steps);
+        // All flips of a level once; pack n finished is 12 + n; the gems of pack n go to 22 + n, what the service lacks.
         ManagerAchievments.validateTapOnAllFlipsOfALevel();
         Assert.True(a[12].unlocked);
         Assert.Equal(1, PlayerPrefs.GetInt("ACH-tapOnAllFlipsOfALevel"));   // so it is not sent again
         ManagerVars.worldUnlock(4);
         Assert.True(a[15].unlocked);
-        ManagerAchievments.gotAllGemsInPackIOS(2, 0.374f);
-        Assert.Equal(37, a[24].steps);
+        CollectionEventManager.achievments_step["achievement24"] = 12;
+        ManagerAchievments.gotAllGemsInPackAndroid(2, 18, 0);
+        Assert.Equal(6, a[24].steps);
         // Nothing counts in the home demo, nor in a game not started from the menu.
         GameManager.instance.withinHomePlayer = true;
         ManagerAchievments.addAFlipChange();
@@ -167,6 +169,27 @@ public class ServicesTests
         Assert.Equal(0, ManagerAchievments.actualFlipChanges);
         Assert.False(a[13].unlocked);
         Assert.Equal(1003, PlayerPrefs.GetInt("ACH-flipChange"));
+    }
+
+    [Fact]
+    public void levelEndSendsEachCountOnceAndAtFirstOnlyWhatTheServiceLacks()
+    {
+        var a = setUp().listAchievements;
+        // Teleports (3, 4, 5), doors (6, 7, 8), robot taps (9, 10, 11) of a level: each step sent once to each goal.
+        ManagerAchievments.fireAndForget = true;
+        ManagerAchievments.actualEnterTeleport = 2;
+        ManagerAchievments.actualDoorOpen = 3;
+        ManagerAchievments.actualTapOnRobot = 1;
+        ManagerAchievments.validateAndResetChanges();
+        Assert.Equal(new[] { 2, 2, 2, 3, 3, 3, 1, 1, 1 }, a.Skip(3).Take(9).Select(x => x.steps));
+        // First of a session: 150 flips here; nothing while the service's count is unknown, then the 30 it lacks of 120.
+        ManagerAchievments.fireAndForget = false;
+        PlayerPrefs.SetInt("ACH-flipChange", 150);
+        ManagerAchievments.validateFlipChange(0);
+        Assert.Equal(0, a[2].steps);
+        CollectionEventManager.achievments_step["achievement2"] = 120;
+        ManagerAchievments.validateFlipChange(0);
+        Assert.Equal(new[] { 30, 30, 30 }, a.Take(3).Select(x => x.steps));
     }
 
     // A cloud record: 240 levels (maxScore, goal bits) then the 4 achievement totals, each field ';'-ended.
