@@ -384,6 +384,11 @@ public class ManagerAchievments : MonoBehaviour
         {
             return; // no need to send an achievement. 
         }
+        // This uses the static per-level counter, not numberNew, so the amount sent depends on the
+        // caller having left actualDoorOpen set.
+        PluginScript.Instance.submitAchievementIncrement(6, actualDoorOpen);
+        PluginScript.Instance.submitAchievementIncrement(7, actualDoorOpen);
+        PluginScript.Instance.submitAchievementIncrement(8, actualDoorOpen);
         //ACHIEVMENT openADoor
         for (int i = 0; i < numberNew; i++)
         {

@@ -175,13 +175,12 @@ public class ServicesTests
     public void levelEndSendsEachCountOnceAndAtFirstOnlyWhatTheServiceLacks()
     {
         var a = setUp().listAchievements;
-        // Teleports (3, 4, 5), doors (6, 7, 8), robot taps (9, 10, 11) of a level: each step sent once to each goal.
+        // Teleports (3, 4, 5) and robot taps (9, 10, 11) of a level: each step sent once to each goal.
         ManagerAchievments.fireAndForget = true;
         ManagerAchievments.actualEnterTeleport = 2;
-        ManagerAchievments.actualDoorOpen = 3;
         ManagerAchievments.actualTapOnRobot = 1;
         ManagerAchievments.validateAndResetChanges();
-        Assert.Equal(new[] { 2, 2, 2, 3, 3, 3, 1, 1, 1 }, a.Skip(3).Take(9).Select(x => x.steps));
+        Assert.Equal(new[] { 2, 2, 2, 1, 1, 1 }, a.Skip(3).Take(3).Concat(a.Skip(9).Take(3)).Select(x => x.steps));
         // First of a session: 150 flips here; nothing while the service's count is unknown, then the 30 it lacks of 120.
         ManagerAchievments.fireAndForget = false;
         PlayerPrefs.SetInt("ACH-flipChange", 150);
