@@ -143,8 +143,8 @@ public class GameManager : MonoBehaviour {
 
     float pingPongRedMin = 0.1f;
     float pingPongRedMax = 0.9f;
-    float pingPongBlueMin = 0.9f;
-    float pingPongBlueMax = 0.1f;
+    float pingPongBlueMin = 0.1f;
+    float pingPongBlueMax = 0.9f;
     float pingPongYellowMin = 0.1f;
     float pingPongYellowMax = 1.0f;
     float pingPongGoalMin = 0;
@@ -402,7 +402,7 @@ public class GameManager : MonoBehaviour {
             // Rejection sampling: draw indices until an unmarked one turns up. This ends because
             // the number of marks never exceeds the array length.
             while(!ok){
-                int y = (int)(UnityEngine.Random.value*collectedArray.Length);
+                int y = UnityEngine.Random.Range(0, collectedArray.Length);
                 ok = !collectedArray[y];
                 if (ok)
                     collectedArray[y] = true;
@@ -574,13 +574,15 @@ public class GameManager : MonoBehaviour {
         // Pixelated transition over pixDuration seconds. The first half ramps pixel size from 1 up
         // to about pixMax + 1; for example, perc 0.25 gives percUp 0.5 and pixelize 151. The first
         // frame past the half loads the next level once, guarded by pixNextLevelLoaded. The second
-        // half ramps the size back down, and the effect is removed after perc 1.
+        // half ramps the size back down, and the effect is removed after perc 1, when the guard is
+        // cleared for the next transition.
         if (pix){
             float perc = (Timer.getTime() - pixtimeStart) / (pixDuration);
             float percUp = perc < 0.5f ? perc*2 : (perc - 0.5f)*2;
 
             if (perc > 1){
                 pix = false;
+                pixNextLevelLoaded = false;
                 Destroy(cameraGame.GetComponent<SimplePixelizer>());
             }
             else if (perc < 0.5f){

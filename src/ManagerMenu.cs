@@ -217,9 +217,9 @@ public class ManagerMenu : MonoBehaviour {
 			this.UIBack.SetActiveRecursively(true);
 			
 			// Settings uses ad slot 0 as a background; quit uses slot 1 without the background.
+			adsSpriteHolder.SetActive(true);
 			adsSpriteHolder.GetComponentInChildren<AdsSprite>().indexPubPluginScript = 0;
 			adsSpriteHolder.GetComponentInChildren<AdsSprite>().useForBG = true;
-			adsSpriteHolder.SetActive(true);
 			PluginScript.Instance.showPub(0, 0, 0);
 			
 			break;
@@ -227,9 +227,9 @@ public class ManagerMenu : MonoBehaviour {
 			this.UIQuit.SetActiveRecursively(true);
 			PluginScript.Instance.showPub(1, 0, 0);
 
+			adsSpriteHolder.SetActive(true);
 			adsSpriteHolder.GetComponentInChildren<AdsSprite>().indexPubPluginScript = 1;
 			adsSpriteHolder.GetComponentInChildren<AdsSprite>().useForBG = false;
-			adsSpriteHolder.SetActive(true);
 			break;
 		case enumPanelToDisplay.Play:
 			// The pack view starts from the home player's saved camera pose.

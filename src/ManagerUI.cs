@@ -171,9 +171,9 @@ public class ManagerUI : MonoBehaviour
 						if(showGoodJobAds)
 						{
 							PluginScript.Instance.showPub(1, 0, 0);
+							GameManager.instance.adsSpriteHolder.SetActive(true);
 							GameManager.instance.adsSpriteHolder.GetComponentInChildren<AdsSprite>().indexPubPluginScript = 1;
 							GameManager.instance.adsSpriteHolder.GetComponentInChildren<AdsSprite>().useForBG = false;
-							GameManager.instance.adsSpriteHolder.SetActive(true);
 						}
 					}
 					panelGoodJob.GetComponent<TweenPosition>().Play(true);
@@ -290,9 +290,9 @@ public class ManagerUI : MonoBehaviour
 						GameManager.instance.adsSpriteHolder.SetActive(false);
 						PluginScript.Instance.hidePub(0);
 						PluginScript.Instance.showPub(1, 0, 0);
+						GameManager.instance.adsSpriteHolder.SetActive(true);
 						GameManager.instance.adsSpriteHolder.GetComponentInChildren<AdsSprite>().indexPubPluginScript = 1;
 						GameManager.instance.adsSpriteHolder.GetComponentInChildren<AdsSprite>().useForBG = false;
-						GameManager.instance.adsSpriteHolder.SetActive(true);
 					}
 					hudButtonPause.GetComponent<TweenAlpha>().from = 1;
 					hudButtonPause.GetComponent<TweenAlpha>().to = 0;
@@ -369,10 +369,10 @@ public class ManagerUI : MonoBehaviour
     {
         yield return new WaitForSeconds(delay);
         PluginScript.Instance.showPub(pub, 0, 0);
+        GameManager.instance.adsSpriteHolder.SetActive(true);
         GameManager.instance.adsSpriteHolder.GetComponentInChildren<AdsSprite>().indexPubPluginScript = pub;
         // Ad slot 0 is drawn as a background sprite; every other slot is not.
         GameManager.instance.adsSpriteHolder.GetComponentInChildren<AdsSprite>().useForBG =  pub == 0 ? true : false;
-        GameManager.instance.adsSpriteHolder.SetActive(true);
         // The handle is cleared once the ad shows so that checkCouroutinePub does not stop a
         // coroutine that has already ended.
         ieDelayPub = null;
@@ -405,9 +405,8 @@ public class ManagerUI : MonoBehaviour
 	/// </param>
 	public IEnumerator showNewSector(float delayBeforeLeave, float delayBeforeAnim = 0, bool youhaveUnlocked = false , int world = 0)
 	{
-		// yield return null only waits one frame and the method then carries on, so a second call
-		// still runs alongside the first.
-		if(showingNewSector)
+		// A second call waits, a frame at a time, until the first has hidden the panel.
+		while(showingNewSector)
 			yield return null;
 		showingNewSector = true;
 		yield return new WaitForSeconds(delayBeforeAnim);
@@ -544,9 +543,8 @@ public class ManagerUI : MonoBehaviour
 
     public void removeAll()
     {
-		// The loop counts up while var_nb_bonus goes down, so only about half the items are
-		// removed each call, and the indexes move after each immediate destroy.
-		for (int count = 0; count < var_nb_bonus; count++)
+		// Counts down from the last item, so each immediate destroy leaves the lower indexes in place.
+		for (int count = var_nb_bonus - 1; count >= 0; count--)
 		{
 			DestroyImmediate(gridItems.transform.GetChild(count).gameObject);
 			var_nb_bonus--;

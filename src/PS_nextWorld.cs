@@ -133,6 +133,8 @@ public class PS_nextWorld : MonoBehaviour {
             pos--;
             moveTo = start + pos * up;
             transform.localPosition = moveTo;
+            move = false;
+            moving = false;
             if (realWorld != ManagerVars.world)
             {
                 gameObject.SetActiveRecursively(false);

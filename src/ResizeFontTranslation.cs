@@ -38,12 +38,16 @@ public class ResizeFontTranslation : MonoBehaviour {
 		public float ThhResize = 120;
 		public float RuResize = 100;
 	
+	bool resized;
+	
 	/// <summary>
-	/// Multiplies the current scale, so each extra call compounds. ChineseResize 70 on scale 1
-	/// gives 0.7, and a second call gives 0.49. Only x and y are scaled.
+	/// Multiplies the current scale once: ChineseResize 70 on scale 1 gives 0.7, and a later
+	/// call (Start after a direct call) changes nothing. Only x and y are scaled.
 	/// </summary>
 	public void resize()
 	{
+		if(resized) return;
+		resized = true;
 		if(Application.systemLanguage == SystemLanguage.French)
 		{
 			// For this language and most others only values below 100 apply, so the label can
@@ -191,6 +195,14 @@ public class ResizeFontTranslation : MonoBehaviour {
 				if(ItResize < 100)
 			    {
 				    transform.localScale = new Vector3(transform.localScale.x*(ItResize/100), transform.localScale.y*(ItResize/100), transform.localScale.z);
+			    }
+		}
+		
+		if(Application.systemLanguage == SystemLanguage.Dutch)
+		{
+				if(NlResize < 100)
+			    {
+				    transform.localScale = new Vector3(transform.localScale.x*(NlResize/100), transform.localScale.y*(NlResize/100), transform.localScale.z);
 			    }
 		}
 		

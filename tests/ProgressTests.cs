@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -103,6 +104,41 @@ public class ProgressTests
         Assert.Contains("scene Menu", player.screens()[0]);
         Assert.Single(System.Text.RegularExpressions.Regex.Matches(o, "goodJob/win/10/23"));
         Assert.Equal("2", player.prefsFile()["numberOfGoodJob"]);
+    }
+
+    // In-process, in the player's Game scene on packs 2 and 3 of corridors (start, key, finish), worlds 3 and 4 open: from
+    // level 2-23 Next pixelates into 3-0; after the 24 levels of pack 3 it pixelates into 4-0, where the robot waits again.
+    [Fact]
+    public void aSecondJumpIntoAnOpenPackPlacesTheRobotOnTheNewStart()
+    {
+        string resources = Engine.resourcesPath, copy = Directory.CreateTempSubdirectory().FullName;
+        foreach (string f in Directory.GetFiles(resources)) File.Copy(f, Path.Combine(copy, Path.GetFileName(f)));
+        string pack = string.Join("\n@@@@@@@@\n", Enumerable.Repeat("11111\n11111\n11111\n--------\n$$$$$\n>.K.F\n$$$$$", 24));
+        File.WriteAllText(Path.Combine(copy, "pack0002.txt"), pack);
+        File.WriteAllText(Path.Combine(copy, "pack0003.txt"), pack);
+        try
+        {
+            Engine.Reset();
+            Engine.resourcesPath = copy;
+            Engine.prefsPath = Path.GetTempFileName();
+            foreach (string k in new[] { "world2", "world3", "world4" }) PlayerPrefs.SetInt(k, 1);
+            PlayerPrefs.SetInt("lastWorldPlay", 2);
+            ManagerVars.level = 23;
+            Engine.RegisterScene("Game", (Action)Delegate.CreateDelegate(typeof(Action), typeof(ButtonMessage).Assembly.GetType("GameScene").GetMethod("Build")));
+            Engine.LoadScene("Game");
+            for (int n = 0; n < 25; n++)
+            {
+                for (int i = 0; i < 300 && (i < 60 || GameManager.alive); i++) Engine.Frame();
+                Mapp.instance.action(Mapp.instance.spawnObj);
+                for (int i = 0; i < 300 && ManagerUI.instance.PanelToDisplay != ManagerUI.enumPanelToDisplayInGame.GoodJob; i++) Engine.Frame();
+                for (int i = 0; i < 30; i++) Engine.Frame();
+                ManagerUI.instance.onBtnClickNext();
+            }
+            for (int i = 0; i < 120; i++) Engine.Frame();
+            Assert.Equal(new[] { 4, 0 }, new[] { ManagerVars.world, ManagerVars.level });
+            Assert.Equal(Mapp.instance.spawnObj.transform.position, Mapp.instance.ball.transform.position);
+        }
+        finally { Engine.resourcesPath = resources; }
     }
 
     // In-process: fresh engine and PlayerPrefs, a game (not the demo, not from the menu: no achievements) at world w

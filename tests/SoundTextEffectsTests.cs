@@ -84,6 +84,27 @@ public class SoundTextEffectsTests
     }
 
     [Fact]
+    public void aScorePointSetAtOnceIsSizedForTheLanguageOnce()
+    {
+        Engine.Reset();
+        Engine.language = SystemLanguage.ChineseSimplified;
+        try
+        {
+            GameObject hud = new GameObject("UI");
+            hud.SetActive(false);
+            ManagerUI.instance = hud.AddComponent<ManagerUI>();
+            ManagerUI.instance.cameraHUD = new GameObject("CameraHUD").AddComponent<Camera>();
+            GameObject point = new GameObject("Points");
+            point.AddComponent<UILabel>();
+            point.AddComponent<ResizeFontTranslation>();
+            point.AddComponent<PointsScript>().setP(new Vector3(240, 400, 0));
+            Engine.Frame();
+            Assert.Equal(0.7f, point.transform.localScale.x, 3);
+        }
+        finally { Engine.language = SystemLanguage.English; }
+    }
+
+    [Fact]
     public void aSlowFrameRateLowersTheDetailOnceAndItIsKept()
     {
         var p = new PlayerRun();
