@@ -102,8 +102,8 @@ static class GameScene
         e.packUnlockCongrat = At(Common.Label("LabelCongrat", e.allTexts, "").gameObject, 0, 80);
         Common.Button("onBtnClickEndPackContinue", e.UI, "Continue");
 
-        // The ad slot the game shows under its panels. ManagerUI reads its AdsSprite (GetComponentInChildren) just
-        // after hiding it, so the sprite is on the holder itself: a hidden child would not be found.
+        // The ad slot the game shows under its panels, its AdsSprite on the holder itself (ManagerUI reads it by
+        // GetComponentInChildren once it shows the holder).
         GameObject ads = Common.Obj("AdsSpriteHolder", root, typeof(AdsSprite));
         ads.SetActive(false);
 

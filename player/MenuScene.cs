@@ -83,7 +83,7 @@ static class MenuScene
         Common.Button("onClickBtnBack", m.UIBack, "Back");
 
         // The ad holder: shown behind settings, quit and the pack selector. The code reaches its AdsSprite by
-        // GetComponentInChildren while it is hidden, which finds only the object's own component.
+        // GetComponentInChildren once it shows the holder.
         m.adsSpriteHolder = Common.Obj("AdsSpriteHolder", ui, typeof(AdsSprite));
         GameManager gm = demo.GetComponentInChildren<GameManager>();
         if (gm != null && gm.adsSpriteHolder == null) gm.adsSpriteHolder = m.adsSpriteHolder;

@@ -117,16 +117,16 @@ public class UIDoor : MonoBehaviour
 				{
  					if(GameManager.instance)
 					{											
+						GameManager.instance.adsSpriteHolder.SetActive(true);
 						GameManager.instance.adsSpriteHolder.GetComponentInChildren<AdsSprite>().indexPubPluginScript = 0;
 				        GameManager.instance.adsSpriteHolder.GetComponentInChildren<AdsSprite>().useForBG = true;
-						GameManager.instance.adsSpriteHolder.SetActive(true);					    	
 					}
 				
 				    if(ManagerMenu.instance)
 					{					
+						ManagerMenu.instance.adsSpriteHolder.SetActive(true);
 						ManagerMenu.instance.adsSpriteHolder.GetComponentInChildren<AdsSprite>().indexPubPluginScript = 0;
 				        ManagerMenu.instance.adsSpriteHolder.GetComponentInChildren<AdsSprite>().useForBG = true;
-						ManagerMenu.instance.adsSpriteHolder.SetActive(true);
 					}
 					
 					PluginScript.Instance.showPub(0, 0, 0);
