@@ -498,9 +498,9 @@ public class Ball : MonoBehaviour {
 		
         if (obj.GetComponent<FlipObject>().changeLevel) { // gem
             SoundManager.instance.playSound(SoundType.SFX_Key,false);
-            GameObject obj2 = Spawner.Instantiate(GameManager.instance.instanceSpawnParticle);
-            obj2.transform.parent = Mapp.instance.parent;
-            obj2.transform.position = obj.transform.position;
+            GameObject particle = Spawner.Instantiate(GameManager.instance.instanceSpawnParticle);
+            particle.transform.parent = Mapp.instance.parent;
+            particle.transform.position = obj.transform.position;
 			// A '-' end-level piece means the ball keeps its direction on the gem.
 			if(Mapp.instance.flipEndLevel.GetComponent<FlipObject>().type!='-'){
 				switchDirectionFromFlip(Mapp.instance.flipEndLevel.GetComponent<FlipObject>().type, obj);
@@ -512,9 +512,9 @@ public class Ball : MonoBehaviour {
         }
         if (obj.GetComponent<FlipObject>().changePack) // end pack
         {
-            GameObject obj2 = Spawner.Instantiate(GameManager.instance.instanceSpawnParticle);
-            obj2.transform.parent = Mapp.instance.parent;
-            obj2.transform.position = obj.transform.position;
+            GameObject particle = Spawner.Instantiate(GameManager.instance.instanceSpawnParticle);
+            particle.transform.parent = Mapp.instance.parent;
+            particle.transform.position = obj.transform.position;
 
 			setLastObject(obj);
             GameManager.instance.atPackEnd();
@@ -721,10 +721,10 @@ public class Ball : MonoBehaviour {
 		}
 		if (flip == 'E') {
 			//play effect
-			GameObject obj2 = Spawner.Instantiate(GameManager.instance.instanceWallCollideParticle);
-			obj2.transform.parent = Mapp.instance.parent;
-			obj2.transform.position = obj.transform.position;
-			obj2.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
+			GameObject particle = Spawner.Instantiate(GameManager.instance.instanceWallCollideParticle);
+			particle.transform.parent = Mapp.instance.parent;
+			particle.transform.position = obj.transform.position;
+			particle.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
 		}
 		
 		if (flip == 'G') {
@@ -939,25 +939,25 @@ public class Ball : MonoBehaviour {
 	}
 	
 	public void centerCameraToNextSceneByDoor(GameObject obj, char dir) {
-		char busyScene=' ';
+		char nextArea=' ';
 		switch(dir){
 		case '^':
 			// This reads the cell one step past the door in the direction of travel. '^' adds one
 			// to line, so line grows upward. The door must not sit on the grid edge it is
 			// crossing.
-			busyScene=Mapp.instance.mapType3[obj.GetComponent<FlipObject>().line+1,obj.GetComponent<FlipObject>().column];
+			nextArea=Mapp.instance.mapType3[obj.GetComponent<FlipObject>().line+1,obj.GetComponent<FlipObject>().column];
 			break;
 		case 'v':
-			busyScene=Mapp.instance.mapType3[obj.GetComponent<FlipObject>().line-1,obj.GetComponent<FlipObject>().column];
+			nextArea=Mapp.instance.mapType3[obj.GetComponent<FlipObject>().line-1,obj.GetComponent<FlipObject>().column];
 			break;
 		case '>':
-			busyScene=Mapp.instance.mapType3[obj.GetComponent<FlipObject>().line,obj.GetComponent<FlipObject>().column+1];
+			nextArea=Mapp.instance.mapType3[obj.GetComponent<FlipObject>().line,obj.GetComponent<FlipObject>().column+1];
 			break;
 		case '<':
-			busyScene=Mapp.instance.mapType3[obj.GetComponent<FlipObject>().line,obj.GetComponent<FlipObject>().column-1];
+			nextArea=Mapp.instance.mapType3[obj.GetComponent<FlipObject>().line,obj.GetComponent<FlipObject>().column-1];
 			break;
 		}
-		switch (busyScene) {
+		switch (nextArea) {
 		case '1':
             GameManager.instance.putCameraTo(new Vector3(Mapp.instance.centerYellowColumn, Mapp.instance.centerYellowLine, 0),true,false,true);
 			break;
@@ -982,15 +982,15 @@ public class Ball : MonoBehaviour {
         {
             for (int x = 0; x < Mapp.instance.width; x++)
             {
-                GameObject flips = Mapp.instance.map[y, x];
+                GameObject piece = Mapp.instance.map[y, x];
 
-                if (flips == null) continue;
+                if (piece == null) continue;
                 char flip = Mapp.instance.mapType[y, x];
                 if (flip == 'H')
                 {
 					// Each hole is moved 3 units along -z to serve as a bridge. The map array
 					// holds null for empty cells.
-					flips.transform.localPosition=flips.transform.localPosition+new Vector3(0,0,-3);
+					piece.transform.localPosition=piece.transform.localPosition+new Vector3(0,0,-3);
                 }
             }
         }
@@ -1352,21 +1352,21 @@ public class Ball : MonoBehaviour {
 	
 	public void teleport(GameObject obj, float magn) {
         ManagerAchievments.addAEnterATeleport();
-		// Converting a char to Int32 gives its character code, so areas '1', '2' and '3' become
-		// 49, 50 and 51 in the switch below.
+		// Converting a char to Int32 gives its character code, which the switch below compares with
+		// the area characters.
 		int from=System.Convert.ToInt32(Mapp.instance.mapType3[obj.GetComponent<FlipObject>().line,obj.GetComponent<FlipObject>().column]);
 		int to=System.Convert.ToInt32(Mapp.instance.mapType3[obj.GetComponent<FlipObject>().otherTeleport.GetComponent<FlipObject>().line,obj.GetComponent<FlipObject>().otherTeleport.GetComponent<FlipObject>().column]);
 		// The camera moves only when the two teleports lie in different areas. Within one area it
 		// stays where it is.
 		if(from!=to){
 			switch(to){
-			case 49:
+			case Mapp.CY:
                 GameManager.instance.putCameraTo(new Vector3(Mapp.instance.centerYellowColumn, Mapp.instance.centerYellowLine, 0),true,false,true);
 				break;
-			case 50:
+			case Mapp.CB:
                 GameManager.instance.putCameraTo(new Vector3(Mapp.instance.centerBlueColumn, Mapp.instance.centerBlueLine, 0),true,false,true);
 				break;
-			case 51:
+			case Mapp.CR:
                 GameManager.instance.putCameraTo(new Vector3(Mapp.instance.centerRedColumn, Mapp.instance.centerRedLine, 0),true,false,true);
 				break;
 			}

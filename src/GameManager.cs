@@ -402,10 +402,10 @@ public class GameManager : MonoBehaviour {
             // Rejection sampling: draw indices until an unmarked one turns up. This ends because
             // the number of marks never exceeds the array length.
             while(!ok){
-                int y = UnityEngine.Random.Range(0, collectedArray.Length);
-                ok = !collectedArray[y];
+                int slot = UnityEngine.Random.Range(0, collectedArray.Length);
+                ok = !collectedArray[slot];
                 if (ok)
-                    collectedArray[y] = true;
+                    collectedArray[slot] = true;
             }
         }
     }
@@ -481,8 +481,8 @@ public class GameManager : MonoBehaviour {
         // within that window are never shown.
         if (packEnd){
 
-            float p = (Timer.getTime() - packEndTime)/packEndTimeDELAY;
-            if (p <= 1){
+            float progress = (Timer.getTime() - packEndTime)/packEndTimeDELAY;
+            if (progress <= 1){
                 if (packEndGoals < collectedArray.Length){
                     GameObject instanceGoalWaiting;
                     // A true slot is a missing gem and uses the NotTaken prefab, so the two prefab
@@ -600,7 +600,7 @@ public class GameManager : MonoBehaviour {
                 Destroy(Mapp.instance.ball);
                 Mapp.instance.spawn(Mapp.instance.spawnObj.GetComponent<FlipObject>().type, Mapp.instance.spawnObj.transform.position, Mapp.instance.spawnObj);
 
-                cameraGame.transform.localPosition = new Vector3(cameraGame.transform.localPosition.x,cameraGame.transform.localPosition.y,-12.93f);
+                cameraGame.transform.localPosition = new Vector3(cameraGame.transform.localPosition.x,cameraGame.transform.localPosition.y,CAMERAZ);
                 cameraGame.transform.localRotation = Quaternion.Euler(341.75f,0,0);
 
                 pixNextLevelLoaded = true;
@@ -723,10 +723,10 @@ public class GameManager : MonoBehaviour {
     private void moveCamera()
     {
 
-        Vector3 mousePosLast = Commons.GetWorldPos(mousePosDown);
+        Vector3 worldPosLast = Commons.GetWorldPos(mousePosDown);
         Vector3 worldPosNow = Commons.GetWorldPos(mousePosNow);
 
-        Camera.main.transform.localPosition += mousePosLast;
+        Camera.main.transform.localPosition += worldPosLast;
         Camera.main.transform.localPosition -= worldPosNow;
 
         checkCameraInBounds();
@@ -770,16 +770,16 @@ public class GameManager : MonoBehaviour {
         {
 
             Vector3 newPos = mousePos;
-            int razWidth = 10;
+            int rayOffset = 10;
             if (i == 0) { }
-            else if (i == 1) { newPos += new Vector3(razWidth, 0, 0); }
-            else if (i == 2) { newPos += new Vector3(-razWidth, 0, 0); }
-            else if (i == 3) { newPos += new Vector3(0, razWidth, 0); }
-            else if (i == 4) { newPos += new Vector3(0, -razWidth, 0); }
-            else if (i == 5) { newPos += new Vector3(razWidth, razWidth, 0); }
-            else if (i == 6) { newPos += new Vector3(-razWidth, razWidth, 0); }
-            else if (i == 7) { newPos += new Vector3(razWidth, -razWidth, 0); }
-            else if (i == 8) { newPos += new Vector3(-razWidth, -razWidth, 0); }
+            else if (i == 1) { newPos += new Vector3(rayOffset, 0, 0); }
+            else if (i == 2) { newPos += new Vector3(-rayOffset, 0, 0); }
+            else if (i == 3) { newPos += new Vector3(0, rayOffset, 0); }
+            else if (i == 4) { newPos += new Vector3(0, -rayOffset, 0); }
+            else if (i == 5) { newPos += new Vector3(rayOffset, rayOffset, 0); }
+            else if (i == 6) { newPos += new Vector3(-rayOffset, rayOffset, 0); }
+            else if (i == 7) { newPos += new Vector3(rayOffset, -rayOffset, 0); }
+            else if (i == 8) { newPos += new Vector3(-rayOffset, -rayOffset, 0); }
 
             int raycastMask = 1 << 8;
             all[i] = Mapp.instance.mouseClickRayCast(newPos, raycastMask);
@@ -809,32 +809,32 @@ public class GameManager : MonoBehaviour {
 
     }
 
-    public void spawnParticles(Vector3 mousePos, bool hitObject, GameObject gameObject)
+    public void spawnParticles(Vector3 mousePos, bool hitObject, GameObject target)
     {
-        GameObject c;
+        GameObject particle;
         if (hitObject)
         {
-            c = Spawner.Instantiate(instanceTouchParticle2);
-            c.transform.parent = objects;
+            particle = Spawner.Instantiate(instanceTouchParticle2);
+            particle.transform.parent = objects;
 
-            c.transform.position = gameObject.transform.position + new Vector3(0,0,0);
+            particle.transform.position = target.transform.position + new Vector3(0,0,0);
 
         }
         else
         {
-            Vector3 p = Commons.GetClickedPos(Camera.main, mousePos) + new Vector3(0, 0, 0);
-            if (p == Vector3.zero)
+            Vector3 clickedPos = Commons.GetClickedPos(Camera.main, mousePos) + new Vector3(0, 0, 0);
+            if (clickedPos == Vector3.zero)
             {
-                c = Spawner.Instantiate(instanceTouchParticle1);
-                c.transform.parent = objects;
+                particle = Spawner.Instantiate(instanceTouchParticle1);
+                particle.transform.parent = objects;
 
-                c.transform.position = Commons.GetWorldPos(mousePos) + new Vector3(0, 0, 0);
+                particle.transform.position = Commons.GetWorldPos(mousePos) + new Vector3(0, 0, 0);
                 return;
             }
-            c = Spawner.Instantiate(instanceTouchParticle1);
-            c.transform.parent = objects;
+            particle = Spawner.Instantiate(instanceTouchParticle1);
+            particle.transform.parent = objects;
 
-            c.transform.position = Commons.GetClickedPos(Camera.main, mousePos) + new Vector3(0, 0, 0);
+            particle.transform.position = Commons.GetClickedPos(Camera.main, mousePos) + new Vector3(0, 0, 0);
         }
     }
 
@@ -901,16 +901,15 @@ public class GameManager : MonoBehaviour {
         // Recorded before the unlock check, so it reflects the state before this win.
         alreadyUnlockedNextPack = !ManagerVars.worldLocked(ManagerVars.world + 1);
 
-        int b = -1;
-        b = ManagerVars.checkPackUnlock(false);
-        if(b != -1){
+        int unlockedWorld = ManagerVars.checkPackUnlock(false);
+        if(unlockedWorld != -1){
             unlockedNextPack = true;
         }else{
             unlockedNextPack = false;
         }
         
         
-        displayGoodJob((b != -1 && ManagerVars.level != 23), b);
+        displayGoodJob((unlockedWorld != -1 && ManagerVars.level != 23), unlockedWorld);
 
         ManagerVars.noFirstUse();
 
@@ -1196,7 +1195,7 @@ public class GameManager : MonoBehaviour {
     /// used only when the next pack was not already unlocked.
     /// </summary>
     public void nextLevel(){
-        if (ManagerVars.level == 23 && ManagerVars.world == 10){
+        if (ManagerVars.level == 23 && ManagerVars.world == ManagerVars.nbWorld){
             ManagerUI.instance.onBtnClickMenu();
             return;
         }else if (ManagerVars.level == 23 && alreadyUnlockedNextPack){
@@ -1240,14 +1239,14 @@ public class GameManager : MonoBehaviour {
     /// </summary>
     public Vector3 getMapCenter()
     {
-        Vector3 l = Vector3.zero;
+        Vector3 center = Vector3.zero;
         switch (Mapp.instance.startColor)
         {
-            case '1': l = new Vector3(Mapp.instance.centerYellowColumn, Mapp.instance.centerYellowLine, 0); break;
-            case '2': l = new Vector3(Mapp.instance.centerBlueColumn, Mapp.instance.centerBlueLine, 0); break;
-            case '3': l = new Vector3(Mapp.instance.centerRedColumn, Mapp.instance.centerRedLine, 0); break;
+            case '1': center = new Vector3(Mapp.instance.centerYellowColumn, Mapp.instance.centerYellowLine, 0); break;
+            case '2': center = new Vector3(Mapp.instance.centerBlueColumn, Mapp.instance.centerBlueLine, 0); break;
+            case '3': center = new Vector3(Mapp.instance.centerRedColumn, Mapp.instance.centerRedLine, 0); break;
         }
-        return l;
+        return center;
     }
 
     /// <summary>
@@ -1453,7 +1452,7 @@ public class GameManager : MonoBehaviour {
     /// </summary>
     public void onBtnClickAccelerate()
     {
-        if ((int)ManagerUI.instance.PanelToDisplay != 0)
+        if (ManagerUI.instance.PanelToDisplay != ManagerUI.enumPanelToDisplayInGame.Hud)
         {
             return;
         }
@@ -1505,7 +1504,7 @@ public class GameManager : MonoBehaviour {
     /// </summary>
     public void onBtnClickReleaseAccelerate()
     {
-        if ((int)ManagerUI.instance.PanelToDisplay != 0)
+        if (ManagerUI.instance.PanelToDisplay != ManagerUI.enumPanelToDisplayInGame.Hud)
         {
             return;
         }
@@ -1541,7 +1540,7 @@ public class GameManager : MonoBehaviour {
     {
         if (toPause && !withinHomePlayer)
         {
-            if ((int)ManagerUI.instance.PanelToDisplay == 0)
+            if (ManagerUI.instance.PanelToDisplay == ManagerUI.enumPanelToDisplayInGame.Hud)
             {
                 pause();
             }
