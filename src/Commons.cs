@@ -60,14 +60,14 @@ public class Commons
 				return null;
 			}
 			Ray ray = camera.ScreenPointToRay (mousePos);
-			RaycastHit[] hit = Physics.RaycastAll(ray,Mathf.Infinity,interactMask);
+			RaycastHit[] hits = Physics.RaycastAll(ray,Mathf.Infinity,interactMask);
 			// RaycastAll gives hits in no set order, so they are sorted nearest first here.
-			Array.Sort<RaycastHit>(hit,delegate(RaycastHit r1,RaycastHit r2) {
+			Array.Sort<RaycastHit>(hits,delegate(RaycastHit r1,RaycastHit r2) {
 				return r1.distance.CompareTo(r2.distance);
 			});
-			GameObject[] allObjs = new GameObject[hit.Length];
+			GameObject[] allObjs = new GameObject[hits.Length];
 			int i = 0;
-			foreach (RaycastHit r in hit) {
+			foreach (RaycastHit r in hits) {
 				allObjs[i] = r.collider.gameObject;
 				i++;
 			}
@@ -77,17 +77,17 @@ public class Commons
 	}
 	
 	/// <summary>
-	/// 125.678 gives d = 12567, which prints "02:05.67". The last field is hundredths, and minutes
-	/// above 99 print with more digits.
+	/// 125.678 gives totalHundredths = 12567, which prints "02:05.67". The last field is
+	/// hundredths, and minutes above 99 print with more digits.
 	/// </summary>
-	public static string FormatSeconds(float elapsed,bool withMilisec)
+	public static string FormatSeconds(float elapsed,bool withHundredths)
 	{
-	    int d = (int)(elapsed * 100.0f);
-	    int minutes = d / (60 * 100);
-	    int seconds = (d % (60 * 100)) / 100;
-		if (withMilisec) {
-			int miliSeconds = d % 100;
-			return String.Format("{0:00}:{1:00}.{2:00}", minutes, seconds, miliSeconds);
+	    int totalHundredths = (int)(elapsed * 100.0f);
+	    int minutes = totalHundredths / (60 * 100);
+	    int seconds = (totalHundredths % (60 * 100)) / 100;
+		if (withHundredths) {
+			int hundredths = totalHundredths % 100;
+			return String.Format("{0:00}:{1:00}.{2:00}", minutes, seconds, hundredths);
 		} else {
 			return String.Format("{0:00}:{1:00}", minutes, seconds);
 		}
@@ -95,7 +95,7 @@ public class Commons
 	
 	public static float getTwoDecimals(float f) {
 		// Truncates toward zero: 1.239 gives 1.23 and -1.239 gives -1.23.
-		return ((int)(f*100))/((float)100.0);
+		return ((int)(f*100))/100f;
 	}
 	
 	/// <summary>
@@ -140,22 +140,22 @@ public class Commons
 		float dist= -ray.origin.y/ray.direction.y;
 		return ray.GetPoint (dist);
 	}
-	public static string getPlayerName(int num)
+	public static string getPlayerName(int playerIndex)
 	{
-		return PlayerPrefs.GetString("playerName" + num,string.Empty);
+		return PlayerPrefs.GetString("playerName" + playerIndex,string.Empty);
 	}
-	public static void setPlayerName (int num,string name)
+	public static void setPlayerName (int playerIndex,string name)
 	{
-		PlayerPrefs.SetString("playerName" + num,name);
+		PlayerPrefs.SetString("playerName" + playerIndex,name);
 	}
 	 
 	/// <summary>
 	/// Only hundreds, tens and units are written, so 1994 gives "CMXCIV". Zero and negative numbers
 	/// give an empty string.
 	/// </summary>
-	public static string NumberToRomain(int X) {
+	public static string NumberToRomain(int number) {
 		string result = string.Empty;
-		switch ((X % 1000)/100) {
+		switch ((number % 1000)/100) {
 		case 9: result += "CM"; break;
 		case 8: result += "DCCC"; break;
 		case 7: result += "DCC"; break;
@@ -166,7 +166,7 @@ public class Commons
 		case 2: result += "CC"; break;
 		case 1: result += "C"; break;
 		}
-		switch ((X % 100)/10) {
+		switch ((number % 100)/10) {
 		case 9: result += "XC"; break;
 		case 8: result += "LXXX"; break;
 		case 7: result += "LXX"; break;
@@ -177,7 +177,7 @@ public class Commons
 		case 2: result += "XX"; break;
 		case 1: result += "X"; break;
 		}
-		switch ((X % 10)) {
+		switch ((number % 10)) {
 		case 9: result += "IX"; break;
 		case 8: result += "VIII"; break;
 		case 7: result += "VII"; break;

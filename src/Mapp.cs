@@ -233,10 +233,10 @@ public class Mapp : MonoBehaviour
     {
         foreach (Transform t in parent)
         {
-            GameObject b = t.gameObject;
-            if (b != null)
+            GameObject child = t.gameObject;
+            if (child != null)
             {
-                b.transform.localPosition = b.transform.localPosition - center;
+                child.transform.localPosition = child.transform.localPosition - center;
             }
         }
         if (cameraTo)
@@ -248,23 +248,23 @@ public class Mapp : MonoBehaviour
 
     #region pushWalls
     /// <summary>
-    /// True when the column y has a wall at or below row x and another at or above it.
+    /// True when the column has a wall at or below the line and another at or above it.
     /// </summary>
-    private bool isInside(int x, int y)
+    private bool isInside(int line, int column)
     {
-        bool a = false;
-        for (int i = x; i >= 0; i--)
+        bool wallBelow = false;
+        for (int i = line; i >= 0; i--)
         {
-            if (mapType[i, y] == W)
-                a = true;
+            if (mapType[i, column] == W)
+                wallBelow = true;
         }
-        bool b = false;
-        for (int i = x; i < height; i++)
+        bool wallAbove = false;
+        for (int i = line; i < height; i++)
         {
-            if (mapType[i, y] == W)
-                b = true;
+            if (mapType[i, column] == W)
+                wallAbove = true;
         }
-        return a && b;
+        return wallBelow && wallAbove;
     }
     #endregion pushWalls
     public Vector3 getPos(int l, int c)
@@ -287,7 +287,7 @@ public class Mapp : MonoBehaviour
     public int getColorAround(int l, int c)
     {
         int y = 0;
-        int v = 0;
+        int r = 0;
         int b = 0;
         //------------------------------------------------------PASSAGE#01----------------------------------------------------
 
@@ -311,7 +311,7 @@ public class Mapp : MonoBehaviour
         {
             // Dans le second cas, nous retournons si possible la couleur centrale de la ligne supérieure. 
             if (mapType3[l - 1, c] == CY) { y++; }
-            if (mapType3[l - 1, c] == CR) { v++; }
+            if (mapType3[l - 1, c] == CR) { r++; }
             if (mapType3[l - 1, c] == CB) { b++; }
 
             // Troisièmement, celui des coins supérieurs. Une couleur centrale dominante est retournée, dans le cas
@@ -319,13 +319,13 @@ public class Mapp : MonoBehaviour
             if (c > 0)
             {
                 if (mapType3[l - 1, c - 1] == CY) { y++; }
-                if (mapType3[l - 1, c - 1] == CR) { v++; }
+                if (mapType3[l - 1, c - 1] == CR) { r++; }
                 if (mapType3[l - 1, c - 1] == CB) { b++; }
             }
             if (c < width - 1)
             {
                 if (mapType3[l - 1, c + 1] == CY) { y++; }
-                if (mapType3[l - 1, c + 1] == CR) { v++; }
+                if (mapType3[l - 1, c + 1] == CR) { r++; }
                 if (mapType3[l - 1, c + 1] == CB) { b++; }
             }
         }
@@ -334,20 +334,20 @@ public class Mapp : MonoBehaviour
         {
             //Quatrièmement, les cases du bas, intacts au niveau du retours des couleurs.   
             if (mapType3[l + 1, c] == CY) { y++; }
-            if (mapType3[l + 1, c] == CR) { v++; }
+            if (mapType3[l + 1, c] == CR) { r++; }
             if (mapType3[l + 1, c] == CB) { b++; }
 
             // Cinquièmement, les coins inférieurs ; le système reste inchangé. 
             if (c > 0)
             {
                 if (mapType3[l + 1, c - 1] == CY) { y++; }
-                if (mapType3[l + 1, c - 1] == CR) { v++; }
+                if (mapType3[l + 1, c - 1] == CR) { r++; }
                 if (mapType3[l + 1, c - 1] == CB) { b++; }
             }
             if (c < width - 1)
             {
                 if (mapType3[l + 1, c + 1] == CY) { y++; }
-                if (mapType3[l + 1, c + 1] == CR) { v++; }
+                if (mapType3[l + 1, c + 1] == CR) { r++; }
                 if (mapType3[l + 1, c + 1] == CB) { b++; }
             }
         }
@@ -356,7 +356,7 @@ public class Mapp : MonoBehaviour
         {
             //Sixièmement, la case sur la droite.  
             if (mapType3[l, c + 1] == CY) { y++; }
-            else if (mapType3[l, c + 1] == CR) { v++; }
+            else if (mapType3[l, c + 1] == CR) { r++; }
             else if (mapType3[l, c + 1] == CB) { b++; }
         }
 
@@ -364,42 +364,42 @@ public class Mapp : MonoBehaviour
         {
             //Septièmement, la case sur la gauche.  
             if (mapType3[l, c - 1] == CY) { y++; }
-            else if (mapType3[l, c - 1] == CR) { v++; }
+            else if (mapType3[l, c - 1] == CR) { r++; }
             else if (mapType3[l, c - 1] == CB) { b++; }
         }
         //traitement de votes 
-        if (y == v && y == b)
+        if (y == r && y == b)
         { return 57; }
-        else if ((y > b) && (y > v))
-        { return 49; }
-        else if ((b > y) && (b > v))
-        { return 50; }
-        else if ((v > y) && (v > b))
-        { return 51; }
+        else if ((y > b) && (y > r))
+        { return CY; }
+        else if ((b > y) && (b > r))
+        { return CB; }
+        else if ((r > y) && (r > b))
+        { return CR; }
         else
         {
-            if (v == y)
+            if (r == y)
             {
-                if (b > v)
-                    return 50;
+                if (b > r)
+                    return CB;
                 else
-                    return 49;
+                    return CY;
             }
             else if (b == y)
             {
 
-                if (v > b)
-                    return 51;
+                if (r > b)
+                    return CR;
                 else
-                    return 49;
+                    return CY;
             }
-            else if (b == v)
+            else if (b == r)
             {
 
                 if (y > b)
-                    return 49;
+                    return CY;
                 else
-                    return 51;
+                    return CR;
             }
             else
                 return 57;
@@ -408,12 +408,12 @@ public class Mapp : MonoBehaviour
 
     public void calculateCenters()
     {
-        centerYellowLine = calculateCenter('1', false);
-        centerYellowColumn = calculateCenter('1', true);
-        centerRedLine = calculateCenter('3', false);
-        centerRedColumn = calculateCenter('3', true);
-        centerBlueLine = calculateCenter('2', false);
-        centerBlueColumn = calculateCenter('2', true);
+        centerYellowLine = calculateCenter(CY, false);
+        centerYellowColumn = calculateCenter(CY, true);
+        centerRedLine = calculateCenter(CR, false);
+        centerRedColumn = calculateCenter(CR, true);
+        centerBlueLine = calculateCenter(CB, false);
+        centerBlueColumn = calculateCenter(CB, true);
     }
 
     /// <summary>
@@ -490,7 +490,7 @@ public class Mapp : MonoBehaviour
             map = new GameObject[height, width];
         }
         map2 = new GameObject[height + 1, width + 1];
-        GameObject lastObject = null;
+        GameObject firstTeleport = null;
 
         keyCaughtFromAPreviousSession = false;
         buttonRedActivatedFromAPreviousSession = false;
@@ -652,11 +652,11 @@ public class Mapp : MonoBehaviour
         numberOfFlips = 0;
         numberOfFlipsChanged = 0;
 
-        // goalNEM numbers the goals in scan order, bottom row first and left to right. Saved goal
-        // progress is looked up at index goalNEM + 4, because indices 0 to 3 are used by the key
+        // goalIndex numbers the goals in scan order, bottom row first and left to right. Saved goal
+        // progress is looked up at index goalIndex + 4, because indices 0 to 3 are used by the key
         // and the blue, red and yellow buttons.
-        int goalNEM = 0;
-        int goalDoneNEM = 0;
+        int goalIndex = 0;
+        int caughtGoalCount = 0;
 
         for (int l = 0; l < height; l++)
         {
@@ -677,11 +677,11 @@ public class Mapp : MonoBehaviour
                         }
                         // Wall variants: the first model 75% of the time and the second 25%. Split
                         // cells (100/200) use a two-colour wall, turned 180 degrees for blue-left.
-                        var bb = UnityEngine.Random.value;
+                        var wallVariantRoll = UnityEngine.Random.value;
                         switch (getColorAround(l, c))
                         {
-                            case 49:
-                                if (bb < 0.75f)
+                            case CY:
+                                if (wallVariantRoll < 0.75f)
                                 {
                                     inst = Spawner.Instantiate(GameManager.instance.instanceCubeWallYellow);
                                 }
@@ -690,8 +690,8 @@ public class Mapp : MonoBehaviour
                                     inst = Spawner.Instantiate(GameManager.instance.instanceCubeWallYellow2);
                                 }
                                 break;
-                            case 50:
-                                if (bb < 0.75f)
+                            case CB:
+                                if (wallVariantRoll < 0.75f)
                                 {
 
                                     inst = Spawner.Instantiate(GameManager.instance.instanceCubeWallBlue);
@@ -702,8 +702,8 @@ public class Mapp : MonoBehaviour
 
                                 }
                                 break;
-                            case 51:
-                                if (bb < 0.75f)
+                            case CR:
+                                if (wallVariantRoll < 0.75f)
                                 {
                                     inst = Spawner.Instantiate(GameManager.instance.instanceCubeWallRed);
                                 }
@@ -848,24 +848,24 @@ public class Mapp : MonoBehaviour
                             bool caught = false;
                             // A goal caught in an earlier session is still created, but is marked
                             // caught with its own running count.
-                            if (!GameManager.instance.withinHomePlayer && ManagerVars.goalAlreadyTook(goalNEM + 4) && !Tuto.instance.isATutoLevel())
+                            if (!GameManager.instance.withinHomePlayer && ManagerVars.goalAlreadyTook(goalIndex + 4) && !Tuto.instance.isATutoLevel())
                             {
                                 caught = true;
                             }
 
                             inst = Spawner.Instantiate(GameManager.instance.instanceGoal);
 
-                            inst.GetComponent<FlipObject>().goalNumber = goalNEM;
+                            inst.GetComponent<FlipObject>().goalNumber = goalIndex;
                             inst.transform.parent = parent;
 
                             if (caught)
                             {
-                                inst.GetComponent<FlipObject>().caugthGoal(true, goalDoneNEM);
-                                goalDoneNEM++;
+                                inst.GetComponent<FlipObject>().caugthGoal(true, caughtGoalCount);
+                                caughtGoalCount++;
                             }
 
 
-                            goalNEM++;
+                            goalIndex++;
                         }
                         break;
                     case E:
@@ -895,14 +895,14 @@ public class Mapp : MonoBehaviour
                         inst.transform.parent = parent;
                         // The first teleport is kept as the anchor, and every later one is linked
                         // with it. With exactly two T tiles, they point at each other.
-                        if (lastObject != null)
+                        if (firstTeleport != null)
                         {
-                            inst.GetComponent<FlipObject>().otherTeleport = lastObject;
-                            lastObject.GetComponent<FlipObject>().otherTeleport = inst;
+                            inst.GetComponent<FlipObject>().otherTeleport = firstTeleport;
+                            firstTeleport.GetComponent<FlipObject>().otherTeleport = inst;
                         }
                         else
                         {
-                            lastObject = inst;
+                            firstTeleport = inst;
                         }
                         break;
                     case EMPTY:
@@ -920,15 +920,15 @@ public class Mapp : MonoBehaviour
                         // as for walls.
                         switch (getColorAround(l, c))
                         {
-                            case 49:
+                            case CY:
                             case 100:
                                 inst = Spawner.Instantiate(GameManager.instance.instanceQuarterWallYellow);
                                 break;
-                            case 50:
+                            case CB:
                             case 200:
                                 inst = Spawner.Instantiate(GameManager.instance.instanceQuarterWallBlue);
                                 break;
-                            case 51:
+                            case CR:
                                 inst = Spawner.Instantiate(GameManager.instance.instanceQuarterWallRed);
                                 break;
                         }
@@ -948,15 +948,15 @@ public class Mapp : MonoBehaviour
                         }
                         switch (getColorAround(l, c))
                         {
-                            case 49:
+                            case CY:
                             case 100:
                                 inst = Spawner.Instantiate(GameManager.instance.instanceQuarterWallYellow);
                                 break;
-                            case 50:
+                            case CB:
                             case 200:
                                 inst = Spawner.Instantiate(GameManager.instance.instanceQuarterWallBlue);
                                 break;
-                            case 51:
+                            case CR:
                                 inst = Spawner.Instantiate(GameManager.instance.instanceQuarterWallRed);
                                 break;
                         }
@@ -976,15 +976,15 @@ public class Mapp : MonoBehaviour
                         }
                         switch (getColorAround(l, c))
                         {
-                            case 49:
+                            case CY:
                             case 100:
                                 inst = Spawner.Instantiate(GameManager.instance.instanceQuarterWallYellow);
                                 break;
-                            case 50:
+                            case CB:
                             case 200:
                                 inst = Spawner.Instantiate(GameManager.instance.instanceQuarterWallBlue);
                                 break;
-                            case 51:
+                            case CR:
                                 inst = Spawner.Instantiate(GameManager.instance.instanceQuarterWallRed);
                                 break;
                         }
@@ -1004,15 +1004,15 @@ public class Mapp : MonoBehaviour
                         }
                         switch (getColorAround(l, c))
                         {
-                            case 49:
+                            case CY:
                             case 100:
                                 inst = Spawner.Instantiate(GameManager.instance.instanceQuarterWallYellow);
                                 break;
-                            case 50:
+                            case CB:
                             case 200:
                                 inst = Spawner.Instantiate(GameManager.instance.instanceQuarterWallBlue);
                                 break;
-                            case 51:
+                            case CR:
                                 inst = Spawner.Instantiate(GameManager.instance.instanceQuarterWallRed);
                                 break;
                         }
@@ -1164,7 +1164,7 @@ public class Mapp : MonoBehaviour
         }
         if (firstMapFromMenu && !GameManager.instance.withinHomePlayer)
         {
-            creatLevelTransitionFromPrevious();
+            createLevelTransitionFromPrevious();
         }
         if (!nextLevelExists)
         {
@@ -1239,24 +1239,24 @@ public class Mapp : MonoBehaviour
     private bool nearingAGround(int l, int c)
     {
         int y = 0;
-        int v = 0;
+        int r = 0;
         int b = 0;
         if (l > 0)
         {
             if (mapType3[l - 1, c] == CY) { y++; }
-            if (mapType3[l - 1, c] == CR) { v++; }
+            if (mapType3[l - 1, c] == CR) { r++; }
             if (mapType3[l - 1, c] == CB) { b++; }
 
             if (c > 0)
             {
                 if (mapType3[l - 1, c - 1] == CY) { y++; }
-                if (mapType3[l - 1, c - 1] == CR) { v++; }
+                if (mapType3[l - 1, c - 1] == CR) { r++; }
                 if (mapType3[l - 1, c - 1] == CB) { b++; }
             }
             if (c < width - 1)
             {
                 if (mapType3[l - 1, c + 1] == CY) { y++; }
-                if (mapType3[l - 1, c + 1] == CR) { v++; }
+                if (mapType3[l - 1, c + 1] == CR) { r++; }
                 if (mapType3[l - 1, c + 1] == CB) { b++; }
             }
         }
@@ -1264,18 +1264,18 @@ public class Mapp : MonoBehaviour
         if (l < height - 1)
         {
             if (mapType3[l + 1, c] == CY) { y++; }
-            if (mapType3[l + 1, c] == CR) { v++; }
+            if (mapType3[l + 1, c] == CR) { r++; }
             if (mapType3[l + 1, c] == CB) { b++; }
             if (c > 0)
             {
                 if (mapType3[l + 1, c - 1] == CY) { y++; }
-                if (mapType3[l + 1, c - 1] == CR) { v++; }
+                if (mapType3[l + 1, c - 1] == CR) { r++; }
                 if (mapType3[l + 1, c - 1] == CB) { b++; }
             }
             if (c < width - 1)
             {
                 if (mapType3[l + 1, c + 1] == CY) { y++; }
-                if (mapType3[l + 1, c + 1] == CR) { v++; }
+                if (mapType3[l + 1, c + 1] == CR) { r++; }
                 if (mapType3[l + 1, c + 1] == CB) { b++; }
             }
         }
@@ -1283,14 +1283,14 @@ public class Mapp : MonoBehaviour
         if (c < width - 1)
         {
             if (mapType3[l, c + 1] == CY) { y++; }
-            else if (mapType3[l, c + 1] == CR) { v++; }
+            else if (mapType3[l, c + 1] == CR) { r++; }
             else if (mapType3[l, c + 1] == CB) { b++; }
         }
 
         if (c > 0)
         {
             if (mapType3[l, c - 1] == CY) { y++; }
-            else if (mapType3[l, c - 1] == CR) { v++; }
+            else if (mapType3[l, c - 1] == CR) { r++; }
             else if (mapType3[l, c - 1] == CB) { b++; }
         }
         return true;
@@ -1306,39 +1306,39 @@ public class Mapp : MonoBehaviour
     {
         Debug.Log("create end pack");
         putArrow(levelTransitionPositionActualFinish);
-        int checkTeleporterDist = 150;
-        int flipPlaceData = 80;
+        int groundTileCount = 150;
+        int flipPlaceDist = 80;
 
         const float teleEndPackSubtract = 10;
 
         if (levelTransitionPositionActualFinish == SD)
         {
-            createArrayOfGround(levelTransitionPositionActualFinishLine + 1, levelTransitionPositionActualFinishColumn, checkTeleporterDist, SD, true, true);
-            placeFlipEndLevel(levelTransitionPositionActualFinishLine + 1 - flipPlaceData / 2, levelTransitionPositionActualFinishColumn, WRL, true);
-            // flipPlaceData * 3 / 4 is integer maths: 80 * 3 / 4 = 60.
-            placeFlipEndPack(levelTransitionPositionActualFinishLine + 1 - flipPlaceData * 3 / 4, levelTransitionPositionActualFinishColumn, WRL);
-            placeTeleportEndPack(levelTransitionPositionActualFinishLine + 1 - flipPlaceData * 3 / 4 - teleEndPackSubtract, levelTransitionPositionActualFinishColumn, WRL);
+            createArrayOfGround(levelTransitionPositionActualFinishLine + 1, levelTransitionPositionActualFinishColumn, groundTileCount, SD, true, true);
+            placeFlipEndLevel(levelTransitionPositionActualFinishLine + 1 - flipPlaceDist / 2, levelTransitionPositionActualFinishColumn, WRL, true);
+            // flipPlaceDist * 3 / 4 is integer maths: 80 * 3 / 4 = 60.
+            placeFlipEndPack(levelTransitionPositionActualFinishLine + 1 - flipPlaceDist * 3 / 4, levelTransitionPositionActualFinishColumn, WRL);
+            placeTeleportEndPack(levelTransitionPositionActualFinishLine + 1 - flipPlaceDist * 3 / 4 - teleEndPackSubtract, levelTransitionPositionActualFinishColumn, WRL);
         }
         if (levelTransitionPositionActualFinish == SU)
         {
-            createArrayOfGround(levelTransitionPositionActualFinishLine - 1, levelTransitionPositionActualFinishColumn, checkTeleporterDist, SU, true, true);
-            placeFlipEndLevel(levelTransitionPositionActualFinishLine - 1 + flipPlaceData / 2, levelTransitionPositionActualFinishColumn, WRL, true);
-            placeFlipEndPack(levelTransitionPositionActualFinishLine - 1 + flipPlaceData * 3 / 4, levelTransitionPositionActualFinishColumn, WRL);
-            placeTeleportEndPack(levelTransitionPositionActualFinishLine - 1 + flipPlaceData * 3 / 4 + teleEndPackSubtract, levelTransitionPositionActualFinishColumn, WRL);
+            createArrayOfGround(levelTransitionPositionActualFinishLine - 1, levelTransitionPositionActualFinishColumn, groundTileCount, SU, true, true);
+            placeFlipEndLevel(levelTransitionPositionActualFinishLine - 1 + flipPlaceDist / 2, levelTransitionPositionActualFinishColumn, WRL, true);
+            placeFlipEndPack(levelTransitionPositionActualFinishLine - 1 + flipPlaceDist * 3 / 4, levelTransitionPositionActualFinishColumn, WRL);
+            placeTeleportEndPack(levelTransitionPositionActualFinishLine - 1 + flipPlaceDist * 3 / 4 + teleEndPackSubtract, levelTransitionPositionActualFinishColumn, WRL);
         }
         if (levelTransitionPositionActualFinish == SR)
         {
-            createArrayOfGround(levelTransitionPositionActualFinishLine, levelTransitionPositionActualFinishColumn + 1, checkTeleporterDist, SR, true, true);
-            placeFlipEndLevel(levelTransitionPositionActualFinishLine, levelTransitionPositionActualFinishColumn - 1 + flipPlaceData / 2, WRL, true);
-            placeFlipEndPack(levelTransitionPositionActualFinishLine, levelTransitionPositionActualFinishColumn - 1 + flipPlaceData * 3 / 4, WRL);
-            placeTeleportEndPack(levelTransitionPositionActualFinishLine, levelTransitionPositionActualFinishColumn - 1 + flipPlaceData * 3 / 4 + teleEndPackSubtract, WRL);
+            createArrayOfGround(levelTransitionPositionActualFinishLine, levelTransitionPositionActualFinishColumn + 1, groundTileCount, SR, true, true);
+            placeFlipEndLevel(levelTransitionPositionActualFinishLine, levelTransitionPositionActualFinishColumn - 1 + flipPlaceDist / 2, WRL, true);
+            placeFlipEndPack(levelTransitionPositionActualFinishLine, levelTransitionPositionActualFinishColumn - 1 + flipPlaceDist * 3 / 4, WRL);
+            placeTeleportEndPack(levelTransitionPositionActualFinishLine, levelTransitionPositionActualFinishColumn - 1 + flipPlaceDist * 3 / 4 + teleEndPackSubtract, WRL);
         }
         if (levelTransitionPositionActualFinish == SL)
         {
-            createArrayOfGround(levelTransitionPositionActualFinishLine, levelTransitionPositionActualFinishColumn - 1, checkTeleporterDist, SL, true, true);
-            placeFlipEndLevel(levelTransitionPositionActualFinishLine, levelTransitionPositionActualFinishColumn + 1 - flipPlaceData / 2, WRL, true);
-            placeFlipEndPack(levelTransitionPositionActualFinishLine, levelTransitionPositionActualFinishColumn + 1 - flipPlaceData * 3 / 4, WRL);
-            placeTeleportEndPack(levelTransitionPositionActualFinishLine, levelTransitionPositionActualFinishColumn + 1 - flipPlaceData * 3 / 4 - teleEndPackSubtract, WRL);
+            createArrayOfGround(levelTransitionPositionActualFinishLine, levelTransitionPositionActualFinishColumn - 1, groundTileCount, SL, true, true);
+            placeFlipEndLevel(levelTransitionPositionActualFinishLine, levelTransitionPositionActualFinishColumn + 1 - flipPlaceDist / 2, WRL, true);
+            placeFlipEndPack(levelTransitionPositionActualFinishLine, levelTransitionPositionActualFinishColumn + 1 - flipPlaceDist * 3 / 4, WRL);
+            placeTeleportEndPack(levelTransitionPositionActualFinishLine, levelTransitionPositionActualFinishColumn + 1 - flipPlaceDist * 3 / 4 - teleEndPackSubtract, WRL);
         }
         goToEndPack = true;
     }
@@ -1426,26 +1426,26 @@ public class Mapp : MonoBehaviour
     /// Lays 15 ground tiles behind the spawn, in the direction opposite to its facing, so the robot
     /// appears to arrive from the previous level.
     /// </summary>
-    private void creatLevelTransitionFromPrevious()
+    private void createLevelTransitionFromPrevious()
     {
 
-        int checkTeleporterDist = 15;
+        int groundTileCount = 15;
 
         if (levelTransitionPositionActualSpawn == SD)
         {
-            createArrayOfGround(levelTransitionPositionActualSpawnLine + 1, levelTransitionPositionActualSpawnColumn, checkTeleporterDist, SU, false, false);
+            createArrayOfGround(levelTransitionPositionActualSpawnLine + 1, levelTransitionPositionActualSpawnColumn, groundTileCount, SU, false, false);
         }
         if (levelTransitionPositionActualSpawn == SU)
         {
-            createArrayOfGround(levelTransitionPositionActualSpawnLine - 1, levelTransitionPositionActualSpawnColumn, checkTeleporterDist, SD, false, false);
+            createArrayOfGround(levelTransitionPositionActualSpawnLine - 1, levelTransitionPositionActualSpawnColumn, groundTileCount, SD, false, false);
         }
         if (levelTransitionPositionActualSpawn == SR)
         {
-            createArrayOfGround(levelTransitionPositionActualSpawnLine, levelTransitionPositionActualSpawnColumn - 1, checkTeleporterDist, SL, false, false);
+            createArrayOfGround(levelTransitionPositionActualSpawnLine, levelTransitionPositionActualSpawnColumn - 1, groundTileCount, SL, false, false);
         }
         if (levelTransitionPositionActualSpawn == SL)
         {
-            createArrayOfGround(levelTransitionPositionActualSpawnLine, levelTransitionPositionActualSpawnColumn + 1, checkTeleporterDist, SR, false, false);
+            createArrayOfGround(levelTransitionPositionActualSpawnLine, levelTransitionPositionActualSpawnColumn + 1, groundTileCount, SR, false, false);
         }
     }
 
@@ -1454,27 +1454,27 @@ public class Mapp : MonoBehaviour
     /// </summary>
     private void putArrow(char dir)
     {
-        GameObject flip1 = Spawner.Instantiate(GameManager.instance.instanceArrow);
-        flip1.transform.parent = parent;
+        GameObject arrow = Spawner.Instantiate(GameManager.instance.instanceArrow);
+        arrow.transform.parent = parent;
         if (dir == SD)
         {
-            flip1.transform.localPosition = new Vector3(levelTransitionPositionActualFinishColumn, levelTransitionPositionActualFinishLine - 1, 0) + center;
-            flip1.transform.localRotation = Quaternion.Euler(90, 0, 0);
+            arrow.transform.localPosition = new Vector3(levelTransitionPositionActualFinishColumn, levelTransitionPositionActualFinishLine - 1, 0) + center;
+            arrow.transform.localRotation = Quaternion.Euler(90, 0, 0);
         }
         if (dir == SR)
         {
-            flip1.transform.localPosition = new Vector3(levelTransitionPositionActualFinishColumn + 1, levelTransitionPositionActualFinishLine, 0) + center;
-            flip1.transform.localRotation = Quaternion.Euler(0, 90, 0);
+            arrow.transform.localPosition = new Vector3(levelTransitionPositionActualFinishColumn + 1, levelTransitionPositionActualFinishLine, 0) + center;
+            arrow.transform.localRotation = Quaternion.Euler(0, 90, 0);
         }
         if (dir == SL)
         {
-            flip1.transform.localPosition = new Vector3(levelTransitionPositionActualFinishColumn - 1, levelTransitionPositionActualFinishLine, 0) + center;
-            flip1.transform.localRotation = Quaternion.Euler(0, 270, 0);
+            arrow.transform.localPosition = new Vector3(levelTransitionPositionActualFinishColumn - 1, levelTransitionPositionActualFinishLine, 0) + center;
+            arrow.transform.localRotation = Quaternion.Euler(0, 270, 0);
         }
         if (dir == SU)
         {
-            flip1.transform.localPosition = new Vector3(levelTransitionPositionActualFinishColumn, levelTransitionPositionActualFinishLine + 1, 0) + center;
-            flip1.transform.localRotation = Quaternion.Euler(270, 0, 0);
+            arrow.transform.localPosition = new Vector3(levelTransitionPositionActualFinishColumn, levelTransitionPositionActualFinishLine + 1, 0) + center;
+            arrow.transform.localRotation = Quaternion.Euler(270, 0, 0);
         }
     }
 
@@ -1544,45 +1544,45 @@ public class Mapp : MonoBehaviour
     /// </summary>
     int getElecType(IntVector2 actual, ArrayList vec, int number)
     {
-        IntVector2 a = (IntVector2)vec[number - 1];
-        IntVector2 b = (IntVector2)vec[number + 1];
-        if (actual.x == a.x && actual.x == b.x)
+        IntVector2 previous = (IntVector2)vec[number - 1];
+        IntVector2 next = (IntVector2)vec[number + 1];
+        if (actual.x == previous.x && actual.x == next.x)
         {
             return 1;
         }
-        if (actual.y == a.y && actual.y == b.y)
+        if (actual.y == previous.y && actual.y == next.y)
         {
             return 2;
         }
-        if (actual.y == a.y && actual.x == a.x + 1 && actual.y == b.y - 1 && actual.x == b.x)
+        if (actual.y == previous.y && actual.x == previous.x + 1 && actual.y == next.y - 1 && actual.x == next.x)
         {
             return 3;
         }
-        if (actual.y == a.y && actual.x == a.x + 1 && actual.y == b.y + 1 && actual.x == b.x)
+        if (actual.y == previous.y && actual.x == previous.x + 1 && actual.y == next.y + 1 && actual.x == next.x)
         {
             return 4;
         }
-        if (actual.y == a.y - 1 && actual.x == a.x && actual.y == b.y && actual.x == b.x + 1)
+        if (actual.y == previous.y - 1 && actual.x == previous.x && actual.y == next.y && actual.x == next.x + 1)
         {
             return 3;
         }
-        if (actual.y == a.y + 1 && actual.x == a.x && actual.y == b.y && actual.x == b.x + 1)
+        if (actual.y == previous.y + 1 && actual.x == previous.x && actual.y == next.y && actual.x == next.x + 1)
         {
             return 4;
         }
-        if (actual.y == a.y - 1 && actual.x == a.x && actual.y == b.y && actual.x == b.x - 1)
+        if (actual.y == previous.y - 1 && actual.x == previous.x && actual.y == next.y && actual.x == next.x - 1)
         {
             return 5;
         }
-        if (actual.y == a.y + 1 && actual.x == a.x && actual.y == b.y && actual.x == b.x - 1)
+        if (actual.y == previous.y + 1 && actual.x == previous.x && actual.y == next.y && actual.x == next.x - 1)
         {
             return 6;
         }
-        if (actual.y == a.y && actual.x == a.x - 1 && actual.y == b.y - 1 && actual.x == b.x)
+        if (actual.y == previous.y && actual.x == previous.x - 1 && actual.y == next.y - 1 && actual.x == next.x)
         {
             return 5;
         }
-        if (actual.y == a.y && actual.x == a.x - 1 && actual.y == b.y + 1 && actual.x == b.x)
+        if (actual.y == previous.y && actual.x == previous.x - 1 && actual.y == next.y + 1 && actual.x == next.x)
         {
             return 6;
         }
@@ -1590,36 +1590,36 @@ public class Mapp : MonoBehaviour
     }
 
     /// <summary>
-    /// Removes every Ground tile whose line is j and whose column is i, and scans again until a
+    /// Removes every Ground tile at this line and column, and scans again until a
     /// pass finds none.
     /// </summary>
-    private void tryToRemoveOldGround(int i, int j)
+    private void tryToRemoveOldGround(int column, int line)
     {
-        bool a = true;
-        while (a)
+        bool found = true;
+        while (found)
         {
             foreach (Transform t in parent)
             {
                 GameObject g = t.gameObject;
-                Ground gg = g.GetComponent<Ground>();
-                if (gg != null)
+                Ground ground = g.GetComponent<Ground>();
+                if (ground != null)
                 {
-                    if (gg.line == j && gg.column == i)
+                    if (ground.line == line && ground.column == column)
                     {
                         GameObject.DestroyImmediate(g);
                     }
                 }
             }
-            a = false;
+            found = false;
             foreach (Transform t in parent)
             {
                 GameObject g = t.gameObject;
-                Ground gg = g.GetComponent<Ground>();
-                if (gg != null)
+                Ground ground = g.GetComponent<Ground>();
+                if (ground != null)
                 {
-                    if (gg.line == j && gg.column == i)
+                    if (ground.line == line && ground.column == column)
                     {
-                        a = true;
+                        found = true;
                     }
                 }
             }
@@ -1748,16 +1748,16 @@ public class Mapp : MonoBehaviour
     /// </summary>
     public GameObject mouseClickRayCast(Vector3 mousePos, int mask)
     {
-        GameObject[] go = Commons.GetAllClickedItems(GameManager.instance.cameraGame, mask);
-        GameObject v;
-        if (go != null && go.Length > 0)
+        GameObject[] clickedItems = Commons.GetAllClickedItems(GameManager.instance.cameraGame, mask);
+        GameObject lastClicked;
+        if (clickedItems != null && clickedItems.Length > 0)
             {
-            v = go[go.Length - 1];
+            lastClicked = clickedItems[clickedItems.Length - 1];
             }
-        else v = null;
-        if(v == null)
+        else lastClicked = null;
+        if(lastClicked == null)
         return null;
-        return v;
+        return lastClicked;
     }
 
     /// <summary>
@@ -1925,29 +1925,29 @@ public class Mapp : MonoBehaviour
             this.levelTransitionNextLevelHeight = lineNextLevel.Length;
             // Rows are flipped as in the current level, so the start row is counted from the
             // bottom. For a 10-line next level, the first text line is row 9.
-            int num = levelTransitionNextLevelHeight - 1;
-            foreach (string lineee in lineNextLevel)//lineee = one line of character
+            int nextRow = levelTransitionNextLevelHeight - 1;
+            foreach (string nextLevelLine in lineNextLevel)//nextLevelLine = one line of character
             {
-                int num2 = 0;
-                foreach (char c in lineee.ToCharArray())
+                int nextColumn = 0;
+                foreach (char c in nextLevelLine.ToCharArray())
                 {
                     if (c == SU || c == SD || c == SR || c == SL)
                     {
-                        levelTransitionPositionNextStartLine = num;
-                        levelTransitionPositionNextStartColumn = num2;
+                        levelTransitionPositionNextStartLine = nextRow;
+                        levelTransitionPositionNextStartColumn = nextColumn;
                         // Facing is derived from the edge the start lies on, checked in this
                         // order: left column, right column, bottom row, otherwise top. It must
                         // follow the same order as the spawn facing in createMap, because
                         // offsetTransitionX/Y join the two levels by these positions.
-                        if (num2 == 0)
+                        if (nextColumn == 0)
                         {
                             levelTransitionPositionNextStart = SR;
                         }
-                        else if (num2 == levelTransitionNextLevelWidth - 1)
+                        else if (nextColumn == levelTransitionNextLevelWidth - 1)
                         {
                             levelTransitionPositionNextStart = SL;
                         }
-                        else if (num == 0)
+                        else if (nextRow == 0)
                         {
                             levelTransitionPositionNextStart = SU;
                         }
@@ -1956,9 +1956,9 @@ public class Mapp : MonoBehaviour
                             levelTransitionPositionNextStart = SD;
                         }
                     }
-                    num2++;
+                    nextColumn++;
                 }
-                num--;
+                nextRow--;
             }
         }
         else
@@ -1976,14 +1976,14 @@ public class Mapp : MonoBehaviour
 
         // Same bottom-up row order as the content grid, so mapType and mapType3 index the same
         // cell.
-        int linee = height - 1;
+        int row = height - 1;
         foreach (string line in lines)//line = one line of character
         {
-            int circonstance = 0;
+            int column = 0;
             foreach (char c in line.ToCharArray())
             {
-                mapType[linee, circonstance] = c;
-                circonstance++;
+                mapType[row, column] = c;
+                column++;
                 if (c == G)
                 {
                     // goals counts every G in the text, including goals caught in a previous
@@ -1991,19 +1991,19 @@ public class Mapp : MonoBehaviour
                     goals++;
                 }
             }
-            linee--;
+            row--;
         }
 
-        linee = height - 1;
+        row = height - 1;
         foreach (string lineGrounds in linesGround)
         {
-            int colG = 0;
+            int column = 0;
             foreach (char c in lineGrounds.ToCharArray())
             {
-                mapType3[linee, colG] = c;
-                colG++;
+                mapType3[row, column] = c;
+                column++;
             }
-            linee--;
+            row--;
         }
     }
 

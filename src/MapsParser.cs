@@ -85,7 +85,7 @@ public class MapsParser : MonoBehaviour
             firstMapFromMenu = false;
         }
 
-		List<GameObject> destroyImediately = new List<GameObject>();
+		List<GameObject> destroyImmediately = new List<GameObject>();
 		List<GameObject> destroySpooled = new List<GameObject>();
 
 		if(destroyPrevious)
@@ -123,7 +123,7 @@ public class MapsParser : MonoBehaviour
 					// destroyed directly.
 					if(!go.GetComponent<FlipObject>().isWall() && !go.GetComponent<FlipObject>().isFlip())
 					{
-						destroyImediately.Add(child.gameObject);
+						destroyImmediately.Add(child.gameObject);
 						continue;
 					}
 				}
@@ -151,7 +151,7 @@ public class MapsParser : MonoBehaviour
 		{
 			Spawner.Destroy(go);
 		}
-		foreach(GameObject go in destroyImediately)
+		foreach(GameObject go in destroyImmediately)
 		{
 			Destroy(go);
 		}
@@ -178,61 +178,61 @@ public class MapsParser : MonoBehaviour
 		}
         
 
-		string text = string.Empty;
-		string text2 = string.Empty;
-		string text3 = string.Empty;
-		string text4 = string.Empty;
+		string levelText = string.Empty;
+		string groundsText = string.Empty;
+		string nextLevelText = string.Empty;
+		string nextGroundsText = string.Empty;
 
-		int t = 0;
-		int num = 0;
+		int pack = 0;
+		int levelNumber = 0;
 
 		if(GameManager.instance.withinHomePlayer)
 		{
-			t = 1;
+			pack = 1;
             System.Random rnd = new System.Random();
-            int exceptLevel = 0;
+            int randomLevel = 0;
             // rnd.Next(0, 23) yields 0 to 22, so 0 and world-1 tutorial levels are redrawn and 23
             // is never picked.
-            while(exceptLevel == 0 || Tuto.isATutoLevel(1, exceptLevel))
+            while(randomLevel == 0 || Tuto.isATutoLevel(1, randomLevel))
             {
-                exceptLevel = rnd.Next(0, 23);
+                randomLevel = rnd.Next(0, 23);
             }
-			num = exceptLevel;
+			levelNumber = randomLevel;
 		}
 		else
 		{
-			t = ManagerVars.world;
-			num = ManagerVars.level;
+			pack = ManagerVars.world;
+			levelNumber = ManagerVars.level;
 		}
 
-		string[] level = getLevel(t, num);
-		text = level[1];
-		text2 = level[0];
+		string[] level = getLevel(pack, levelNumber);
+		levelText = level[1];
+		groundsText = level[0];
 		
-		// A null text3 signals that no next level exists; text4 then stays empty.
-		if(num + 1 <= 23)
+		// A null nextLevelText signals that no next level exists; nextGroundsText then stays empty.
+		if(levelNumber + 1 <= 23)
 		{
-			string[] nextLevel = getLevel(t, num + 1);
-			text3 = nextLevel[1];
-			text4 = nextLevel[0];
+			string[] nextLevel = getLevel(pack, levelNumber + 1);
+			nextLevelText = nextLevel[1];
+			nextGroundsText = nextLevel[0];
 		}
 		else
 		{
-			text3 = null;
+			nextLevelText = null;
 		}
 
 		// Replaces only the current level; the next level's text is kept.
 		if(toHome)
 		{
-			string text5 = (Resources.Load("home") as TextAsset).text;
+			string homeText = (Resources.Load("home") as TextAsset).text;
 			// The home asset is split on CRLF, unlike pack files, which split on LF.
 			Regex regex = new Regex("\r\n--------\r\n");
-			string[] array = regex.Split(text5);
-			text = array[0];
-			text2 = array[1];
+			string[] homeParts = regex.Split(homeText);
+			levelText = homeParts[0];
+			groundsText = homeParts[1];
 		}
 
-		Mapp.instance.MapFromFile(text, text2, text3, text4, false, restartSoLeaveWallsAndGrounds);
+		Mapp.instance.MapFromFile(levelText, groundsText, nextLevelText, nextGroundsText, false, restartSoLeaveWallsAndGrounds);
 		if(firstMapFromMenu)
 		{
 			Mapp.center = new Vector3(0, 0, 0); 
@@ -249,21 +249,21 @@ public class MapsParser : MonoBehaviour
 
 	public string[] getLevel(int pack, int level)
 	{
-		string text;
+		string packText;
 		// Pads to four digits: pack 3 loads "pack0003", pack 12 loads "pack0012".
 		if(pack < 10)
 		{
-			text = (Resources.Load("pack000" + pack) as TextAsset).text;
+			packText = (Resources.Load("pack000" + pack) as TextAsset).text;
 		}
 		else
 		{
-			text = (Resources.Load("pack00" + pack) as TextAsset).text;
+			packText = (Resources.Load("pack00" + pack) as TextAsset).text;
 		}
 		Regex regex = new Regex("\n@@@@@@@@\n");
-		string[] array = regex.Split(text);
+		string[] levels = regex.Split(packText);
 		// Level numbers index the segments directly, so level 0 is the file's first segment.
-		string text2 = array[level];
+		string levelText = levels[level];
 		Regex regex2 = new Regex("\n--------\n");
-		return regex2.Split(text2);
+		return regex2.Split(levelText);
 	}
 }

@@ -125,9 +125,9 @@ public class Spawner : MonoBehaviour {
     }
     public void destroyAllPrefab2()
     {
-        foreach (var queu in queue)
+        foreach (var pool in queue)
         {
-            foreach (var o in queu)
+            foreach (var o in pool)
             {
                 UnityEngine.Object.Destroy(o);
             }
