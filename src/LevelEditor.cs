@@ -88,13 +88,13 @@ public class LevelEditor : MonoBehaviour {
 			
 			destroyPreviousGrounds ();
 
-			int i=1;
+			int destroyedCount=1;
 
 			// Destroying children while enumerating the transform can skip siblings, so the scan
 			// repeats until a full pass destroys nothing. Grounds and FlipObjects with dontDestroy
 			// equal to 0 and every Ball are kept.
-			while(i>0){
-				i=0;
+			while(destroyedCount>0){
+				destroyedCount=0;
 			foreach (Transform child in parent){
 					GameObject fils = child.gameObject;
 				if(fils.GetComponent<Ground>() != null && fils.GetComponent<Ground>().dontDestroy==0){continue;}
@@ -102,10 +102,10 @@ public class LevelEditor : MonoBehaviour {
 				if(fils.GetComponent<Ball>() != null ){continue;}
 
 				GameObject.DestroyImmediate(child.gameObject,true);
-					i++;
+					destroyedCount++;
 				}
 			}
-			i=0;
+			destroyedCount=0;
 
 			resetAll = false;	
 		}
@@ -136,14 +136,14 @@ public class LevelEditor : MonoBehaviour {
 				// Non-wall pieces snap to the nearest integer cell. Column and line are taken from
 				// the rounded position before Mapp.center is added, so they stay grid indices
 				// regardless of the center offset.
-				Vector3 ld = child.localPosition;
-				ld.x = Mathf.Round(ld.x);
-				ld.y = Mathf.Round(ld.y);
-				ld.z = 0;
-				child.localPosition = ld + Mapp.center;
+				Vector3 snapped = child.localPosition;
+				snapped.x = Mathf.Round(snapped.x);
+				snapped.y = Mathf.Round(snapped.y);
+				snapped.z = 0;
+				child.localPosition = snapped + Mapp.center;
 
-				child.gameObject.GetComponent<FlipObject>().column = (int) ld.x;
-				child.gameObject.GetComponent<FlipObject>().line = (int) ld.y;
+				child.gameObject.GetComponent<FlipObject>().column = (int) snapped.x;
+				child.gameObject.GetComponent<FlipObject>().line = (int) snapped.y;
 				// Z offsets are applied after snapping because the snap sets z to 0; applying them
 				// earlier would be overwritten.
 				if(child.gameObject.GetComponent<FlipObject>().typeEnum==LevelEditor.MapChar.LEVELKEY){
@@ -161,11 +161,11 @@ public class LevelEditor : MonoBehaviour {
 				// Walls sit on cell edges, half a unit off the integer grid. Shifting by 0.5
 				// before rounding and back after snaps them to the edges; for example x = 2.4
 				// becomes 2.9, rounds to 3, and is placed at 2.5.
-				Vector3 ld = child.localPosition + new Vector3(0.5f,0.5f,0f);
-				ld.x = Mathf.Round(ld.x);
-				ld.y = Mathf.Round(ld.y);
-				ld.z = 0;
-				child.localPosition = ld + Mapp.center-new Vector3(0.5f,0.5f,0f);
+				Vector3 snapped = child.localPosition + new Vector3(0.5f,0.5f,0f);
+				snapped.x = Mathf.Round(snapped.x);
+				snapped.y = Mathf.Round(snapped.y);
+				snapped.z = 0;
+				child.localPosition = snapped + Mapp.center-new Vector3(0.5f,0.5f,0f);
 				if (child.gameObject.GetComponent<FlipObject>().isCorner()== false &&
 				    child.gameObject.GetComponent<FlipObject>().typeEnum != MapChar.WALLSMALLHORIZONTAL &&
 				    child.gameObject.GetComponent<FlipObject>().typeEnum != MapChar.WALLSMALLVERTICAL)
@@ -173,32 +173,32 @@ public class LevelEditor : MonoBehaviour {
 				// The stored column and line are the shifted, rounded values, so a wall at x = 2.5
 				// records column 3. This indexes mapType2, which is one larger in each dimension
 				// to hold the far edges.
-				child.gameObject.GetComponent<FlipObject>().column = (int) ld.x;
-				child.gameObject.GetComponent<FlipObject>().line = (int) ld.y;
+				child.gameObject.GetComponent<FlipObject>().column = (int) snapped.x;
+				child.gameObject.GetComponent<FlipObject>().line = (int) snapped.y;
 			}
 			else if(child.gameObject.GetComponent<Ground>() != null){
-				Vector3 ld = child.localPosition;
-				ld.x = Mathf.Round(ld.x);
-				ld.y = Mathf.Round(ld.y);
+				Vector3 snapped = child.localPosition;
+				snapped.x = Mathf.Round(snapped.x);
+				snapped.y = Mathf.Round(snapped.y);
 				// Ground tiles sit at z = 0.5, behind pieces at z = 0, while putGround places new
 				// tiles at 0.25; the next editor update moves them to 0.5.
-				ld.z = 0.5f;
-				child.localPosition = ld + Mapp.center ;
+				snapped.z = 0.5f;
+				child.localPosition = snapped + Mapp.center ;
 
-				child.gameObject.GetComponent<Ground>().column = (int) ld.x;
-				child.gameObject.GetComponent<Ground>().line = (int) ld.y;
+				child.gameObject.GetComponent<Ground>().column = (int) snapped.x;
+				child.gameObject.GetComponent<Ground>().line = (int) snapped.y;
 
 			}
 			//Holes
 			else if(child.gameObject.GetComponent<FlipObject>() != null && child.gameObject.GetComponent<FlipObject>().typeEnum==MapChar.HOLE){
-				Vector3 ld = child.localPosition;
+				Vector3 snapped = child.localPosition;
 				
-				ld.x = Mathf.Round(ld.x);
-				ld.y = Mathf.Round(ld.y);
-				ld.z = 0;
-				child.localPosition = ld + Mapp.center ;
-				child.gameObject.GetComponent<Ground>().column = (int) ld.x;
-				child.gameObject.GetComponent<Ground>().line = (int) ld.y;
+				snapped.x = Mathf.Round(snapped.x);
+				snapped.y = Mathf.Round(snapped.y);
+				snapped.z = 0;
+				child.localPosition = snapped + Mapp.center ;
+				child.gameObject.GetComponent<Ground>().column = (int) snapped.x;
+				child.gameObject.GetComponent<Ground>().line = (int) snapped.y;
 				child.localRotation = Quaternion.Euler (new Vector3(0,180,0));
 				child.localScale = new Vector3(0.5f, 0.5f, 0.1f);
 				
@@ -423,17 +423,17 @@ public class LevelEditor : MonoBehaviour {
 	void destroyPreviousGrounds ()
 	{
 
-		int i=1;
+		int destroyedCount=1;
 		// Same repeat-until-clean pattern: a pass over parent that destroys a child may skip the
 		// next one, so loop until a pass finds no "GROUND" tag left.
-		while (i !=0){
-			i=0;
+		while (destroyedCount !=0){
+			destroyedCount=0;
 			foreach (Transform child in parent)
 			{
 				if(child.gameObject.tag.Equals("GROUND"))
 				{
 					GameObject.DestroyImmediate(child.gameObject,true);
-					i++;
+					destroyedCount++;
 				}
 				
 			}
@@ -460,7 +460,7 @@ public class LevelEditor : MonoBehaviour {
 				tempObject.transform.parent = parent;
 				// Tile (line i, column j) is placed at x = j*DIST, y = i*DIST, so the line is the
 				// y index and the column the x index, as in the saved grids.
-				tempObject.transform.localPosition =new Vector3((((float)j))*Mapp.DIST,((float)i)*Mapp.DIST, 0.25f) + Mapp.center;
+				tempObject.transform.localPosition =new Vector3(j*Mapp.DIST,i*Mapp.DIST, 0.25f) + Mapp.center;
 				tempObject.transform.localRotation= Quaternion.Euler (new Vector3(0,180,0));
 				tempObject.transform.localScale =new Vector3(0.5f,0.5f,0.1f);
 				tempObject.GetComponent<Ground>().line=i;

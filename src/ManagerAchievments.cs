@@ -151,7 +151,7 @@ public class ManagerAchievments : MonoBehaviour
             return;
         }
             validateFlipChange(actualFlipChanges, fireAndForget);
-            validatEnterATeleport(actualEnterTeleport, fireAndForget);
+            validateEnterATeleport(actualEnterTeleport, fireAndForget);
             validateOpenADoor(actualDoorOpen, fireAndForget);
             validateTapOnRobot(actualTapOnRobot, fireAndForget);
             if (actualTapOnAllFlipsOfALevel)
@@ -185,7 +185,7 @@ public class ManagerAchievments : MonoBehaviour
         // Passing zero new events sends only the stored totals, so platform progress can be
         // brought in line without counting anything twice.
         validateFlipChange(0, fireAndForget);
-        validatEnterATeleport(0, fireAndForget);
+        validateEnterATeleport(0, fireAndForget);
         validateOpenADoor(0, fireAndForget);
         validateTapOnRobot(0, fireAndForget);
         for (int i = 1; i < 11; i++)
@@ -229,16 +229,16 @@ public class ManagerAchievments : MonoBehaviour
     {
         // Converts a 0..1 fraction to a whole percent clamped to 0..100, e.g. 0.374 gives 37 and
         // 3.2 gives 100; the cast drops the fraction.
-        int i= (int)(p * 100);
-        if (i < 0)
+        int percent= (int)(p * 100);
+        if (percent < 0)
         {
-            i = 0;
+            percent = 0;
         }
-        if (i > 100)
+        if (percent > 100)
         {
             return 100;
         }
-        return i;
+        return percent;
 
     }
     public static void validateFlipChange(int numberNew, bool fireAndForget=false)
@@ -307,7 +307,7 @@ public class ManagerAchievments : MonoBehaviour
 
 	}
 
-    public static void validatEnterATeleport(int numberNew, bool fireAndForget = false)
+    public static void validateEnterATeleport(int numberNew, bool fireAndForget = false)
     {
         if ((GameManager.instance.withinHomePlayer) || (!ManagerVars.fromMenu))
         {
@@ -565,12 +565,12 @@ public class ManagerAchievments : MonoBehaviour
     /// Stored totals above this value are no longer updated or reported.
     /// </summary>
     const int MANY = 65000;
-    static int getAchievementIncrementalActualNumber(int i)
+    static int getAchievementIncrementalActualNumber(int achievementIndex)
     {
 
         // Looks up the step count the platform reported, keyed by the iOS id; -1 when it is
         // unknown.
-        string id = PluginScript.Instance.listAchievements[i].idIOS;
+        string id = PluginScript.Instance.listAchievements[achievementIndex].idIOS;
 
         if (CollectionEventManager.achievments_step.ContainsKey(id))
         {

@@ -59,7 +59,7 @@ public class ManagerCloud : MonoBehaviour  {
     #endregion
 
     #region Datas Management
-    public void loadGPGPSCloud()
+    public void loadGPGSCloud()
     {
 
         if (AndroidPlugin.GameServices.isSignedIn())
@@ -119,8 +119,8 @@ public class ManagerCloud : MonoBehaviour  {
         }
 
         // Expects at least one '/' in val; the payload is the part after the first separator.
-        string[] cs = val.Split('/');
-        lastCloudDatas = cs[1];
+        string[] parts = val.Split('/');
+        lastCloudDatas = parts[1];
     }
     public int getValue(string[] values, int start)
     {
@@ -142,8 +142,7 @@ public class ManagerCloud : MonoBehaviour  {
     public void saveDatas()
     {
         Debug.Log("////save datas");
-        string s = makeDatasForCloud();
-        saveDatasForCloud(s);
+        saveDatasForCloud(makeDatasForCloud());
     }
     /// <summary>
     /// An empty record (no cloud save yet) is created from the local progress; any other is merged.
@@ -156,8 +155,7 @@ public class ManagerCloud : MonoBehaviour  {
         if (string.IsNullOrEmpty(s))
         {
             // create it !
-            string s2 = makeDatasForCloud();
-            saveDatasForCloud(s2);
+            saveDatasForCloud(makeDatasForCloud());
         }
         else
         {
@@ -169,9 +167,7 @@ public class ManagerCloud : MonoBehaviour  {
 
 
         Debug.Log("////save datas for cloud : " + datas);
-        byte[] ddatas = System.Text.Encoding.UTF8.GetBytes(datas);
-
-        PluginScript.Instance.saveDataForCloud(ddatas);
+        PluginScript.Instance.saveDataForCloud(System.Text.Encoding.UTF8.GetBytes(datas));
     }
     public int[] getValues(string[] values, int start, int end)
     {
@@ -205,7 +201,7 @@ public class ManagerCloud : MonoBehaviour  {
         res += add(0);
         return res;
     }
-    // assume that cs is the same version
+    // assume that the record is the same version
     public void mergeCloudDatas(ref string s)
     {
         Debug.Log("////merge cloud datas : " + s);
@@ -216,10 +212,10 @@ public class ManagerCloud : MonoBehaviour  {
         }
         ManagerVars.track("CloudMerge");
 
-        string[] cs = s.Split(';');
+        string[] fields = s.Split(';');
 
         // Payloads with fewer than 484 fields are ignored whole; nothing is merged from them.
-        if (cs.Length < 484)
+        if (fields.Length < 484)
         {
             // the version from the past.
             return;
@@ -231,11 +227,11 @@ public class ManagerCloud : MonoBehaviour  {
         int[] globalPoints = new int[10];
         int[] worldUnlock = new int[10];
 
-        ManagerCloud.LevelDatas[] cloudDatas = getLevelDatas(cs, 0, 240);
-        int c_ach_flipChange = getValue(cs, 480);
-        int c_ach_enterATeleport = getValue(cs, 481);
-        int c_ach_openADoor = getValue(cs, 482);
-        int c_ach_tapOnRobot = getValue(cs, 483);
+        ManagerCloud.LevelDatas[] cloudDatas = getLevelDatas(fields, 0, 240);
+        int c_ach_flipChange = getValue(fields, 480);
+        int c_ach_enterATeleport = getValue(fields, 481);
+        int c_ach_openADoor = getValue(fields, 482);
+        int c_ach_tapOnRobot = getValue(fields, 483);
 
         if (DEBUG)
         {
@@ -443,13 +439,12 @@ public class ManagerCloud : MonoBehaviour  {
     }
     public ManagerCloud.LevelDatas levelDataHere(int world, int level)
     {
-        LevelDatas datas = new LevelDatas()
+        return new LevelDatas()
         {
             score = ManagerVars.getScore(world, level),
             maxScore = ManagerVars.getMaxScore(world, level),
             goalDatas = ManagerVars.getGoalDatas(world, level)
         };
-        return datas;
     }
 
     public bool bitNumber(int datas, int number)
@@ -457,7 +452,7 @@ public class ManagerCloud : MonoBehaviour  {
         // Tests bit number of datas, e.g. datas 5 has bits 0 and 2 set.
         return (((datas >> number) % 2) == 1);
     }
-    public int addInt(int number)
+    public int bitValue(int number)
     {
         return (int)Mathf.Pow(2, number);
     }
@@ -500,7 +495,7 @@ public class ManagerCloud : MonoBehaviour  {
                 {
                     score++;
                 }
-                goalDatas += addInt(i);
+                goalDatas += bitValue(i);
             }
             else
             {//still the same !
@@ -508,7 +503,7 @@ public class ManagerCloud : MonoBehaviour  {
                 {
                     score += (bitNumber(distant.goalDatas, i) ? 1 : 0);
                 }
-                goalDatas += (bitNumber(distant.goalDatas, i) ? addInt(i) : 0);
+                goalDatas += (bitNumber(distant.goalDatas, i) ? bitValue(i) : 0);
 
             }
         }
@@ -530,7 +525,7 @@ public class ManagerCloud : MonoBehaviour  {
     }
     public ManagerCloud.LevelDatas[] getLevelDatas(string[] values, int start, int length)
     {
-        ManagerCloud.LevelDatas[] d = new LevelDatas[length];
+        ManagerCloud.LevelDatas[] levels = new LevelDatas[length];
         for (int i = 0; i < length; i++)
         {
 
@@ -539,9 +534,9 @@ public class ManagerCloud : MonoBehaviour  {
             // in the cloud.
             ld.maxScore = getValue(values, start + i * 2);
             ld.goalDatas = getValue(values, start + i * 2 + 1);
-            d[i] = ld;
+            levels[i] = ld;
         }
-        return d;
+        return levels;
     }
     //level one by one
     public void addLevelsDatas(ref string s)

@@ -378,7 +378,7 @@ public class ManagerMenu : MonoBehaviour {
 		// This fires only on the frame the state changes from signed out to signed in, so the
 		// cloud load and achievement sync run once per sign-in, not every frame.
 		if(!signedInLastTime && GameServices.isSignedIn()){
-			ManagerCloud.instance.loadGPGPSCloud();
+			ManagerCloud.instance.loadGPGSCloud();
 			ManagerVars.track("GPGSConnected");
 			ManagerAchievments.validateAllForGameCenterSynchro();
 		}

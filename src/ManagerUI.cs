@@ -164,7 +164,7 @@ public class ManagerUI : MonoBehaviour
 					{
 						// Stops a delayed HUD ad that is still waiting so it cannot appear on top
 						// of this screen's ad.
-						checkCouroutinePub();
+						checkCoroutinePub();
 						GameManager.instance.adsSpriteHolder.SetActive(false);
 						PluginScript.Instance.hidePub(0);
 						PluginScript.Instance.hidePub(1);
@@ -264,7 +264,7 @@ public class ManagerUI : MonoBehaviour
 					}
 					welcomeToPackObject.SetActiveRecursively(false);
 					// The HUD ad is delayed by 0.5 s and its handle is kept so Pause or GoodJob
-					// can cancel it through checkCouroutinePub.
+					// can cancel it through checkCoroutinePub.
 					if(ManagerVars.fromMenu)
 						StartCoroutine(ieDelayPub = showPub(0, 0.5f));
 					// When leaving Pause the HUD panel stays where it is; every other transition
@@ -286,7 +286,7 @@ public class ManagerUI : MonoBehaviour
 						Camera.main.GetComponent<NoiseEffectRandom>().init();
 					if(ManagerVars.fromMenu)
 					{
-						checkCouroutinePub();
+						checkCoroutinePub();
 						GameManager.instance.adsSpriteHolder.SetActive(false);
 						PluginScript.Instance.hidePub(0);
 						PluginScript.Instance.showPub(1, 0, 0);
@@ -347,7 +347,7 @@ public class ManagerUI : MonoBehaviour
     #endregion  
 
     #region COMMONS
-    public void checkCouroutinePub()
+    public void checkCoroutinePub()
     {
         if(ieDelayPub != null)
         {
@@ -373,7 +373,7 @@ public class ManagerUI : MonoBehaviour
         GameManager.instance.adsSpriteHolder.GetComponentInChildren<AdsSprite>().indexPubPluginScript = pub;
         // Ad slot 0 is drawn as a background sprite; every other slot is not.
         GameManager.instance.adsSpriteHolder.GetComponentInChildren<AdsSprite>().useForBG =  pub == 0 ? true : false;
-        // The handle is cleared once the ad shows so that checkCouroutinePub does not stop a
+        // The handle is cleared once the ad shows so that checkCoroutinePub does not stop a
         // coroutine that has already ended.
         ieDelayPub = null;
     }
@@ -705,7 +705,7 @@ public class ManagerUI : MonoBehaviour
         goalsHud = new List<GameObject>();
         for (int i = 0; i < Mapp.instance.goals; i++)
         {
-            GameObject go = Spawner.Instantiate(hudGoal) as GameObject;
+            GameObject go = Spawner.Instantiate(hudGoal);
             go.transform.parent = hudGoalsTransforms[i];
             go.GetComponent<Renderer>().material.SetFloat("_Blend", 1);
             go.transform.localPosition = new Vector3(0, 0, 0);
@@ -716,7 +716,7 @@ public class ManagerUI : MonoBehaviour
         // goals gets none.
         for (int i = Mapp.instance.goals; i < 10 - 1; i++)
         {
-            GameObject go = Spawner.Instantiate(hudGoalDoor) as GameObject;
+            GameObject go = Spawner.Instantiate(hudGoalDoor);
             go.transform.parent = hudGoalsTransforms[i];
             go.transform.localPosition = new Vector3(0, 0, 0);
             go.GetComponent<UIStretch>().uiCamera = cameraHUD;            
@@ -845,23 +845,23 @@ public class ManagerUI : MonoBehaviour
     /// </param>
     public static void destroyObjects(GameObject parent, string donotremove)
     {
-        int childCount = 1;
+        int destroyedCount = 1;
 
         // The pass repeats until nothing is destroyed, since removing children during a foreach
         // over the transform can skip some. Any child named donotremove is kept.
-        while (childCount > 0)
+        while (destroyedCount > 0)
         {
-            childCount = 0;
+            destroyedCount = 0;
             foreach (Transform child in parent.transform)
             {
                 if(child.gameObject.name.Equals(donotremove))
                     continue;
                 
                 DestroyImmediate(child.gameObject, true);
-                childCount++;
+                destroyedCount++;
             }
         }
-        childCount = 0;
+        destroyedCount = 0;
     }
     #endregion
 }

@@ -39,7 +39,7 @@ public class PackSelectorCamera : MonoBehaviour
 	int 									ps_levels_DISTANCEX = 10;
 	int 									ps_levels_DISTANCEY = 10;
 	
-	List< int[,] > 							world;
+	List< int[,] > 							worldGrids;
 	
 	static int[,] 							ps_connexionArray;
 	
@@ -179,7 +179,7 @@ public class PackSelectorCamera : MonoBehaviour
 	public void makePSGrid(GameObject parent, int[,] array, int world)
 	{
 		int nbOfStars = 0;
-		int diffLevel = 6;
+		int levelScale = 6;
 		int nbOfClearedLevels = 0;
 		for ( int i = 0 ; i < ps_levelsArray_WIDTH; i++)
 		{
@@ -211,7 +211,7 @@ public class PackSelectorCamera : MonoBehaviour
 				}
 				else
 				{
-					thing.transform.localScale = new Vector3(diffLevel, diffLevel, diffLevel);
+					thing.transform.localScale = new Vector3(levelScale, levelScale, levelScale);
 				}
 				// Column maps to x and row to y, 10 units apart, so cell (row 2, column 3) sits at
 				// (30, 20).
@@ -247,12 +247,12 @@ public class PackSelectorCamera : MonoBehaviour
 					// nbOfStars and nbOfClearedLevels are summed here but nothing in this method
 					// reads them afterwards.
 					nbOfStars += score;
-					txt.GetComponent<PS_Desc>().init(0, "" + number, score, maxScore);
+					txt.GetComponent<PS_Desc>().init(0, number, score, maxScore);
 					nbOfClearedLevels++;
 				}
 				else
 				{
-					txt.GetComponent<PS_Desc>().init(0, "" + number);
+					txt.GetComponent<PS_Desc>().init(0, number);
 					if (doable)
 					{
 						txt.transform.localPosition = new Vector3(txt.transform.localPosition.x,
@@ -396,32 +396,32 @@ public class PackSelectorCamera : MonoBehaviour
 		int[,] grid = new int[ps_levelsArray_HEIGHT, ps_levelsArray_WIDTH];
 
         Regex r = new Regex("\n-----\n");
-        string[] tabOfList = r.Split(datas);
+        string[] sections = r.Split(datas);
 
         r = new Regex("\n");
-        string[] tab = r.Split(tabOfList[0]);
+        string[] lines = r.Split(sections[0]);
 		
-        int x = 0;
-        foreach (string element in tab)
+        int row = 0;
+        foreach (string line in lines)
 		{
             Regex reg = new Regex("  ");
-            string[] tab2 = reg.Split(element);
-            int k = 0;
-            foreach (string element2 in tab2)
+            string[] cells = reg.Split(line);
+            int column = 0;
+            foreach (string cell in cells)
 			{
-				int 					nb;
+				int 					value;
 				
-				bool 					ok = Int32.TryParse(element2, out nb);
+				bool 					ok = Int32.TryParse(cell, out value);
 				// Tokens that are not integers (empty strings from extra spaces, stray characters)
 				// are skipped without moving to the next column.
 				if (!ok)
 					continue;
 				// More than 6 lines or more than 4 numbers on a line throws
 				// IndexOutOfRangeException; missing cells stay 0.
-				grid[x, k] = nb;
-				k++;
+				grid[row, column] = value;
+				column++;
 			}
-			x++;
+			row++;
 		}
 		
 		return grid;
@@ -460,7 +460,7 @@ public class PackSelectorCamera : MonoBehaviour
 		
 		parentsNode = new List<GameObject>();
 		makeSpawner();
-        world = new List<int[,]>();
+        worldGrids = new List<int[,]>();
 
         // Loads the ten worlds from resources "ps0001" to "ps0010"; a missing resource throws
         // NullReferenceException on .text.
@@ -475,7 +475,7 @@ public class PackSelectorCamera : MonoBehaviour
 			
             int[,] grid = addPS(result, i);
             int[,] gridReverseLine = reverse(grid);
-                world.Add(gridReverseLine);
+                worldGrids.Add(gridReverseLine);
         }
 		
         for (int i = 1; i < 11; i++)
@@ -487,7 +487,7 @@ public class PackSelectorCamera : MonoBehaviour
 
 			thing.GetComponent<PS_nextWorld>().init(new Vector3(-3.8f, 17, -39), new Vector3(0, 120, 0), i);
 
-			makePSGrid(thing, world[i - 1], i);
+			makePSGrid(thing, worldGrids[i - 1], i);
 			parentsNode.Add(thing);
 		}
 		
@@ -502,10 +502,10 @@ public class PackSelectorCamera : MonoBehaviour
 		
 		// Hides every world node except the current one; PS_nextWorld.world is compared plus one
 		// against ManagerVars.world.
-		foreach ( GameObject nb in parentsNode)
+		foreach ( GameObject node in parentsNode)
 		{
-			if (nb.GetComponent<PS_nextWorld>().world + 1 != ManagerVars.world)
-				nb.SetActiveRecursively(false);
+			if (node.GetComponent<PS_nextWorld>().world + 1 != ManagerVars.world)
+				node.SetActiveRecursively(false);
 		}
 
 		ScoreLoader.instance.updateChallengeScores();
@@ -581,11 +581,11 @@ public class PackSelectorCamera : MonoBehaviour
 			worldMoveSoundLoopNumber = SoundManager.instance.playSound(SoundType.SFX_BUTTON_PRESS, true);
         }
 
-		foreach ( GameObject nb in parentsNode)
+		foreach ( GameObject node in parentsNode)
 		{
 			if (up)
-				nb.GetComponent<PS_nextWorld>().goUp(now);
-			else nb.GetComponent<PS_nextWorld>().goDown(now);
+				node.GetComponent<PS_nextWorld>().goUp(now);
+			else node.GetComponent<PS_nextWorld>().goDown(now);
 		}
 		
 		
@@ -662,7 +662,7 @@ public class PackSelectorCamera : MonoBehaviour
 	
 	void rayCastNear (Vector3 mousPos)
 	{
-		GameObject							itemClicked = Commons.GetClickedItem(Camera.main) as GameObject;
+		GameObject							itemClicked = Commons.GetClickedItem(Camera.main);
 		
 		if (itemClicked != null && itemClicked.GetComponent<PS_level>() != null)
 		{

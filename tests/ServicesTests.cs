@@ -136,7 +136,7 @@ public class ServicesTests
         Assert.True(a[1].unlocked && a[2].unlocked);
         // Teleports: 10, 50, 100 unlock 3, 4, 5.
         PlayerPrefs.SetInt("ACH-enterATeleport", 9);
-        ManagerAchievments.validatEnterATeleport(1);
+        ManagerAchievments.validateEnterATeleport(1);
         Assert.True(a[3].unlocked && !a[4].unlocked);
         // Doors (6, 7, 8) and robot taps (9, 10, 11) reach their goal by a full 100 step.
         PlayerPrefs.SetInt("ACH-openADoor", 9);
