@@ -30,7 +30,7 @@ public class BumpScale : MonoBehaviour
         }
 
         // time is the fraction of the current cycle, from 0 to 1.
-        float time = (float)(Timer.getTime() - lastTimeBump) / delayBump;
+        float time = (Timer.getTime() - lastTimeBump) / delayBump;
         if (time > 1f || time < 0f)
             return;
         

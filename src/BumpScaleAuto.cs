@@ -24,7 +24,7 @@ public class BumpScaleAuto : MonoBehaviour
         }
 
         // time is the fraction of the current cycle, from 0 to 1.
-        float time = (float)(Timer.getTime() - lastTimeBump) / delayBump;
+        float time = (Timer.getTime() - lastTimeBump) / delayBump;
         if (time < 0f || time > 1f)
             return;
         

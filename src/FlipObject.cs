@@ -52,7 +52,7 @@ public class FlipObject : MonoBehaviour
     float switchFlipDELAY = 0.2f;
     Vector3 baseLocation;
 
-    bool fliPTwoPosSwitched = false;
+    bool flipTwoPosSwitched = false;
 
     bool toDestroy = false;
     float timeStartDestroy;
@@ -60,7 +60,7 @@ public class FlipObject : MonoBehaviour
 
     Vector3 scaleBeforeDestroy;
     Vector3 goalToHudTo;
-    Vector3 goalToHudFom;
+    Vector3 goalToHudFrom;
     Vector3 goalToHudCenter;
     Vector3[] catmull;
 
@@ -174,8 +174,8 @@ public class FlipObject : MonoBehaviour
         {
             // Normalised progress of the catch animation: 0 at catch, above 1 once TIME_DESTROY
             // seconds have passed.
-            float toDeplf = (Timer.getTime() - timeStartDestroy) / TIME_DESTROY;
-            if (toDeplf > 1.0f)
+            float destroyProgress = (Timer.getTime() - timeStartDestroy) / TIME_DESTROY;
+            if (destroyProgress > 1.0f)
             {
                 // Goals caught in an earlier session are not reported as new catches; they only
                 // refresh their HUD slot further down.
@@ -202,7 +202,7 @@ public class FlipObject : MonoBehaviour
                 // (int)(t*100) stays within bounds only for a goal while t is at most 0.5.
                 if (!GameManager.instance.withinHomePlayer && !alreadyCaughtInAnotherSession)
                 {
-                    transform.position = catmull[(int)(toDeplf * 100)];
+                    transform.position = catmull[(int)(destroyProgress * 100)];
                 }
                 else if (!GameManager.instance.withinHomePlayer && alreadyCaughtInAnotherSession)
                 {
@@ -211,7 +211,7 @@ public class FlipObject : MonoBehaviour
 
                 // The piece shrinks linearly, e.g. at t = 0.25 it is at 75% of its scale when
                 // caught.
-                transform.localScale = scaleBeforeDestroy * (1.0f - toDeplf);
+                transform.localScale = scaleBeforeDestroy * (1.0f - destroyProgress);
             }
         }
         if (switchFlip)
@@ -226,10 +226,9 @@ public class FlipObject : MonoBehaviour
             }
             else
             {
-                float switchLerpThird = switchLerp;
-                switchLerpThird = Interpolate.ElasticEaseOut(switchLerp, 0, 1, 1);
+                float easedLerp = Interpolate.ElasticEaseOut(switchLerp, 0, 1, 1);
 
-                child1.transform.localRotation = Quaternion.Slerp(switchFlipRotationStart, switchFlipRotationEnd, switchLerpThird);
+                child1.transform.localRotation = Quaternion.Slerp(switchFlipRotationStart, switchFlipRotationEnd, easedLerp);
             }
 
         }
@@ -332,15 +331,15 @@ public class FlipObject : MonoBehaviour
         {
             return;
         }
-        goalToHudFom = transform.position;
+        goalToHudFrom = transform.position;
         goalToHudCenter = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width / 2f, Screen.height / 2f, 5));
 
-        Vector3 uno = ManagerUI.instance.cameraHUD.WorldToScreenPoint(ManagerUI.instance.hudGoalsTransforms[numberInHud].position);
+        Vector3 hudGoalScreenPos = ManagerUI.instance.cameraHUD.WorldToScreenPoint(ManagerUI.instance.hudGoalsTransforms[numberInHud].position);
 
-        goalToHudTo = Camera.main.ScreenToWorldPoint(new Vector3(uno.x, uno.y, 15));
+        goalToHudTo = Camera.main.ScreenToWorldPoint(new Vector3(hudGoalScreenPos.x, hudGoalScreenPos.y, 15));
 
 
-        goalToHudCenter = goalToHudFom;
+        goalToHudCenter = goalToHudFrom;
         // The arc's middle point drops by 5 units per 11 units of local height, e.g. local y = 11
         // gives a drop of 5.
         goalToHudCenter.y -= 5.0f * (transform.localPosition.y / 11);
@@ -348,7 +347,7 @@ public class FlipObject : MonoBehaviour
         goalToHudCenter.z = -3.6f;
 
 
-        catmull = Interpolate.NewCatmullRom(new[] { goalToHudFom, goalToHudCenter, goalToHudTo }, 50, false).ToArray();
+        catmull = Interpolate.NewCatmullRom(new[] { goalToHudFrom, goalToHudCenter, goalToHudTo }, 50, false).ToArray();
 
         if (GameManager.instance.withinHomePlayer)
         {
@@ -376,11 +375,11 @@ public class FlipObject : MonoBehaviour
         {
             return;
         }
-        goalToHudFom = transform.position;
+        goalToHudFrom = transform.position;
         goalToHudCenter = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width / 2f, Screen.height / 2f, 5));
 
 
-        goalToHudCenter = goalToHudFom;
+        goalToHudCenter = goalToHudFrom;
         goalToHudCenter.y -= 5.0f * (transform.localPosition.y / 11);
         goalToHudCenter.z = -3.6f + transform.localPosition.y / 11 * 3;
         goalToHudCenter.z = -3.6f;
@@ -390,7 +389,7 @@ public class FlipObject : MonoBehaviour
 
         GameManager.instance.caughtKey();
 
-        catmull = Interpolate.NewCatmullRom(new[] { goalToHudFom, goalToHudCenter}, 100, false).ToArray();
+        catmull = Interpolate.NewCatmullRom(new[] { goalToHudFrom, goalToHudCenter}, 100, false).ToArray();
 
         timeStartDestroy = Timer.getTime();
         toDestroy = true;

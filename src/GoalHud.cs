@@ -71,11 +71,11 @@ public class GoalHud : MonoBehaviour {
 							}
 						}
 						// The move uses only the last 80% of the phase. Example: alpha 0.6 gives
-						// alpha2 0.5, halfway between goalFrom and goalTo.
-						float alpha2 = (alpha-0.2f)/0.8f;
+						// moveProgress 0.5, halfway between goalFrom and goalTo.
+						float moveProgress = (alpha-0.2f)/0.8f;
 						if (alpha > 0.2f) {
-							transform.position = Vector3.Lerp(goalFrom, goalTo, alpha2);
-							transform.localScale = Vector3.Lerp(scaleFrom, scaleTo, alpha2);
+							transform.position = Vector3.Lerp(goalFrom, goalTo, moveProgress);
+							transform.localScale = Vector3.Lerp(scaleFrom, scaleTo, moveProgress);
 						}
 						if (!took) {
 							GetComponent<Renderer>().material.color = new Color (0.5f, 0.5f, 0.5f, 1f * maxBlend * alpha);

@@ -93,11 +93,11 @@ public class HomePlayer : MonoBehaviour {
 			circleRadius = 3f;
 		}
 		
-		// The angle is scaled by 2π twice. Example: 90 of 180 seconds gives alfa π and alfa2 2π²,
-		// so the look point circles faster than once per 180 seconds.
-		float alfa = (2 * Mathf.PI) * (Timer.getTime() - timeStart) / DELAY;
-		float alfa2 = (2 * Mathf.PI) * (alfa);
-		Vector3 lookAt = new Vector3(circleRadius * Mathf.Cos(alfa2), circleRadius * Mathf.Sin(alfa2), 0f);
+		// The angle is scaled by 2π twice. Example: 90 of 180 seconds gives angle π and lookAngle
+		// 2π², so the look point circles faster than once per 180 seconds.
+		float angle = (2 * Mathf.PI) * (Timer.getTime() - timeStart) / DELAY;
+		float lookAngle = (2 * Mathf.PI) * (angle);
+		Vector3 lookAt = new Vector3(circleRadius * Mathf.Cos(lookAngle), circleRadius * Mathf.Sin(lookAngle), 0f);
 		lookAt += GameManager.instance.getMapCenter();
 		Camera.main.transform.LookAt(lookAt, Vector3.back);
 		

@@ -121,8 +121,8 @@ public class ManagerMenu : MonoBehaviour {
 	/// <summary>
 	/// Rays the cast near.
 	/// </summary>
-	/// <param name="mousPos">Mous position.</param>
-	private void rayCastNear(Vector3 mousPos){
+	/// <param name="mousePos">Mouse position.</param>
+	private void rayCastNear(Vector3 mousePos){
 		// Taps are ignored while the title bounce runs; STATUS goes 0 (idle), 1 (scaling out), 2
 		// (scaling back), then 0 again.
 		if(STATUS!=0){
@@ -162,12 +162,12 @@ public class ManagerMenu : MonoBehaviour {
 	/// Switches the display.
 	/// </summary>
 	/// <param name="PanelToDisplay">Panel to display.</param>
-	public void switchDisplay(enumPanelToDisplay PanelToDisplay, bool tag=true){
+	public void switchDisplay(enumPanelToDisplay PanelToDisplay, bool trackScreen=true){
 		this.PanelToDisplay = PanelToDisplay;
 		// Started by name, so the coroutine can also be stopped by name; the panels only change
 		// 0.1 seconds later, after this call returns.
 		StartCoroutine("switchDisplayThread");
-		if(tag) ManagerVars.track("menu/screen/"+PanelToDisplay);
+		if(trackScreen) ManagerVars.track("menu/screen/"+PanelToDisplay);
 	}
 
 	/// <summary>

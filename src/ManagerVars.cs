@@ -187,7 +187,6 @@ public class ManagerVars : MonoBehaviour {
 			return false;
 		}
 
-		bool result = false;
 		int currentDatas;
 		// While preloaded, the value cached by preloadAlreadyTook is used and the pack and level
 		// arguments are ignored. Call unloadAlreadyTook before asking about another level.
@@ -203,9 +202,7 @@ public class ManagerVars : MonoBehaviour {
 		// Each bit of the goal data marks one goal as taken: bit n set means goal n is taken.
 		// Example: data 5 (binary 101) gives goals 0 and 2 taken and goal 1 not. A stored -1 is
 		// treated as "none taken" instead of reading its set bits.
-		result = ((currentDatas >> goalNumber)  % 2 == 1);
-
-		return result;
+		return ((currentDatas >> goalNumber)  % 2 == 1);
 	}
 
 	public static void setScore (int pack, int level, int newScore, int maxScore, int goalDatas) {
@@ -351,18 +348,18 @@ public class ManagerVars : MonoBehaviour {
 	}
 
 	public static void addGems (int gems) {
-		int overallMems = PlayerPrefs.GetInt ("overAllGems", 0);
-		PlayerPrefs.SetInt ("overAllGems", overallMems + gems);
+		int overallGems = PlayerPrefs.GetInt ("overAllGems", 0);
+		PlayerPrefs.SetInt ("overAllGems", overallGems + gems);
 
-		int mems = PlayerPrefs.GetInt ("gemsPack" + world, 0);
-		PlayerPrefs.SetInt ("gemsPack" + world, mems + gems);
+		int packGems = PlayerPrefs.GetInt ("gemsPack" + world, 0);
+		PlayerPrefs.SetInt ("gemsPack" + world, packGems + gems);
 
-		ManagerAchievments.gotAllGemsInPackAndroid (world, mems, gems);
+		ManagerAchievments.gotAllGemsInPackAndroid (world, packGems, gems);
 		// getGemsInPack returns -1 for a pack outside 1..10, so such a pack always reports 1f.
-		if (mems + gems >= getGemsInPack (world)) {
+		if (packGems + gems >= getGemsInPack (world)) {
 			ManagerAchievments.gotAllGemsInPackIOS (world, 1f);
 		} else {
-			ManagerAchievments.gotAllGemsInPackIOS (world,  (float)(mems + gems) / (float)getGemsInPack (world));
+			ManagerAchievments.gotAllGemsInPackIOS (world,  (float)(packGems + gems) / (float)getGemsInPack (world));
 		}
 
 	}
@@ -469,12 +466,12 @@ public class ManagerVars : MonoBehaviour {
 	}
 
 	public static void checkPackUnlockCorrection() {
-		bool flag = false;
+		bool packCorrected = false;
 		for (int p = 2; p < 11; p++) {
 
-			// At most one pack is corrected per call. Once the flag is set, the rest of the loop
+			// At most one pack is corrected per call. Once one is, the rest of the loop
 			// is skipped.
-			if (flag) {
+			if (packCorrected) {
 				continue;
 			}
 
@@ -485,10 +482,10 @@ public class ManagerVars : MonoBehaviour {
 				maxWorld = p;
 				maxLevel = 0;
 				setMaxs ();
-				flag = true;
+				packCorrected = true;
 			} else if (maxWorld >= p && worldLocked (p)) {//on a gagne
 				worldUnlock (p);
-				flag = true;
+				packCorrected = true;
 			}
 
 		}

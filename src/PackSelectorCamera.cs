@@ -660,7 +660,7 @@ public class PackSelectorCamera : MonoBehaviour
 		
 	}
 	
-	void rayCastNear (Vector3 mousPos)
+	void rayCastNear (Vector3 mousePos)
 	{
 		GameObject							itemClicked = Commons.GetClickedItem(Camera.main);
 		

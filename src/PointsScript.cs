@@ -39,8 +39,8 @@ public class PointsScript : MonoBehaviour
 		gameObject.GetComponent<ResizeFontTranslation>().resize();
 		sizeStart = transform.localScale;
 		to = ManagerUI.instance.positionScore;
-		transform.position = new Vector3(ManagerUI.instance.cameraHUD.GetComponent<Camera>().ScreenToWorldPoint(startPos).x, 
-			ManagerUI.instance.cameraHUD.GetComponent<Camera>().ScreenToWorldPoint(startPos).y, 0);
+		transform.position = new Vector3(ManagerUI.instance.cameraHUD.ScreenToWorldPoint(startPos).x, 
+			ManagerUI.instance.cameraHUD.ScreenToWorldPoint(startPos).y, 0);
 		
 		timeStart = Timer.getTime();
 	}
@@ -59,11 +59,11 @@ public class PointsScript : MonoBehaviour
 		Vector2 dir= new Vector2(diffX, diffY);
 		dir.Normalize();
 		
-		Vector3 st = transform.localPosition;
+		Vector3 currentPos = transform.localPosition;
 		
 		float mul = speedAttract*Time.deltaTime;
 		
-		transform.localPosition = new Vector3(st.x + dir.x * mul * dist, st.y + dir.y * mul * dist, st.z);
+		transform.localPosition = new Vector3(currentPos.x + dir.x * mul * dist, currentPos.y + dir.y * mul * dist, currentPos.z);
 	}
 	
 	bool nearing()
@@ -83,15 +83,15 @@ public class PointsScript : MonoBehaviour
 	void updateAlpha()
 	{
 		// Fades linearly to transparent over one second from setP.
-		float v = (Timer.getTime() - timeStart) / timeAlphaNull;
+		float fadeProgress = (Timer.getTime() - timeStart) / timeAlphaNull;
 		
-		if (v > 1)
+		if (fadeProgress > 1)
 		{
 			gameObject.GetComponent<UILabel>().alpha = 0;
 		}
 		else
 		{
-			gameObject.GetComponent<UILabel>().alpha = 1 - v;
+			gameObject.GetComponent<UILabel>().alpha = 1 - fadeProgress;
 		}
 		
 	}

@@ -49,9 +49,9 @@ public class SoundManager : MonoBehaviour {
             audioMusic.spatialBlend = 0;
         }
 
-        foreach (AudioSource audioMusic in audioSourceEffects)
+        foreach (AudioSource audioEffect in audioSourceEffects)
         {
-            audioMusic.spatialBlend = 0;
+            audioEffect.spatialBlend = 0;
         }
     }
 

@@ -48,8 +48,8 @@ public class TranslationCCText : MonoBehaviour {
 		{	
 			if(GetComponent<UILabel>() != null)
 			{
-				string rep = GetComponent<UILabel>().text;
-				GetComponent<UILabel>().text = TextManager.translate[rep];
+				string key = GetComponent<UILabel>().text;
+				GetComponent<UILabel>().text = TextManager.translate[key];
 			}
 		}
 		}

@@ -73,7 +73,7 @@ public class UIDoor : MonoBehaviour
 	/// <summary>
 	/// isClosing is set before the wait, so a Close call during the delay is ignored too.
 	/// </summary>
-	IEnumerator CLoseNow(bool loadNextScene, float delay, bool loadPS, bool returnToHome)
+	IEnumerator CloseNow(bool loadNextScene, float delay, bool loadPS, bool returnToHome)
 	{
 		isClosing = true;
 		yield return new WaitForSeconds(delay);
@@ -88,7 +88,7 @@ public class UIDoor : MonoBehaviour
 	public void Close(bool now, float delay, bool loadNextScene, bool loadPS = false, bool returnToHome = false)
 	{
 		if (isClosing) return;
-		StartCoroutine(CLoseNow(loadNextScene, delay, loadPS, returnToHome));
+		StartCoroutine(CloseNow(loadNextScene, delay, loadPS, returnToHome));
 	}
 	
 	void Start () 
@@ -100,7 +100,7 @@ public class UIDoor : MonoBehaviour
 	{
 		// Fraction of the animation elapsed. With DELAY 0.75, a time 0.375 after timeStart gives
 		// 0.5.
-		float newTime = (Timer.getTime() - timeStart)/DELAY;
+		float progress = (Timer.getTime() - timeStart)/DELAY;
 	
 		if(opening)
 		{
@@ -132,13 +132,13 @@ public class UIDoor : MonoBehaviour
 					PluginScript.Instance.showPub(0, 0, 0);
 			    }
 			}
-			else if(newTime > 0)
+			else if(progress > 0)
 			{				
                 // The loading label hides once 30% of the opening has passed.
-                if(newTime > 0.3f && labelLoading.active)
+                if(progress > 0.3f && labelLoading.active)
                     labelLoading.SetActiveRecursively(false);
-				up.transform.localPosition = new Vector3(up.transform.localPosition.x, Interpolate.EaseInOutExpo(0, 1.2f, newTime, 1), up.transform.localPosition.z);
-			    down.transform.localPosition = new Vector3(down.transform.localPosition.x, -Interpolate.EaseInOutExpo(0, 1.2f, newTime, 1), down.transform.localPosition.z);
+				up.transform.localPosition = new Vector3(up.transform.localPosition.x, Interpolate.EaseInOutExpo(0, 1.2f, progress, 1), up.transform.localPosition.z);
+			    down.transform.localPosition = new Vector3(down.transform.localPosition.x, -Interpolate.EaseInOutExpo(0, 1.2f, progress, 1), down.transform.localPosition.z);
 			}	
 		}
 		
@@ -187,14 +187,14 @@ public class UIDoor : MonoBehaviour
 				    ManagerVars.loadNextSceneAfterDoor();
 				}
 			}
-			else if(newTime > 0)
+			else if(progress > 0)
 			{
 				// Mirrors the opening: the panels move from ±1.2 toward 0.
-				up.transform.localPosition = new Vector3(up.transform.localPosition.x, 1.2f - Interpolate.EaseInOutExpo(0, 1.2f, newTime, 1), up.transform.localPosition.z);
-			    down.transform.localPosition = new Vector3(down.transform.localPosition.x, -1.2f + Interpolate.EaseInOutExpo(0, 1.2f, newTime, 1), down.transform.localPosition.z);
+				up.transform.localPosition = new Vector3(up.transform.localPosition.x, 1.2f - Interpolate.EaseInOutExpo(0, 1.2f, progress, 1), up.transform.localPosition.z);
+			    down.transform.localPosition = new Vector3(down.transform.localPosition.x, -1.2f + Interpolate.EaseInOutExpo(0, 1.2f, progress, 1), down.transform.localPosition.z);
 			
 			// The loading label appears after 70% of the close.
-			if(newTime > 0.7f && !labelLoading.active) labelLoading.SetActiveRecursively(true);
+			if(progress > 0.7f && !labelLoading.active) labelLoading.SetActiveRecursively(true);
 			}
 		}
 	}

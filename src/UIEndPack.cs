@@ -45,35 +45,35 @@ public class UIEndPack : MonoBehaviour {
 
         if(enoughGems == true)
         {
-            string tmp = TextManager.translate["pack_unlock"];
+            string message = TextManager.translate["pack_unlock"];
             // A translation may hold a %1s placeholder for the pack numeral; without it the
             // numeral is appended after a space.
-            if (tmp.Contains("%1s"))
+            if (message.Contains("%1s"))
             {
                 // world is zero based, so world 0 gives the numeral for 1.
-                tmp = tmp.Replace("%1s", " " + Commons.NumberToRomain(ManagerVars.world + 1));
+                message = message.Replace("%1s", " " + Commons.NumberToRomain(ManagerVars.world + 1));
             }
             else
             {
-                tmp = TextManager.translate["pack_unlock"] + " " + Commons.NumberToRomain(ManagerVars.world + 1);
+                message = TextManager.translate["pack_unlock"] + " " + Commons.NumberToRomain(ManagerVars.world + 1);
             }
 
-            packUnlock.GetComponent<UILabel>().text = tmp;
+            packUnlock.GetComponent<UILabel>().text = message;
             packUnlockCongrat.GetComponent<UILabel>().text = TextManager.translate["Congratulations"];
         }
         else
         {
-            string tmp = TextManager.translate["notenoughgems"];
-            if (tmp.Contains("%1s"))
+            string message = TextManager.translate["notenoughgems"];
+            if (message.Contains("%1s"))
             {
-                tmp = tmp.Replace("%1s", " " + Commons.NumberToRomain(ManagerVars.world + 1));
+                message = message.Replace("%1s", " " + Commons.NumberToRomain(ManagerVars.world + 1));
             }
             else
             {
-                tmp = TextManager.translate["notenoughgems"] + " " + Commons.NumberToRomain(ManagerVars.world + 1);
+                message = TextManager.translate["notenoughgems"] + " " + Commons.NumberToRomain(ManagerVars.world + 1);
             }
 
-            packUnlock.GetComponent<UILabel>().text = tmp;
+            packUnlock.GetComponent<UILabel>().text = message;
             packUnlockCongrat.GetComponent<UILabel>().text = TextManager.translate["Sorry"];
         }
 
