@@ -420,7 +420,7 @@ public class ManagerCloud : MonoBehaviour  {
 
         }
         else {
-            if (maxWorld < 10)
+            if (maxWorld < ManagerVars.nbWorld)
             {
                 maxWorld++;
                 maxLevel = 0;

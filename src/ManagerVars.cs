@@ -249,7 +249,7 @@ public class ManagerVars : MonoBehaviour {
 
 		// Each world has levels 0..23. After level 23 play moves to level 0 of the next world,
 		// except in world 10, where the level is clamped back to 23.
-		if (level > 23 && world != 10) {
+		if (level > 23 && world != nbWorld) {
 			level = 0;
 			world = world + 1;
 		}
@@ -304,7 +304,7 @@ public class ManagerVars : MonoBehaviour {
 			return false;
 		}
 
-		if (world > 10) {
+		if (world > nbWorld) {
 			return true;
 		}
 

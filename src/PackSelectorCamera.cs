@@ -327,30 +327,30 @@ public class PackSelectorCamera : MonoBehaviour
 		thing.isStatic = false;
 		thing.transform.localRotation = Quaternion.Euler(new Vector3(0, 180, 0));
 		
-		float diff = 4; 
-		float realWay = 10;
-		float diffDiv = 2;
+		float pieceLength = 4; 
+		float cellSpacing = 10;
+		float pieceThickness = 2;
 		
 		switch (direction)
 		{
 			case '>' :
 				// fromColumn and fromLine are already world-space offsets, not cell indices.
-				thing.transform.localPosition = new Vector3(fromColumn + realWay * 0.5f, fromLine, 0.5f) + addOffset;
-				thing.transform.localScale = new Vector3(diff, diffDiv, diffDiv);
+				thing.transform.localPosition = new Vector3(fromColumn + cellSpacing * 0.5f, fromLine, 0.5f) + addOffset;
+				thing.transform.localScale = new Vector3(pieceLength, pieceThickness, pieceThickness);
 				break;
 			case '<' :
-				thing.transform.localPosition = new Vector3(fromColumn - realWay * 0.5f, fromLine, 0.5f) + addOffset;
-				thing.transform.localScale = new Vector3(diff, diffDiv, diffDiv);
+				thing.transform.localPosition = new Vector3(fromColumn - cellSpacing * 0.5f, fromLine, 0.5f) + addOffset;
+				thing.transform.localScale = new Vector3(pieceLength, pieceThickness, pieceThickness);
 				break;
 			case 'v' :
 				// Vertical pieces are the same piece turned 90 degrees about z.
-				thing.transform.localPosition = new Vector3(fromColumn, fromLine - realWay * 0.5f, 0.5f) + addOffset;
-				thing.transform.localScale = new Vector3(diff, diffDiv, diffDiv);
+				thing.transform.localPosition = new Vector3(fromColumn, fromLine - cellSpacing * 0.5f, 0.5f) + addOffset;
+				thing.transform.localScale = new Vector3(pieceLength, pieceThickness, pieceThickness);
 				thing.transform.localRotation = Quaternion.Euler(new Vector3(0, 180, 90));
 				break;
 			case '^' :
-				thing.transform.localPosition = new Vector3(fromColumn, fromLine + realWay * 0.5f, 0.5f) + addOffset;
-				thing.transform.localScale = new Vector3(diff, diffDiv, diffDiv);
+				thing.transform.localPosition = new Vector3(fromColumn, fromLine + cellSpacing * 0.5f, 0.5f) + addOffset;
+				thing.transform.localScale = new Vector3(pieceLength, pieceThickness, pieceThickness);
 				thing.transform.localRotation = Quaternion.Euler(new Vector3(0, 180, 90));
 				break;
 		}
@@ -361,30 +361,29 @@ public class PackSelectorCamera : MonoBehaviour
 	/// </summary>
 	void createTransitionToNext(int level, int i, int j, int transitionType, bool doable, bool done, GameObject parent, int[,] array)
 	{
-		// Here i is the column and j the row, so currentX is the row offset and currentY the
-		// column offset; they are passed to createArrayOfGround as line and column, which puts
-		// rows on y and columns on x as in makePSGrid.
-		int 							currentX = ps_levels_DISTANCEX * j;
-		int 							currentY = ps_levels_DISTANCEY * i;
+		// Here i is the column and j the row; the offsets are passed to createArrayOfGround as
+		// line and column, which puts rows on y and columns on x as in makePSGrid.
+		int 							lineOffset = ps_levels_DISTANCEX * j;
+		int 							columnOffset = ps_levels_DISTANCEY * i;
 		
 		int 							dist = ps_levels_DISTANCEX;
 		
 		if (transitionType == 1)
 		{
-			createArrayOfGround(currentX, currentY, dist, '<', doable, done, parent);
+			createArrayOfGround(lineOffset, columnOffset, dist, '<', doable, done, parent);
 		}
 		
 		else if (transitionType == 2)
 		{
-			createArrayOfGround(currentX, currentY, dist, '>', doable, done, parent);
+			createArrayOfGround(lineOffset, columnOffset, dist, '>', doable, done, parent);
 		}
 		else if (transitionType == 3)
 		{
-			createArrayOfGround(currentX, currentY, dist, 'v', doable, done, parent);
+			createArrayOfGround(lineOffset, columnOffset, dist, 'v', doable, done, parent);
 		}
 		else if (transitionType == 6)
 		{
-				createArrayOfGround(currentX, currentY, dist, '^', doable, done, parent);
+				createArrayOfGround(lineOffset, columnOffset, dist, '^', doable, done, parent);
 		}
 	}
 	/// <summary>
